@@ -27,7 +27,7 @@ namespace TorveLix
 	namespace Vcl.Design
 	{
 		[TUnitName("TorveLix.Vcl.Design.JDBGridReg")]
-		public class TJDBGridCompEditor : Borland.Vcl.Design.TComponentEditor
+		public partial class TJDBGridCompEditor : Borland.Vcl.Design.TComponentEditor
 		{
 			public override int GetVerbCount()
 			{
@@ -100,7 +100,7 @@ namespace TorveLix
 		}
 		
 		[TUnitName("TorveLix.Vcl.Design.JDBGridReg")]
-		internal class DBGridFieldNameProperty : Borland.Vcl.Design.TDBStringProperty
+		internal partial class DBGridFieldNameProperty : Borland.Vcl.Design.TDBStringProperty
 		{
 			public override void GetValueList(Borland.Vcl.TStrings List)
 			{
@@ -127,7 +127,7 @@ namespace TorveLix
 		}
 		
 		[TUnitName("TorveLix.Vcl.Design.JDBGridReg")]
-		internal class ColumnListSourceProperty : Borland.Vcl.Design.TDBStringProperty
+		internal partial class ColumnListSourceProperty : Borland.Vcl.Design.TDBStringProperty
 		{
 			public override void GetValueList(Borland.Vcl.TStrings List)
 			{
@@ -417,7 +417,7 @@ namespace TorveLix
 		}
 		
 		[TUnitName("TorveLix.Vcl.JDBColnEd")]
-		public class TJDBGridColumnsProperty : Borland.Vcl.Design.TClassProperty
+		public partial class TJDBGridColumnsProperty : Borland.Vcl.Design.TClassProperty
 		{
 			public override Borland.Vcl.Design.TPropertyAttributes GetAttributes()
 			{
@@ -450,7 +450,7 @@ namespace TorveLix
 				// Walks up owners until a Component is reached, since the edited object may be a
 				// nested persistent that is not a component. A null owner ends the walk and
 				// triggers the first exception below.
-				for (; !(Temp is System.ComponentModel.Component) && !ReferenceEquals(Temp, null); Temp = ((object)Temp as TorveLix.Vcl.OwnerProvider).GetOwner())
+				for (; !(Temp is System.ComponentModel.Component) && !ReferenceEquals(Temp, null); Temp = ((object)Temp as Borland.Vcl.__n55dcf512b8b3d981086a5e3e).GetOwner())
 					;
 				if (!(Temp is System.ComponentModel.Component))
 				{

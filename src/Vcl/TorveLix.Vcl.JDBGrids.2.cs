@@ -1741,7 +1741,7 @@ namespace TorveLix.Vcl
 
         protected internal virtual TJDBGridColumns CreateColumns()
         {
-            TJDBGridColumns grid = new TJDBGridColumns(this, TJColumn.ColumnClass.bw);
+            TJDBGridColumns grid = new TJDBGridColumns(this, TJColumn.ColumnClass.Instance);
             return grid;
         }
 

@@ -1280,16 +1280,16 @@ namespace TorveLix.Vcl {
         }
         
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public Borland.Vcl.TAlignment get_Alignment() {
+        public Borland.Vcl.TAlignment Alignment { get {
             Borland.Vcl.TAlignment result;
             result = this.GetAlignment();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_Alignment(Borland.Vcl.TAlignment Value) {
+        set { Borland.Vcl.TAlignment Value = value;
             this.SetAlignment(Value);
-        }
+        }}
 
         public bool stored_Alignment() {
             bool result;
@@ -1298,16 +1298,16 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public TAlignmentV get_AlignmentV() {
+        public TAlignmentV AlignmentV { get {
             TAlignmentV result;
             result = this.GetAlignmentV();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_AlignmentV([In()] TAlignmentV Value) {
+        set { TAlignmentV Value = value;
             this.SetAlignmentV(Value);
-        }
+        }}
 
         public bool stored_AlignmentV() {
             bool result;
@@ -1316,16 +1316,16 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public TBindType get_BindColumn() {
+        public TBindType BindColumn { get {
             TBindType result;
             result = this.GetBindColumn();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_BindColumn([In()] TBindType Value) {
+        set { TBindType Value = value;
             this.SetBindColumn(Value);
-        }
+        }}
 
         public bool stored_BindColumn() {
             bool result;
@@ -1376,16 +1376,16 @@ namespace TorveLix.Vcl {
         }
         
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public Borland.Vcl.TColor get_Color() {
+        public Borland.Vcl.TColor Color { get {
             Borland.Vcl.TColor result;
             result = this.GetColor();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_Color(Borland.Vcl.TColor Value) {
+        set { Borland.Vcl.TColor Value = value;
             this.SetColor(Value);
-        }
+        }}
 
         public bool stored_Color() {
             bool result;
@@ -1458,16 +1458,16 @@ namespace TorveLix.Vcl {
         }
         
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public Borland.Vcl.TFont get_Font() {
+        public Borland.Vcl.TFont Font { get {
             Borland.Vcl.TFont result;
             result = this.GetFont();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_Font(Borland.Vcl.TFont Value) {
+        set { Borland.Vcl.TFont Value = value;
             this.SetFont(Value);
-        }
+        }}
 
         public bool stored_Font() {
             bool result;
@@ -1488,16 +1488,16 @@ namespace TorveLix.Vcl {
         }
         
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public Borland.Vcl.TImeMode get_ImeMode() {
+        public Borland.Vcl.TImeMode ImeMode { get {
             Borland.Vcl.TImeMode result;
             result = this.GetImeMode();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_ImeMode(Borland.Vcl.TImeMode Value) {
+        set { Borland.Vcl.TImeMode Value = value;
             this.SetImeMode(Value);
-        }
+        }}
 
         public bool stored_ImeMode() {
             bool result;
@@ -1507,16 +1507,16 @@ namespace TorveLix.Vcl {
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
         [return: Borland.Vcl.TImeName()]
-        public string get_ImeName() {
+        public string ImeName { get {
             string result;
             result = this.GetImeName();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_ImeName([Borland.Vcl.TImeName()] string Value) {
+        set { string Value = value;
             this.SetImeName(Value);
-        }
+        }}
 
         public bool stored_ImeName() {
             bool result;
@@ -1638,16 +1638,16 @@ namespace TorveLix.Vcl {
         }
         
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public bool get_ReadOnly() {
+        public bool ReadOnly { get {
             bool result;
             result = this.GetReadOnly();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_ReadOnly(bool Value) {
+        set { bool Value = value;
             this.SetReadOnly(Value);
-        }
+        }}
 
         public bool stored_ReadOnly() {
             bool result;
@@ -1697,16 +1697,16 @@ namespace TorveLix.Vcl {
         }
         
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public bool get_TabStop() {
+        public bool TabStop { get {
             bool result;
             result = this.GetTabStop();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_TabStop([In()] bool AValue) {
+        set { bool AValue = value;
             this.SetTabStop(AValue);
-        }
+        }}
 
         public bool stored_TabStop() {
             bool result;
@@ -1739,16 +1739,16 @@ namespace TorveLix.Vcl {
         }
         
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public int get_Width() {
+        public int Width { get {
             int result;
             result = this.GetWidth();
             return result;
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        public void set_Width(int Value) {
+        set { int Value = value;
             this.SetWidth(Value);
-        }
+        }}
 
         public bool stored_Width() {
             bool result;

@@ -1,0 +1,62 @@
+using Borland.Delphi;
+using System.Runtime.CompilerServices;
+
+namespace TorveLix.Vcl.Design
+{
+	// The metaclasses that the Register methods pass to the IDE; the IDE creates the editor of
+	// the class named by FInstanceTypeHandle with the editor's own constructor.
+	public partial class TJDBGridCompEditor
+	{
+		public class TJDBGridCompEditorFactory : ClassRef
+		{
+			public static TJDBGridCompEditorFactory Instance = new TJDBGridCompEditorFactory();
+
+			public TJDBGridCompEditorFactory() : base()
+			{
+				FInstanceTypeHandle = typeof(TJDBGridCompEditor).TypeHandle;
+			}
+		}
+	}
+
+	internal partial class DBGridFieldNameProperty
+	{
+		public class DesignerStringPropertyFactory : ClassRef
+		{
+			public static DesignerStringPropertyFactory Instance = new DesignerStringPropertyFactory();
+
+			public DesignerStringPropertyFactory() : base()
+			{
+				FInstanceTypeHandle = typeof(DBGridFieldNameProperty).TypeHandle;
+			}
+		}
+	}
+
+	internal partial class ColumnListSourceProperty
+	{
+		public class DesignerCountedStringPropertyFactory : ClassRef
+		{
+			public static DesignerCountedStringPropertyFactory Instance = new DesignerCountedStringPropertyFactory();
+
+			public DesignerCountedStringPropertyFactory() : base()
+			{
+				FInstanceTypeHandle = typeof(ColumnListSourceProperty).TypeHandle;
+			}
+		}
+	}
+}
+
+namespace TorveLix.Vcl
+{
+	public partial class TJDBGridColumnsProperty
+	{
+		public class ColumnsPropertyFactory : ClassRef
+		{
+			public static ColumnsPropertyFactory Instance = new ColumnsPropertyFactory();
+
+			public ColumnsPropertyFactory() : base()
+			{
+				FInstanceTypeHandle = typeof(TJDBGridColumnsProperty).TypeHandle;
+			}
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using Borland.Delphi;
+
+namespace TorveLix.Vcl.Units
+{
+	// Unit BtnGlyph: the glyph cache that every button glyph shares.
+	[TUnitName("TorveLix.Vcl.BtnGlyph")]
+	public sealed class BtnGlyph
+	{
+		public static TGlyphCache GlyphCache;
+	}
+}
+
+namespace TorveLix.Vcl
+{
+	// Metaclasses that the class-method helpers of these classes take.
+	public partial class TButtonGlyph
+	{
+		public class InstanceRef : ClassRef
+		{
+			public InstanceRef() : base()
+			{
+				FInstanceTypeHandle = typeof(TButtonGlyph).TypeHandle;
+			}
+		}
+	}
+
+	public partial class TGlyphCache
+	{
+		public class SelfHandle : ClassRef
+		{
+			public SelfHandle() : base()
+			{
+				FInstanceTypeHandle = typeof(TGlyphCache).TypeHandle;
+			}
+		}
+	}
+
+	public partial class TJBookmarkList
+	{
+		public class InstanceHandle : ClassRef
+		{
+			public InstanceHandle() : base()
+			{
+				FInstanceTypeHandle = typeof(TJBookmarkList).TypeHandle;
+			}
+		}
+	}
+}

@@ -1,0 +1,221 @@
+using Borland.Delphi;
+using Borland.Vcl;
+using Borland.Vcl.Units;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using TorveLix.Vcl.Units;
+
+namespace TorveLix.Vcl
+{
+	// TJCustomDBGrid's constructor, column binding, column attributes and cell moves.
+	public partial class TJCustomDBGrid
+	{
+		internal TJDBGridColumns FColumns;
+
+		public TJCustomDBGrid(Component AOwner) : base(AOwner)
+		{
+			FDataLink = CreateDataLink();
+			FColumns = CreateColumns();
+			FBookmarks = new TJBookmarkList(this);
+			FVisibleColumns = new TList();
+			FTitleFont = new TFont();
+			FTitleFont.Assign(Font);
+			FTitleFont.OnChange = new TNotifyEvent(TitleFontChanged);
+			FIndicators = new TImageList(this);
+			FOrderArrow = new TImageList(this);
+			FStream = new TMemoryStream();
+			JDBGrid.UsesBitmap();
+			// RowsPerRecord is a divisor throughout the layout, so it starts at one line.
+			FRowsPerRecord = 1;
+			FDefaultDrawing = true;
+			FAcquireFocus = true;
+			FMouseDownPos = Types.Point(-1, -1);
+			FAlternatingRecordColor = Color;
+			FFocusedRecordColor = Color;
+			FOptions = 0;
+			SetOptions(TJDBGridOptions.jdgEditing | TJDBGridOptions.jdgTitles | TJDBGridOptions.jdgIndicator
+				| TJDBGridOptions.jdgColumnResize | TJDBGridOptions.jdgColLines | TJDBGridOptions.jdgRowLines
+				| TJDBGridOptions.jdgTabs | TJDBGridOptions.jdgConfirmDelete | TJDBGridOptions.jdgCancelOnExit);
+		}
+
+		/// <summary>
+		/// Default columns follow the field map: one per mapped field, and columns whose field left
+		/// the map are dropped. Customized columns look their fields up again. Each column starts
+		/// out drawing itself; LinkDrawColumnCells then joins the bound ones.
+		/// </summary>
+		private static void ApplyBindings(TJCustomDBGrid grid)
+		{
+			TJGridDataLink dataLink = grid.FDataLink;
+			TJDBGridColumns columns = grid.FColumns;
+			int i;
+			if (columns.State == TJDBGridColumnsState.csDefault)
+			{
+				if (dataLink.Active)
+				{
+					for (i = columns.Count - 1; i >= 0; i--)
+					{
+						int k = dataLink.FieldCount - 1;
+						while (k >= 0 && (columns[i].Field == null || dataLink.GetFields(k) != columns[i].Field))
+							k--;
+						if (k < 0)
+							columns[i].Free();
+					}
+					for (i = 0; i < dataLink.FieldCount; i++)
+					{
+						TField field = dataLink.GetFields(i);
+						int j = columns.Count - 1;
+						while (j >= 0 && columns[j].Field != field)
+							j--;
+						TJColumn column = j >= 0 ? columns[j] : columns.InternalAdd();
+						column.Field = field;
+						column.Index = i;
+					}
+				}
+				else
+				{
+					columns.Clear();
+				}
+				// DrawCell reads the first column even when there is nothing to show.
+				if (columns.Count == 0)
+					columns.InternalAdd();
+			}
+			else
+			{
+				for (i = 0; i < columns.Count; i++)
+				{
+					TField field = null;
+					if (dataLink.Active && !string.IsNullOrEmpty(columns[i].FieldName))
+						field = dataLink.DataSet.FindField(columns[i].FieldName);
+					columns[i].Field = field;
+				}
+			}
+			for (i = 0; i < columns.Count; i++)
+			{
+				columns[i].FDrawColumn = columns[i];
+				columns[i].FDrawEndColumn = columns[i];
+			}
+		}
+
+		/// <summary>
+		/// Copies each column's width and tab stop to the raw column that draws it. A column is a
+		/// tab stop only when it can be edited.
+		/// </summary>
+		protected internal virtual void SetColumnAttributes()
+		{
+			int i;
+			if ((Options & TJDBGridOptions.jdgIndicator) != 0)
+				base.set_ColWidths(0, JDBGrid.IndicatorWidth);
+			for (i = 0; i < FColumns.Count && i < FColsPerRow; i++)
+			{
+				TJColumn column = FColumns[i];
+				int raw = DataToRawColumn(i);
+				base.set_ColWidths(raw, System.Math.Max(column.Width, 0));
+				base.set_TabStops(raw, column.Showing && !column.ReadOnly && DataLink.Active
+					&& column.Field != null && column.Field.FieldKind != TFieldKind.fkCalculated
+					&& !JDBGrid.ReadOnlyField(column.Field));
+			}
+		}
+
+		internal void MoveCol(int RawCol, int Direction)
+		{
+			MoveCol(RawCol, Direction, Row, 0, 0);
+		}
+
+		/// <summary>
+		/// The only way the cursor changes cell: the edit is posted first, the target is kept on
+		/// the data columns and the lines of the current record, and zero-width columns are
+		/// skipped in Direction. ColExit runs before the move and ColEnter after it.
+		/// </summary>
+		internal void MoveCol(int RawCol, int Direction, int RawRow, int RowDirection, TShiftState Shift)
+		{
+			int oldCol, oldRow, firstRow;
+			FDataLink.UpdateData();
+			if (RawCol >= ColCount)
+				RawCol = ColCount - 1;
+			if (RawCol < FIndicatorOffset)
+				RawCol = FIndicatorOffset;
+			if (Direction != 0)
+			{
+				while (RawCol < ColCount && RawCol >= FIndicatorOffset && base.get_ColWidths(RawCol) <= 0)
+					RawCol += Direction;
+				if (RawCol >= ColCount || RawCol < FIndicatorOffset)
+					return;
+			}
+			if (Row >= FTitleOffset)
+			{
+				firstRow = Row - GetOffset(Row);
+				if (RawRow < firstRow)
+					RawRow = firstRow;
+				if (RawRow > firstRow + FRowsPerRecord - 1)
+					RawRow = firstRow + FRowsPerRecord - 1;
+			}
+			else
+			{
+				RawRow = Row;
+			}
+			oldCol = Col;
+			oldRow = Row;
+			if (RawCol == oldCol && RawRow == oldRow)
+				return;
+			if (!FInColExit)
+			{
+				FInColExit = true;
+				try
+				{
+					ColExit();
+				}
+				finally
+				{
+					FInColExit = false;
+				}
+				// An OnColExit handler that moved the cursor itself wins.
+				if (Col != oldCol || Row != oldRow)
+					return;
+			}
+			if ((Options & TJDBGridOptions.jdgAlwaysShowEditor) == 0)
+				base.HideEditor();
+			base.MoveColRow(RawCol, RawRow, ((int)Shift & ShiftKey) == 0, true);
+			SetOffset(Row);
+			base.InvalidateEditor();
+			ColEnter();
+		}
+
+		internal TField GetFields(int FieldIndex)
+		{
+			TField result = FDataLink.GetFields(FieldIndex);
+			return result;
+		}
+
+		[System.Runtime.InteropServices.ComVisibleAttribute(false)]
+		[System.CLSCompliantAttribute(false)]
+		public class GridFactory : ClassRef
+		{
+			public static GridFactory Instance;
+
+			public GridFactory() : base()
+			{
+				FInstanceTypeHandle = typeof(TJCustomDBGrid).TypeHandle;
+			}
+			static GridFactory()
+			{
+				Instance = new GridFactory();
+				RuntimeHelpers.RunClassConstructor(typeof(TJCustomDBGrid).TypeHandle);
+			}
+			public virtual object Create(Component AOwner)
+			{
+				object InstanceAsObject = new TJCustomDBGrid(AOwner);
+				return InstanceAsObject;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The arrow of an object column's expand button, by [right-to-left, expanded]: the
+	/// DrawFrameControl scroll-arrow states (DFCS_SCROLLLEFT 2, DFCS_SCROLLRIGHT 3). A collapsed
+	/// column points to where its children open, an expanded one back.
+	/// </summary>
+	internal static class ScrollArrowTable
+	{
+		internal static readonly int[,] ScrollArrows = new int[,] { { 3, 2 }, { 2, 3 } };
+	}
+}
