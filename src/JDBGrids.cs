@@ -410,7 +410,7 @@ namespace TorveLix
 				RuntimeHelpers.RunClassConstructor(typeof(TorveLix.Vcl.Units.JDBColnEd).TypeHandle);
 			}
 			
-			public TJDBGridColumnsEditor(System.ComponentModel.Component AOwner) : base(AOwner) { }
+			public TJDBGridColumnsEditor(System.ComponentModel.Component AOwner) : base(AOwner) { CreateView(); }
 			[TIdentifier("CreateNew")]
 			public TJDBGridColumnsEditor(System.ComponentModel.Component AOwner, [DefaultParameterValue(0)]int Dummy, [In][DefaultParameterValue((Borland.Vcl.TCustomForm.__n42ae3995bb5a27f8201ec102)0)]Borland.Vcl.TCustomForm.__n42ae3995bb5a27f8201ec102 
 				AFlag) : base(AOwner, Dummy, AFlag) { }

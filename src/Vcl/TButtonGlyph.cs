@@ -99,7 +99,7 @@ public partial class TButtonGlyph : System.IDisposable
             }
             this.FIndexs[((int)(I))] = (-1);
         }
-        TorveLix.Vcl.Units.BtnGlyph.GlyphCache.ReturnList(this.FGlyphList);
+        TorveLix.Vcl.Units.BtnGlyph.GlyphCache?.ReturnList(this.FGlyphList);
         this.FGlyphList = null;
     }
     

@@ -21,8 +21,8 @@ namespace TorveLix.Vcl
 			FTitleFont = new TFont();
 			FTitleFont.Assign(Font);
 			FTitleFont.OnChange = new TNotifyEvent(TitleFontChanged);
-			FIndicators = new TImageList(this);
-			FOrderArrow = new TImageList(this);
+			FIndicators = CreatePlaceholderImages(5);
+			FOrderArrow = CreatePlaceholderImages(2);
 			FStream = new TMemoryStream();
 			JDBGrid.UsesBitmap();
 			// RowsPerRecord is a divisor throughout the layout, so it starts at one line.
@@ -32,10 +32,48 @@ namespace TorveLix.Vcl
 			FMouseDownPos = Types.Point(-1, -1);
 			FAlternatingRecordColor = Color;
 			FFocusedRecordColor = Color;
+			FBlobPopupMenu = new TPopupMenu(this);
+			AddBlobMenuItem("ファイルから読み込み(&L)...", new TNotifyEvent(miLoadFromFileClick));
+			AddBlobMenuItem("ファイルへ保存(&S)...", new TNotifyEvent(miSaveToFileClick));
+			AddBlobMenuItem("ストリームへ保存(&T)", new TNotifyEvent(miSaveToStreamClick));
+			AddBlobMenuItem("ストリームから読み込み(&R)", new TNotifyEvent(miLoadFromStreamClick));
+			// The blob menu is the grid's own menu until the program sets another.
+			base.PopupMenu = FBlobPopupMenu;
 			FOptions = 0;
 			SetOptions(TJDBGridOptions.jdgEditing | TJDBGridOptions.jdgTitles | TJDBGridOptions.jdgIndicator
 				| TJDBGridOptions.jdgColumnResize | TJDBGridOptions.jdgColLines | TJDBGridOptions.jdgRowLines
 				| TJDBGridOptions.jdgTabs | TJDBGridOptions.jdgConfirmDelete | TJDBGridOptions.jdgCancelOnExit);
+		}
+
+		/// <summary>
+		/// The indicator and order-arrow art is not part of the sources, so each index the drawing
+		/// code uses gets a blank image of the size the layout expects.
+		/// </summary>
+		private TImageList CreatePlaceholderImages(int Count)
+		{
+			TImageList result = new TImageList(this);
+			TBitmap bitmap = new TBitmap();
+			bitmap.Width = result.Width;
+			bitmap.Height = result.Height;
+			for (int i = 0; i < Count; i++)
+				result.Add(bitmap, null);
+			bitmap.Free();
+			return result;
+		}
+
+		/// <summary>
+		/// Each blob menu item runs through an action, so GraphicsMenuUpdate (which takes the
+		/// action) decides whether it is shown.
+		/// </summary>
+		private void AddBlobMenuItem(string Caption, TNotifyEvent OnExecute)
+		{
+			TAction action = new TAction(this);
+			action.Caption = Caption;
+			action.OnExecute = OnExecute;
+			action.OnUpdate = new TNotifyEvent(GraphicsMenuUpdate);
+			TMenuItem item = new TMenuItem(FBlobPopupMenu);
+			item.Action = action;
+			FBlobPopupMenu.Items.Add(item);
 		}
 
 		/// <summary>
@@ -52,23 +90,16 @@ namespace TorveLix.Vcl
 			{
 				if (dataLink.Active)
 				{
-					for (i = columns.Count - 1; i >= 0; i--)
+					bool same = columns.Count == dataLink.FieldCount;
+					for (i = 0; same && i < columns.Count; i++)
+						same = columns[i].Field != null && columns[i].Field == dataLink.GetFields(i);
+					// Columns that still match the map keep their state (an object column's
+					// Expanded); otherwise they are made again in map order.
+					if (!same)
 					{
-						int k = dataLink.FieldCount - 1;
-						while (k >= 0 && (columns[i].Field == null || dataLink.GetFields(k) != columns[i].Field))
-							k--;
-						if (k < 0)
-							columns[i].Free();
-					}
-					for (i = 0; i < dataLink.FieldCount; i++)
-					{
-						TField field = dataLink.GetFields(i);
-						int j = columns.Count - 1;
-						while (j >= 0 && columns[j].Field != field)
-							j--;
-						TJColumn column = j >= 0 ? columns[j] : columns.InternalAdd();
-						column.Field = field;
-						column.Index = i;
+						columns.Clear();
+						for (i = 0; i < dataLink.FieldCount; i++)
+							columns.InternalAdd().Field = dataLink.GetFields(i);
 					}
 				}
 				else

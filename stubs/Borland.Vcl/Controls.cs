@@ -1,12 +1,13 @@
+// Stand-in for VCL.NET's Controls, Forms and Messages units: TControl/TWinControl/TCustomControl with message dispatch, focus, parenting, fonts and colours; TCustomForm/TForm, TApplication, TScreen; the message records.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
-using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
 using Borland.Delphi;
 using Borland.Delphi.Units;
 using Borland.Vcl;
 using Borland.Vcl.Units;
-using Borland.Vcl.Design;
 
 namespace Borland.Vcl
 {
@@ -18,270 +19,57 @@ namespace Borland.Vcl
 	{
 		public HWNDAttribute() { }
 	}
-	public partial interface IControl
-	{
-		TPopupMenu GetPopupMenu();
-	}
-	public partial class TAction : TBasicAction
-	{
-		public TAction() { }
-		public bool Enabled { get; set; }
-		public bool Visible { get; set; }
-	}
-	public partial class TActionList : TComponent
-	{
-		public TActionList() { }
-	}
-	public partial struct tagMSG
-	{
-		public uint message;
-		public int wParam;
-	}
-	public partial struct tagSCROLLINFO
-	{
-		public uint cbSize;
-		public uint fMask;
-		public int nMax;
-		public int nMin;
-		public uint nPage;
-		public int nPos;
-		public int nTrackPos;
-	}
-	public enum TAlign : int { alNone, alTop, alBottom, alLeft, alRight, alClient }
-	public enum TAlignment : int { taLeftJustify, taRightJustify, taCenter }
-	public partial class TApplication : TComponent
-	{
-		public TApplication() { }
-		public int MessageBox(string Text, string Caption, int Flags) { throw new NotImplementedException(); }
-		public void ProcessMessages() { throw new NotImplementedException(); }
-	}
-	public partial class TBasicAction : TComponent
-	{
-		public TBasicAction() { }
-	}
-	public enum TBiDiMode : int { bdLeftToRight, bdRightToLeft, bdRightToLeftNoAlign, bdRightToLeftReadingOnly }
 	public partial class TCaptionAttribute : System.Attribute
 	{
 		public TCaptionAttribute() { }
 	}
-	public partial class TCMParentFontChanged : TMessage
-	{
-		public TCMParentFontChanged() { }
-	}
-	public partial class TControl : TComponent, IControl
-	{
-		public TControl() { }
-		public TAlign Align { get; set; }
-		public void BeginDrag(bool Immediate, int Threshold) { throw new NotImplementedException(); }
-		public TBiDiMode BiDiMode { get; set; }
-		public TRect BoundsRect { get; set; }
-		public string Caption { get; set; }
-		public ClassRef ClassType() { throw new NotImplementedException(); }
-		public TRect ClientRect { get; set; }
-		public TPoint ClientToScreen(TPoint Point) { throw new NotImplementedException(); }
-		public int ClientWidth { get; set; }
-		public virtual void CMBiDiModeChanged(ref TMessage Message) { throw new NotImplementedException(); }
-		public virtual void CMEnabledChanged(ref TMessage Message) { throw new NotImplementedException(); }
-		public virtual void CMFontChanged(ref TMessage Message) { throw new NotImplementedException(); }
-		public virtual void CMParentColorChanged(ref TMessage Message) { throw new NotImplementedException(); }
-		public virtual void CMParentFontChanged(ref TCMParentFontChanged Message) { throw new NotImplementedException(); }
-		public TColor Color { get; set; }
-		public TCursor Cursor { get; set; }
-		public virtual void DblClick() { throw new NotImplementedException(); }
-		public virtual void DefaultHandler(ref object Message) { throw new NotImplementedException(); }
-		protected internal virtual void DefineProperties(TFiler Filer) { throw new NotImplementedException(); }
-		public virtual void Destroy() { throw new NotImplementedException(); }
-		protected internal bool Disposed_;
-		protected internal virtual bool DoMouseWheelDown(TShiftState Shift, TPoint MousePos) { throw new NotImplementedException(); }
-		protected internal virtual bool DoMouseWheelUp(TShiftState Shift, TPoint MousePos) { throw new NotImplementedException(); }
-		public TDragKind DragKind { get; set; }
-		public int DrawTextBiDiModeFlags(int Flags) { throw new NotImplementedException(); }
-		public bool Enabled { get; set; }
-		public virtual bool ExecuteAction(TBasicAction Action) { throw new NotImplementedException(); }
-		public TWinControl.__n5ba6374a88a2a02f3be7817a FloatingDockSiteClass { get; set; }
-		public TFont Font { get; set; }
-		public int Height { get; set; }
-		public int HelpContext { get; set; }
-		public virtual void Invalidate() { throw new NotImplementedException(); }
-		public bool IsRightToLeft() { throw new NotImplementedException(); }
-		protected internal virtual void Loaded() { throw new NotImplementedException(); }
-		public void ManualFloat(TRect ScreenPos) { throw new NotImplementedException(); }
-		protected internal virtual void MouseDown(TMouseButton Button, TShiftState Shift, int X, int Y) { throw new NotImplementedException(); }
-		protected internal virtual void MouseUp(TMouseButton Button, TShiftState Shift, int X, int Y) { throw new NotImplementedException(); }
-		protected internal virtual void Notification(Component AComponent, TOperation Operation) { throw new NotImplementedException(); }
-		public TMouseEvent OnMouseUp { get; set; }
-		public TWinControl Parent { get; set; }
-		public bool ParentColor { get; set; }
-		public bool ParentFont { get; set; }
-		public TPopupMenu PopupMenu { get; set; }
-		public void SendCancelMode(TControl Sender) { throw new NotImplementedException(); }
-		public virtual void SetBounds(int ALeft, int ATop, int AWidth, int AHeight) { throw new NotImplementedException(); }
-		public void Show() { throw new NotImplementedException(); }
-		public bool stored_Color() { throw new NotImplementedException(); }
-		public bool stored_Font() { throw new NotImplementedException(); }
-		public string Text { get; set; }
-		public virtual void Update() { throw new NotImplementedException(); }
-		public virtual bool UpdateAction(TBasicAction Action) { throw new NotImplementedException(); }
-		public virtual bool UseRightToLeftAlignment() { throw new NotImplementedException(); }
-		public bool Visible { get; set; }
-		public int Width { get; set; }
-		protected internal virtual void WndProc(ref TMessage Message) { throw new NotImplementedException(); }
-	}
-	public enum TCursor : short {  }
-	public partial class TCustomControl : TWinControl
-	{
-		public TCustomControl() { }
-		public TCanvas Canvas { get; set; }
-	}
-	public partial class TCustomDockForm : TCustomForm
-	{
-		public TCustomDockForm() { }
-		public partial class __ndbace885b3d44000446a4aac : TWinControl.__n5ba6374a88a2a02f3be7817a
-		{
-			public __ndbace885b3d44000446a4aac() { }
-			public static TCustomDockForm.__ndbace885b3d44000446a4aac __nb235c1e93c71e7796b98d39c { get; set; }
-		}
-	}
-	public partial class TCustomForm : TScrollingWinControl
-	{
-		public TCustomForm() { }
-		public TWinControl ActiveControl { get; set; }
-		public void Close() { throw new NotImplementedException(); }
-		public void Show() { throw new NotImplementedException(); }
-		public enum __n42ae3995bb5a27f8201ec102 : int {  }
-	}
-	public partial class TCustomListView : TCustomListControl
-	{
-		public TCustomListView() { }
-		public TListItem GetItemAt(int X, int Y) { throw new NotImplementedException(); }
-		public TListItems Items { get; set; }
-	}
-	public enum TDragKind : int { dkDrag, dkDock }
-	public enum TDragState : int {  }
-	public partial class TForm : TCustomForm
-	{
-		public TForm() { }
-		public TForm(Component AOwner) { }
-		public TForm(Component AOwner, int Dummy, TCustomForm.__n42ae3995bb5a27f8201ec102 Marker) { }
-	}
-	public enum TImeMode : int { imDisable, imClose, imOpen, imDontCare, imSAlpha, imAlpha, imHira, imSKata, imKata, imChinese, imSHanguel, imHanguel }
 	public partial class TImeNameAttribute : System.Attribute
 	{
 		public TImeNameAttribute() { }
 	}
-	public delegate void TKeyEvent(object Sender, ref ushort Key, TShiftState Shift);
-	public partial class TListItem : System.MarshalByRefObject
+	public partial interface IControl
 	{
-		public TListItem() { }
-		public string Caption { get; set; }
-		public int Index { get; set; }
+		TPopupMenu GetPopupMenu();
 	}
-	public partial class TListItems : System.MarshalByRefObject
-	{
-		public TListItems() { }
-		public TListItem Add() { throw new NotImplementedException(); }
-		public void Clear() { throw new NotImplementedException(); }
-		public int Count { get; set; }
-	}
-	public partial class TListView : TCustomListView
-	{
-		public TListView() { }
-	}
-	public partial class TMenuItem : TComponent
-	{
-		public TMenuItem() { }
-	}
-	public partial class TMessage
-	{
-		public TMessage() { }
-		public int Msg;
-		public int Result;
-		public int WParam;
-	}
-	public enum TModalResult : int { mrNone, mrOk, mrCancel, mrAbort, mrRetry, mrIgnore, mrYes, mrNo }
+
+	public enum TAlign : int { alNone, alTop, alBottom, alLeft, alRight, alClient }
+	public enum TAlignment : int { taLeftJustify, taRightJustify, taCenter }
+	public enum TBiDiMode : int { bdLeftToRight, bdRightToLeft, bdRightToLeftNoAlign, bdRightToLeftReadingOnly }
+	public enum TCursor : short { crDefault = 0 }
+	public enum TDragKind : int { dkDrag, dkDock }
+	public enum TDragState : int { dsDragEnter, dsDragLeave, dsDragMove }
+	public enum TImeMode : int { imDisable, imClose, imOpen, imDontCare, imSAlpha, imAlpha, imHira, imSKata, imKata, imChinese, imSHanguel, imHanguel }
+	public enum TModalResult : int { mrNone, mrOk, mrCancel, mrAbort, mrRetry, mrIgnore, mrYes, mrNo, mrAll, mrNoToAll, mrYesToAll }
 	public enum TMouseButton : int { mbLeft, mbRight, mbMiddle }
-	public delegate void TMouseEvent(object Sender, TMouseButton Button, TShiftState Shift, int X, int Y);
 	[Flags] public enum TMsgDlgButtons : ushort { mbYes = 1, mbNo = 2, mbOK = 4, mbCancel = 8, mbAbort = 16, mbRetry = 32, mbIgnore = 64, mbAll = 128, mbNoToAll = 256, mbYesToAll = 512, mbHelp = 1024 }
 	public enum TMsgDlgType : int { mtWarning, mtError, mtInformation, mtConfirmation, mtCustom }
-	public partial class TPanel : TWinControl
-	{
-		public TPanel() { }
-	}
-	public partial class TPopupMenu : TComponent
-	{
-		public TPopupMenu() { }
-		public bool AutoPopup { get; set; }
-		public virtual void Popup(int X, int Y) { throw new NotImplementedException(); }
-		public Component PopupComponent { get; set; }
-	}
-	public partial class TScreen : TComponent
-	{
-		public TScreen() { }
-		public string DefaultIme { get; set; }
-		public uint DefaultKbLayout { get; set; }
-		public int Height { get; set; }
-		public int Width { get; set; }
-	}
-	public partial class TScrollingWinControl : TWinControl
-	{
-		public TScrollingWinControl() { }
-	}
 	[Flags] public enum TShiftState : ushort { ssShift = 1, ssAlt = 2, ssCtrl = 4, ssLeft = 8, ssRight = 16, ssMiddle = 32, ssDouble = 64 }
-	public partial class TSplitter : TControl
+	[Flags] public enum TTypeKinds : uint { }
+	public delegate void TKeyEvent(object Sender, ref ushort Key, TShiftState Shift);
+	public delegate void TKeyPressEvent(object Sender, ref char Key);
+	public delegate void TMouseEvent(object Sender, TMouseButton Button, TShiftState Shift, int X, int Y);
+	public delegate void TMouseMoveEvent(object Sender, TShiftState Shift, int X, int Y);
+	public delegate void TDragDropEvent(object Sender, object Source, int X, int Y);
+	public delegate void TDragOverEvent(object Sender, object Source, int X, int Y, TDragState State, ref bool Accept);
+
+	// ---- Message records: classes viewing Msg/WParam/LParam (Decode fills the view's own fields). ----
+
+	public partial class TMessage
 	{
-		public TSplitter() { }
-	}
-	public partial class TToolBar : TWinControl
-	{
-		public TToolBar() { }
-	}
-	public partial class TToolButton : TControl
-	{
-		public TToolButton() { }
-	}
-	[Flags] public enum TTypeKinds : uint {  }
-	public partial class TWinControl : TControl
-	{
-		public TWinControl() { }
-		public virtual bool CanFocus() { throw new NotImplementedException(); }
-		public virtual void CMExit(ref TWMNoParams Message) { throw new NotImplementedException(); }
-		protected internal virtual void CreateWnd() { throw new NotImplementedException(); }
-		public bool Ctl3D { get; set; }
-		public bool DoubleBuffered { get; set; }
-		public virtual bool Focused() { throw new NotImplementedException(); }
-		public uint Handle { get; set; }
-		public bool HandleAllocated() { throw new NotImplementedException(); }
-		public TImeMode ImeMode { get; set; }
-		public string ImeName { get; set; }
-		protected internal virtual void KeyDown(ref ushort Key, TShiftState Shift) { throw new NotImplementedException(); }
-		protected internal virtual void KeyPress(ref char Key) { throw new NotImplementedException(); }
-		public TKeyEvent OnKeyDown { get; set; }
-		protected internal virtual void PaintWindow(uint DC) { throw new NotImplementedException(); }
-		public void RecreateWnd() { throw new NotImplementedException(); }
-		public virtual void SetFocus() { throw new NotImplementedException(); }
-		public partial class __n5ba6374a88a2a02f3be7817a : ClassRef
+		public int Msg;
+		public int WParam;
+		public int LParam;
+		public int Result;
+		public TMessage() { }
+		public TMessage(int Msg, int WParam, int LParam) { this.Msg = Msg; this.WParam = WParam; this.LParam = LParam; }
+		public TMessage(TMessage AMessage) { if (AMessage != null) CopyFrom(AMessage); }
+		// Takes the raw message and fills the record's named fields from it.
+		internal void CopyFrom(TMessage m)
 		{
-			public __n5ba6374a88a2a02f3be7817a() { }
+			Msg = m.Msg; WParam = m.WParam; LParam = m.LParam; Result = m.Result;
+			Decode();
 		}
-	}
-	public partial class TWMKey : TMessage
-	{
-		public TWMKey() { }
-	}
-	public partial class TWMKillFocus : TMessage
-	{
-		public TWMKillFocus() { }
-		public uint FocusedWnd;
-	}
-	public partial class TWMMouse : TWMPosition
-	{
-		public TWMMouse() { }
-		public TWMMouse(TMessage AMessage) { }
-	}
-	public partial class TWMMouseWheel : TMessage
-	{
-		public TWMMouseWheel() { }
-		public short Keys;
+		protected internal virtual void Decode() { }
 	}
 	public partial class TWMNoParams : TMessage
 	{
@@ -289,29 +77,1102 @@ namespace Borland.Vcl
 	}
 	public partial class TWMPosition : TWMNoParams
 	{
-		public TWMPosition() { }
 		public TSmallPoint Pos;
 		public short XPos;
 		public short YPos;
+		public TWMPosition() { }
+		protected internal override void Decode()
+		{
+			XPos = (short)(LParam & 0xFFFF);
+			YPos = (short)((LParam >> 16) & 0xFFFF);
+			Pos = Windows.MakeSmallPoint(XPos, YPos);
+		}
 	}
-	public partial class TWMScroll : TMessage
+	public partial class TWMMouse : TWMPosition
 	{
-		public TWMScroll() { }
-		public int Pos;
-		public int ScrollCode;
+		public int Keys;
+		public TWMMouse() { }
+		public TWMMouse(TMessage AMessage) { if (AMessage != null) CopyFrom(AMessage); }
+		protected internal override void Decode() { base.Decode(); Keys = WParam; }
 	}
-	public partial class TWMSetCursor : TMessage
+	public partial class TWMMouseWheel : TMessage
 	{
-		public TWMSetCursor() { }
+		public short Keys;
+		public short WheelDelta;
+		public short XPos;
+		public short YPos;
+		public TWMMouseWheel() { }
+		protected internal override void Decode()
+		{
+			Keys = (short)(WParam & 0xFFFF);
+			WheelDelta = (short)((WParam >> 16) & 0xFFFF);
+			XPos = (short)(LParam & 0xFFFF);
+			YPos = (short)((LParam >> 16) & 0xFFFF);
+		}
+	}
+	public partial class TWMKey : TMessage
+	{
+		public ushort CharCode;
+		public int KeyData;
+		public TWMKey() { }
+		protected internal override void Decode() { CharCode = (ushort)WParam; KeyData = LParam; }
+	}
+	public partial class TWMKillFocus : TMessage
+	{
+		public uint FocusedWnd;
+		public TWMKillFocus() { }
+		protected internal override void Decode() { FocusedWnd = (uint)WParam; }
 	}
 	public partial class TWMSetFocus : TMessage
 	{
-		public TWMSetFocus() { }
 		public uint FocusedWnd;
+		public TWMSetFocus() { }
+		protected internal override void Decode() { FocusedWnd = (uint)WParam; }
+	}
+	public partial class TWMScroll : TMessage
+	{
+		public int ScrollCode;
+		public int Pos;
+		public uint ScrollBar;
+		public TWMScroll() { }
+		protected internal override void Decode()
+		{
+			ScrollCode = (short)(WParam & 0xFFFF);
+			Pos = (short)((WParam >> 16) & 0xFFFF);
+			ScrollBar = (uint)LParam;
+		}
+	}
+	public partial class TWMSetCursor : TMessage
+	{
+		public uint CursorWnd;
+		public short HitTest;
+		public short MouseMsg;
+		public TWMSetCursor() { }
+		protected internal override void Decode()
+		{
+			CursorWnd = (uint)WParam;
+			HitTest = (short)(LParam & 0xFFFF);
+			MouseMsg = (short)((LParam >> 16) & 0xFFFF);
+		}
 	}
 	public partial class TWMSize : TMessage
 	{
+		public int SizeType;
+		public short Width;
+		public short Height;
 		public TWMSize() { }
+		protected internal override void Decode()
+		{
+			SizeType = WParam;
+			Width = (short)(LParam & 0xFFFF);
+			Height = (short)((LParam >> 16) & 0xFFFF);
+		}
+	}
+	public partial class TWMPaint : TMessage
+	{
+		public uint DC;
+		public TWMPaint() { }
+		protected internal override void Decode() { DC = (uint)WParam; }
+	}
+	public partial class TCMParentFontChanged : TMessage
+	{
+		public TCMParentFontChanged() { }
+	}
+
+	// ---- TControl ----
+
+	public partial class TControl : TComponent, IControl
+	{
+		internal TWinControl FParent;
+		internal int FLeft, FTop, FWidth, FHeight;
+		internal bool FVisible = true;
+		internal bool FEnabled = true;
+		internal TFont FFont;
+		internal TColor FColor = Graphics.clWindow;
+		internal bool FParentFont = true;
+		internal bool FParentColor;
+		internal TBiDiMode FBiDiMode;
+		internal TAlign FAlign;
+		internal string FText = "";
+		internal TPopupMenu FPopupMenu;
+		internal bool FDragging;
+		// Set by Invalidate, cleared by a paint: whether the control waits for a repaint.
+		internal bool FInvalid;
+
+		public TControl() : this(null) { }
+		public TControl(Component AOwner) : base(AOwner)
+		{
+			FFont = new TFont();
+			FFont.OnChange = new TNotifyEvent(FontChanged);
+		}
+
+		TPopupMenu IControl.GetPopupMenu() => PopupMenu;
+
+		// Instance form of TObject.ClassType: the metaclass of the runtime type.
+		public ClassRef ClassType() => TObjectHelper.ClassType(this);
+
+		public override void Destroy()
+		{
+			base.Destroy();
+			if (FParent != null)
+				Parent = null;
+			if (Windows.FCaptureControl == this)
+				Windows.FCaptureControl = null;
+		}
+
+		// A freed popup menu is let go.
+		protected internal override void Notification(Component AComponent, TOperation Operation)
+		{
+			base.Notification(AComponent, Operation);
+			if (Operation == TOperation.opRemove && AComponent == FPopupMenu)
+				FPopupMenu = null;
+		}
+
+		// ---- messages ----
+
+		public int Perform(int Msg, int WParam, int LParam)
+		{
+			TMessage message = new TMessage(Msg, WParam, LParam);
+			WndProc(ref message);
+			return message.Result;
+		}
+
+		protected internal virtual void WndProc(ref TMessage Message)
+		{
+			DispatchMessage(Message);
+		}
+
+		// Calls the most-derived method marked [MessageMethod(Msg)], giving it the record type it
+		// declares (built from the message); else DefaultHandler. The handler's Result comes back.
+		internal void DispatchMessage(TMessage Message)
+		{
+			MethodInfo handler = MessageDispatch.Find(GetType(), Message.Msg);
+			if (handler == null)
+			{
+				object msg = Message;
+				DefaultHandler(ref msg);
+				return;
+			}
+			Type recordType = handler.GetParameters()[0].ParameterType;
+			if (recordType.IsByRef)
+				recordType = recordType.GetElementType();
+			object arg = Message;
+			if (!recordType.IsInstanceOfType(Message))
+			{
+				TMessage record = (TMessage)Activator.CreateInstance(recordType);
+				record.CopyFrom(Message);
+				arg = record;
+			}
+			object[] args = { arg };
+			try
+			{
+				handler.Invoke(this, args);
+			}
+			catch (TargetInvocationException e) when (e.InnerException != null)
+			{
+				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+			if (args[0] is TMessage result && !ReferenceEquals(result, Message))
+				Message.Result = result.Result;
+		}
+
+		// What Windows' default window procedure does for the stand-in: a right button release
+		// pops up the context menu (this control's or the nearest parent's) unless handled.
+		public virtual void DefaultHandler(ref object Message)
+		{
+			TMessage message = Messages.UnwrapMessage(Message);
+			if (message != null && message.Msg == Messages.WM_RBUTTONUP && message.Result == 0)
+			{
+				TControl control = this;
+				while (control != null && ((IControl)control).GetPopupMenu() == null)
+					control = control.Parent;
+				TPopupMenu menu = control == null ? null : ((IControl)control).GetPopupMenu();
+				if (menu != null && menu.AutoPopup)
+				{
+					SendCancelMode(null);
+					menu.PopupComponent = control;
+					TPoint p = ClientToScreen(Types.Point((short)(message.LParam & 0xFFFF), (short)((message.LParam >> 16) & 0xFFFF)));
+					menu.Popup(p.X, p.Y);
+					message.Result = 1;
+				}
+			}
+		}
+
+		[MessageMethod(Messages.WM_LBUTTONDOWN)]
+		public virtual void WMLButtonDown(ref TWMMouse Message)
+		{
+			SendCancelMode(this);
+			object m = Message;
+			DefaultHandler(ref m);
+			if (this is TWinControl w)
+				Windows.FCaptureControl = w;
+			MouseDown(TMouseButton.mbLeft, Forms.KeysToShiftState((ushort)Message.Keys), Message.XPos, Message.YPos);
+		}
+
+		[MessageMethod(Messages.WM_LBUTTONDBLCLK)]
+		public virtual void WMLButtonDblClk(ref TWMMouse Message)
+		{
+			SendCancelMode(this);
+			object m = Message;
+			DefaultHandler(ref m);
+			if (this is TWinControl w)
+				Windows.FCaptureControl = w;
+			DblClick();
+			MouseDown(TMouseButton.mbLeft, Forms.KeysToShiftState((ushort)Message.Keys) | TShiftState.ssDouble, Message.XPos, Message.YPos);
+		}
+
+		[MessageMethod(Messages.WM_LBUTTONUP)]
+		public virtual void WMLButtonUp(ref TWMMouse Message)
+		{
+			object m = Message;
+			DefaultHandler(ref m);
+			if (Windows.FCaptureControl == this)
+				Windows.FCaptureControl = null;
+			MouseUp(TMouseButton.mbLeft, Forms.KeysToShiftState((ushort)Message.Keys), Message.XPos, Message.YPos);
+		}
+
+		[MessageMethod(Messages.WM_RBUTTONDOWN)]
+		public virtual void WMRButtonDown(ref TWMMouse Message)
+		{
+			object m = Message;
+			DefaultHandler(ref m);
+			MouseDown(TMouseButton.mbRight, Forms.KeysToShiftState((ushort)Message.Keys), Message.XPos, Message.YPos);
+		}
+
+		[MessageMethod(Messages.WM_RBUTTONUP)]
+		public virtual void WMRButtonUp(ref TWMMouse Message)
+		{
+			object m = Message;
+			DefaultHandler(ref m);
+			MouseUp(TMouseButton.mbRight, Forms.KeysToShiftState((ushort)Message.Keys), Message.XPos, Message.YPos);
+		}
+
+		[MessageMethod(Messages.WM_MOUSEMOVE)]
+		public virtual void WMMouseMove(ref TWMMouse Message)
+		{
+			object m = Message;
+			DefaultHandler(ref m);
+			MouseMove(Forms.KeysToShiftState((ushort)Message.Keys), Message.XPos, Message.YPos);
+		}
+
+		[MessageMethod(Messages.WM_CANCELMODE)]
+		public virtual void WMCancelMode(ref TWMNoParams Message)
+		{
+			if (Windows.FCaptureControl == this)
+				Windows.FCaptureControl = null;
+		}
+
+		[MessageMethod(Messages.WM_PAINT)]
+		public virtual void WMPaint(ref TWMPaint Message)
+		{
+			FInvalid = false;
+			if (this is TWinControl w)
+				w.PaintWindow(Message.DC != 0 ? Message.DC : Windows.GetDC(w.Handle));
+			else
+				Paint();
+		}
+
+		[MessageMethod(Controls.CM_BIDIMODECHANGED)]
+		public virtual void CMBiDiModeChanged(ref TMessage Message)
+		{
+			Invalidate();
+		}
+
+		[MessageMethod(Controls.CM_ENABLEDCHANGED)]
+		public virtual void CMEnabledChanged(ref TMessage Message)
+		{
+			Invalidate();
+		}
+
+		[MessageMethod(Controls.CM_COLORCHANGED)]
+		public virtual void CMColorChanged(ref TMessage Message)
+		{
+			Invalidate();
+			if (this is TWinControl w)
+				w.NotifyControls(Controls.CM_PARENTCOLORCHANGED);
+		}
+
+		[MessageMethod(Controls.CM_FONTCHANGED)]
+		public virtual void CMFontChanged(ref TMessage Message)
+		{
+			Invalidate();
+			if (this is TWinControl w)
+				w.NotifyControls(Controls.CM_PARENTFONTCHANGED);
+		}
+
+		[MessageMethod(Controls.CM_PARENTCOLORCHANGED)]
+		public virtual void CMParentColorChanged(ref TMessage Message)
+		{
+			if (FParentColor && FParent != null)
+			{
+				SetColor(FParent.Color);
+				FParentColor = true;
+			}
+		}
+
+		[MessageMethod(Controls.CM_PARENTFONTCHANGED)]
+		public virtual void CMParentFontChanged(ref TCMParentFontChanged Message)
+		{
+			if (FParentFont && FParent != null)
+			{
+				FFont.Assign(FParent.Font);
+				FParentFont = true;
+			}
+		}
+
+		// ---- input ----
+
+		protected internal virtual void MouseDown(TMouseButton Button, TShiftState Shift, int X, int Y)
+		{
+			OnMouseDown?.Invoke(this, Button, Shift, X, Y);
+		}
+		protected internal virtual void MouseUp(TMouseButton Button, TShiftState Shift, int X, int Y)
+		{
+			OnMouseUp?.Invoke(this, Button, Shift, X, Y);
+		}
+		protected internal virtual void MouseMove(TShiftState Shift, int X, int Y)
+		{
+			OnMouseMove?.Invoke(this, Shift, X, Y);
+		}
+		public virtual void DblClick()
+		{
+			OnDblClick?.Invoke(this);
+		}
+		public virtual void Click()
+		{
+			OnClick?.Invoke(this);
+		}
+		protected internal virtual bool DoMouseWheelDown(TShiftState Shift, TPoint MousePos) => false;
+		protected internal virtual bool DoMouseWheelUp(TShiftState Shift, TPoint MousePos) => false;
+
+		public TMouseEvent OnMouseDown { get; set; }
+		public TMouseEvent OnMouseUp { get; set; }
+		public TMouseMoveEvent OnMouseMove { get; set; }
+		public TNotifyEvent OnClick { get; set; }
+		public TNotifyEvent OnDblClick { get; set; }
+
+		// Sends CM_CANCELMODE to the active control of the parent form, unless it is Sender.
+		public void SendCancelMode(TControl Sender)
+		{
+			TCustomForm form = Forms.GetParentForm(this);
+			TWinControl active = form?.ActiveControl;
+			if (active != null && active != Sender)
+				active.Perform(Controls.CM_CANCELMODE, 0, 0);
+		}
+
+		public void BeginDrag(bool Immediate, int Threshold)
+		{
+			FDragging = true;
+		}
+		public bool Dragging() => FDragging;
+		public void EndDrag(bool Drop) { FDragging = false; }
+		public TDragDropEvent OnDragDrop { get; set; }
+		public TDragOverEvent OnDragOver { get; set; }
+		// The drag manager's calls on the target: may Source be dropped at (X, Y), and the drop.
+		public virtual bool DragOver(object Source, int X, int Y, TDragState State)
+		{
+			bool accept = OnDragOver != null;
+			OnDragOver?.Invoke(this, Source, X, Y, State, ref accept);
+			return accept;
+		}
+		public virtual void DragDrop(object Source, int X, int Y)
+		{
+			OnDragDrop?.Invoke(this, Source, X, Y);
+		}
+
+		// Floats the control in a new dock site of FloatingDockSiteClass placed at ScreenPos.
+		public void ManualFloat(TRect ScreenPos)
+		{
+			Type siteType = FloatingDockSiteClass != null ? Type.GetTypeFromHandle(FloatingDockSiteClass.FInstanceTypeHandle) : typeof(TCustomDockForm);
+			TWinControl site = (TWinControl)Activator.CreateInstance(siteType, new object[] { (Component)Forms.Application });
+			site.SetBounds(ScreenPos.Left, ScreenPos.Top, ScreenPos.Right - ScreenPos.Left, ScreenPos.Bottom - ScreenPos.Top);
+			Parent = site;
+		}
+		public TWinControl.__n5ba6374a88a2a02f3be7817a FloatingDockSiteClass { get; set; }
+
+		// ---- painting ----
+
+		protected internal virtual void Paint() { }
+		public virtual void Invalidate() { FInvalid = true; }
+		// Paints now when a repaint is pending (as Windows' UpdateWindow).
+		public virtual void Update()
+		{
+			if (FInvalid && this is TWinControl w && w.HandleAllocated())
+				Perform(Messages.WM_PAINT, 0, 0);
+		}
+		public virtual void Repaint()
+		{
+			Invalidate();
+			Update();
+		}
+		// Whether Invalidate was called since the last paint.
+		public bool PaintPending => FInvalid;
+
+		// ---- geometry ----
+
+		public int Left { get => FLeft; set => SetBounds(value, FTop, FWidth, FHeight); }
+		public int Top { get => FTop; set => SetBounds(FLeft, value, FWidth, FHeight); }
+		public int Width { get => FWidth; set => SetBounds(FLeft, FTop, value, FHeight); }
+		public int Height { get => FHeight; set => SetBounds(FLeft, FTop, FWidth, value); }
+		public TRect BoundsRect
+		{
+			get => Types.Rect(FLeft, FTop, FLeft + FWidth, FTop + FHeight);
+			set => SetBounds(value.Left, value.Top, value.Right - value.Left, value.Bottom - value.Top);
+		}
+		public int ClientWidth { get => FWidth; set => SetBounds(FLeft, FTop, value, FHeight); }
+		public int ClientHeight { get => FHeight; set => SetBounds(FLeft, FTop, FWidth, value); }
+		public TRect ClientRect => Types.Rect(0, 0, ClientWidth, ClientHeight);
+
+		// A new size reaches a windowed control as WM_SIZE; alClient children follow.
+		public virtual void SetBounds(int ALeft, int ATop, int AWidth, int AHeight)
+		{
+			if (ALeft == FLeft && ATop == FTop && AWidth == FWidth && AHeight == FHeight)
+				return;
+			bool resized = AWidth != FWidth || AHeight != FHeight;
+			FLeft = ALeft; FTop = ATop; FWidth = AWidth; FHeight = AHeight;
+			Invalidate();
+			if (resized && this is TWinControl w)
+			{
+				w.AlignControls();
+				if (w.HandleAllocated())
+					Perform(Messages.WM_SIZE, 0, (ClientHeight << 16) | (ClientWidth & 0xFFFF));
+			}
+		}
+
+		public TAlign Align
+		{
+			get => FAlign;
+			set { FAlign = value; FParent?.AlignControls(); }
+		}
+
+		public TPoint ClientToScreen(TPoint Point)
+		{
+			TPoint result = Point;
+			for (TControl c = this; c != null; c = c.FParent)
+			{
+				result.X += c.FLeft;
+				result.Y += c.FTop;
+			}
+			return result;
+		}
+		public TPoint ScreenToClient(TPoint Point)
+		{
+			TPoint origin = ClientToScreen(Types.Point(0, 0));
+			return Types.Point(Point.X - origin.X, Point.Y - origin.Y);
+		}
+
+		// ---- state ----
+
+		public TWinControl Parent
+		{
+			get => FParent;
+			set
+			{
+				if (FParent == value)
+					return;
+				if (value == this)
+					throw new InvalidOperationException("A control cannot be its own parent");
+				if (FParent != null)
+					FParent.RemoveControl(this);
+				if (value != null)
+					value.InsertControl(this);
+			}
+		}
+
+		public bool Visible
+		{
+			get => FVisible;
+			set
+			{
+				if (FVisible == value)
+					return;
+				FVisible = value;
+				if (!value && this is TWinControl w)
+					w.RemoveFocus();
+				Invalidate();
+				FParent?.Invalidate();
+			}
+		}
+		public void Show() { Visible = true; }
+		public void Hide() { Visible = false; }
+
+		public bool Enabled
+		{
+			get => FEnabled;
+			set
+			{
+				if (FEnabled == value)
+					return;
+				FEnabled = value;
+				Perform(Controls.CM_ENABLEDCHANGED, 0, 0);
+			}
+		}
+
+		public string Caption { get => FText; set => FText = value ?? ""; }
+		public string Text { get => FText; set => FText = value ?? ""; }
+
+		public TFont Font
+		{
+			get => FFont;
+			set => FFont.Assign(value);
+		}
+		// The font's OnChange: the control no longer follows its parent's font.
+		void FontChanged(object Sender)
+		{
+			FParentFont = false;
+			Perform(Controls.CM_FONTCHANGED, 0, 0);
+		}
+		public bool ParentFont
+		{
+			get => FParentFont;
+			set
+			{
+				if (FParentFont == value)
+					return;
+				FParentFont = value;
+				if (FParent != null && value)
+					Perform(Controls.CM_PARENTFONTCHANGED, 0, 0);
+			}
+		}
+		public bool stored_Font() => !FParentFont;
+
+		public TColor Color
+		{
+			get => FColor;
+			set
+			{
+				if (FColor == value)
+					return;
+				SetColor(value);
+				FParentColor = false;
+			}
+		}
+		void SetColor(TColor Value)
+		{
+			if (FColor == Value)
+				return;
+			FColor = Value;
+			Perform(Controls.CM_COLORCHANGED, 0, 0);
+		}
+		public bool ParentColor
+		{
+			get => FParentColor;
+			set
+			{
+				if (FParentColor == value)
+					return;
+				FParentColor = value;
+				if (FParent != null && value)
+					Perform(Controls.CM_PARENTCOLORCHANGED, 0, 0);
+			}
+		}
+		public bool stored_Color() => !FParentColor;
+
+		public TBiDiMode BiDiMode
+		{
+			get => FBiDiMode;
+			set
+			{
+				if (FBiDiMode == value)
+					return;
+				FBiDiMode = value;
+				Perform(Controls.CM_BIDIMODECHANGED, 0, 0);
+			}
+		}
+		// Right-to-left only takes effect on Middle East systems (SysLocale.MiddleEast), which
+		// the stand-in is not.
+		public bool IsRightToLeft() => false;
+		public virtual bool UseRightToLeftAlignment() => false;
+		public virtual bool UseRightToLeftReading() => false;
+		public int DrawTextBiDiModeFlags(int Flags) => Flags;
+
+		public TPopupMenu PopupMenu
+		{
+			get => FPopupMenu;
+			set
+			{
+				FPopupMenu = value;
+				value?.FreeNotification(this);
+			}
+		}
+		public TCursor Cursor { get; set; }
+		public TDragKind DragKind { get; set; }
+		public int HelpContext { get; set; }
+	}
+
+	// Finds [MessageMethod(id)] handlers, most-derived type first (cached per type and id).
+	internal static class MessageDispatch
+	{
+		static readonly Dictionary<(Type, int), MethodInfo> FCache = new Dictionary<(Type, int), MethodInfo>();
+
+		internal static MethodInfo Find(Type type, int id)
+		{
+			lock (FCache)
+			{
+				if (FCache.TryGetValue((type, id), out MethodInfo found))
+					return found;
+				for (Type t = type; t != null && found == null; t = t.BaseType)
+				{
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					{
+						if (m.GetParameters().Length != 1)
+							continue;
+						foreach (CustomAttributeData a in m.GetCustomAttributesData())
+						{
+							if (a.AttributeType == typeof(MessageMethodAttribute) && a.ConstructorArguments.Count == 1
+								&& Convert.ToInt32(a.ConstructorArguments[0].Value) == id)
+							{
+								found = m;
+								break;
+							}
+						}
+						if (found != null)
+							break;
+					}
+				}
+				FCache[(type, id)] = found;
+				return found;
+			}
+		}
+	}
+
+	// ---- TWinControl ----
+
+	public partial class TWinControl : TControl
+	{
+		internal uint FHandle;
+		internal readonly List<TControl> FControls = new List<TControl>();
+		internal TImeMode FImeMode = TImeMode.imDontCare;
+		internal string FImeName = "";
+
+		public TWinControl() : this(null) { }
+		public TWinControl(Component AOwner) : base(AOwner) { }
+
+		public override void Destroy()
+		{
+			RemoveFocus();
+			base.Destroy();
+			for (int i = FControls.Count - 1; i >= 0; i--)
+				if (i < FControls.Count)
+					FControls[i].Parent = null;
+			DestroyHandle();
+		}
+
+		// ---- children ----
+
+		public int ControlCount => FControls.Count;
+		public TControl get_Controls(int Index) => FControls[Index];
+
+		internal void InsertControl(TControl AControl)
+		{
+			FControls.Add(AControl);
+			AControl.FParent = this;
+			AControl.Perform(Controls.CM_PARENTCOLORCHANGED, 0, 0);
+			AControl.Perform(Controls.CM_PARENTFONTCHANGED, 0, 0);
+			AlignControls();
+			if (HandleAllocated() && AControl is TWinControl w)
+				w.HandleNeeded();
+			Invalidate();
+		}
+
+		internal void RemoveControl(TControl AControl)
+		{
+			if (AControl is TWinControl w)
+			{
+				w.RemoveFocus();
+				w.DestroyHandle();
+			}
+			FControls.Remove(AControl);
+			AControl.FParent = null;
+			Invalidate();
+		}
+
+		public bool ContainsControl(TControl Control)
+		{
+			for (TControl c = Control; c != null; c = c.FParent)
+				if (c == this)
+					return true;
+			return false;
+		}
+
+		internal void NotifyControls(int Msg)
+		{
+			foreach (TControl c in FControls.ToArray())
+				c.Perform(Msg, 0, 0);
+		}
+
+		// Aligned children take strips from the client area's edges in child order; alClient
+		// ones fill what is left.
+		internal void AlignControls()
+		{
+			int left = 0, top = 0, right = ClientWidth, bottom = ClientHeight;
+			foreach (TAlign align in new[] { TAlign.alTop, TAlign.alBottom, TAlign.alLeft, TAlign.alRight, TAlign.alClient })
+				foreach (TControl c in FControls.ToArray())
+				{
+					if (c.Align != align || !c.Visible)
+						continue;
+					switch (align)
+					{
+						case TAlign.alTop: c.SetBounds(left, top, right - left, c.Height); top += c.Height; break;
+						case TAlign.alBottom: c.SetBounds(left, bottom - c.Height, right - left, c.Height); bottom -= c.Height; break;
+						case TAlign.alLeft: c.SetBounds(left, top, c.Width, bottom - top); left += c.Width; break;
+						case TAlign.alRight: c.SetBounds(right - c.Width, top, c.Width, bottom - top); right -= c.Width; break;
+						default: c.SetBounds(left, top, System.Math.Max(right - left, 0), System.Math.Max(bottom - top, 0)); break;
+					}
+				}
+		}
+
+		// ---- window handle ----
+
+		public uint Handle
+		{
+			get
+			{
+				HandleNeeded();
+				return FHandle;
+			}
+		}
+		public bool HandleAllocated() => FHandle != 0;
+		public void HandleNeeded()
+		{
+			if (FHandle != 0)
+				return;
+			CreateWnd();
+			foreach (TControl c in FControls.ToArray())
+				if (c is TWinControl w)
+					w.HandleNeeded();
+		}
+		// Allocates the window: a unique handle that Windows.FindControl maps back to this control.
+		protected internal virtual void CreateWnd()
+		{
+			if (FHandle == 0)
+				FHandle = Windows.AllocWindow(this);
+		}
+		protected internal virtual void DestroyWnd()
+		{
+			Windows.FreeWindow(FHandle);
+			FHandle = 0;
+		}
+		internal void DestroyHandle()
+		{
+			if (FHandle == 0)
+				return;
+			foreach (TControl c in FControls.ToArray())
+				if (c is TWinControl w)
+					w.DestroyHandle();
+			DestroyWnd();
+		}
+		public void RecreateWnd()
+		{
+			if (FHandle == 0)
+				return;
+			DestroyHandle();
+			HandleNeeded();
+		}
+
+		protected internal virtual void PaintWindow(uint DC)
+		{
+			Paint();
+		}
+
+		public override void Invalidate()
+		{
+			base.Invalidate();
+		}
+
+		// ---- focus (Windows' focus is one control; each form remembers its ActiveControl) ----
+
+		public virtual bool Focused() => FHandle != 0 && Windows.FFocusedControl == this;
+
+		public virtual bool CanFocus()
+		{
+			TCustomForm form = Forms.GetParentForm(this);
+			for (TControl c = this; c != null && c != form; c = c.FParent)
+				if (!c.Visible || !c.Enabled)
+					return false;
+			return true;
+		}
+
+		public virtual void SetFocus()
+		{
+			HandleNeeded();
+			TWinControl old = Windows.FFocusedControl;
+			if (old != this)
+			{
+				Windows.FFocusedControl = this;
+				if (old != null && old.HandleAllocated())
+					old.Perform(Messages.WM_KILLFOCUS, (int)FHandle, 0);
+				if (Windows.FFocusedControl != this)
+					return;
+				Perform(Messages.WM_SETFOCUS, old != null ? (int)old.FHandle : 0, 0);
+			}
+			Forms.GetParentForm(this)?.SetFocusedControl(this);
+		}
+
+		// Focus leaves a control that goes away (hidden, freed or taken off its parent).
+		internal void RemoveFocus()
+		{
+			TWinControl focused = Windows.FFocusedControl;
+			if (focused != null && ContainsControl(focused))
+				Windows.FFocusedControl = null;
+			TCustomForm form = Forms.GetParentForm(this);
+			if (form != null && form != this && form.FActiveControl != null && ContainsControl(form.FActiveControl))
+				form.FActiveControl = null;
+		}
+
+		[MessageMethod(Controls.CM_EXIT)]
+		public virtual void CMExit(ref TWMNoParams Message)
+		{
+			OnExit?.Invoke(this);
+		}
+
+		[MessageMethod(Controls.CM_ENTER)]
+		public virtual void CMEnter(ref TWMNoParams Message)
+		{
+			OnEnter?.Invoke(this);
+		}
+
+		public TNotifyEvent OnEnter { get; set; }
+		public TNotifyEvent OnExit { get; set; }
+
+		// ---- keys ----
+
+		[MessageMethod(Messages.WM_KEYDOWN)]
+		public virtual void WMKeyDown(ref TWMKey Message)
+		{
+			ushort key = Message.CharCode;
+			KeyDown(ref key, Forms.KeyDataToShiftState(Message.KeyData));
+			if (key != 0)
+			{
+				Message.WParam = key;
+				Message.CharCode = key;
+				object m = Message;
+				DefaultHandler(ref m);
+			}
+		}
+
+		[MessageMethod(Messages.WM_CHAR)]
+		public virtual void WMChar(ref TWMKey Message)
+		{
+			char key = (char)Message.CharCode;
+			KeyPress(ref key);
+			if (key != '\0')
+			{
+				Message.WParam = key;
+				Message.CharCode = key;
+				object m = Message;
+				DefaultHandler(ref m);
+			}
+		}
+
+		// Wheel delta (WParam high word) below zero scrolls down.
+		[MessageMethod(Messages.WM_MOUSEWHEEL)]
+		public virtual void WMMouseWheel(ref TWMMouseWheel Message)
+		{
+			TShiftState shift = Forms.KeysToShiftState((ushort)Message.Keys);
+			TPoint pos = Types.Point(Message.XPos, Message.YPos);
+			bool handled = Message.WheelDelta < 0 ? DoMouseWheelDown(shift, pos) : DoMouseWheelUp(shift, pos);
+			Message.Result = handled ? 1 : 0;
+		}
+
+		protected internal virtual void KeyDown(ref ushort Key, TShiftState Shift)
+		{
+			OnKeyDown?.Invoke(this, ref Key, Shift);
+		}
+		protected internal virtual void KeyPress(ref char Key)
+		{
+			OnKeyPress?.Invoke(this, ref Key);
+		}
+		public TKeyEvent OnKeyDown { get; set; }
+		public TKeyPressEvent OnKeyPress { get; set; }
+
+		// ---- IME and look ----
+
+		public TImeMode ImeMode { get => FImeMode; set => FImeMode = value; }
+		public string ImeName { get => FImeName; set => FImeName = value ?? ""; }
+		public bool Ctl3D { get; set; } = true;
+		public bool DoubleBuffered { get; set; }
+		public bool TabStop { get; set; }
+		public int TabOrder { get; set; }
+
+		public partial class __n5ba6374a88a2a02f3be7817a : ClassRef
+		{
+			public static TWinControl.__n5ba6374a88a2a02f3be7817a __nb235c1e93c71e7796b98d39c { get; } = new TWinControl.__n5ba6374a88a2a02f3be7817a();
+			public __n5ba6374a88a2a02f3be7817a()
+			{
+				FInstanceTypeHandle = typeof(TWinControl).TypeHandle;
+			}
+		}
+	}
+
+	// A windowed control that paints itself on a canvas bound to its DC.
+	public partial class TCustomControl : TWinControl
+	{
+		internal TControlCanvas FCanvas;
+
+		public TCustomControl() : this(null) { }
+		public TCustomControl(Component AOwner) : base(AOwner)
+		{
+			FCanvas = new TControlCanvas(this);
+		}
+
+		public TCanvas Canvas => FCanvas;
+
+		protected internal override void PaintWindow(uint DC)
+		{
+			FCanvas.Lock();
+			try
+			{
+				Paint();
+			}
+			finally
+			{
+				FCanvas.Unlock();
+			}
+		}
+	}
+
+	// A control's canvas: its DC is allocated on first use and stays the control's.
+	public partial class TControlCanvas : TCanvas
+	{
+		public TControl Control { get; }
+		public TControlCanvas(TControl AControl) { Control = AControl; }
+	}
+
+	public partial class TScrollingWinControl : TWinControl
+	{
+		public TScrollingWinControl() : this(null) { }
+		public TScrollingWinControl(Component AOwner) : base(AOwner) { }
+	}
+
+	// ---- forms ----
+
+	public partial class TCustomForm : TScrollingWinControl
+	{
+		internal TWinControl FActiveControl;
+
+		public enum __n42ae3995bb5a27f8201ec102 : int { }
+
+		public TCustomForm() : this(null) { }
+		// A form has its window from the start and is hidden until shown.
+		public TCustomForm(Component AOwner) : base(AOwner)
+		{
+			FVisible = false;
+			FColor = Graphics.clBtnFace;
+			HandleNeeded();
+		}
+		public TCustomForm(Component AOwner, int Dummy, __n42ae3995bb5a27f8201ec102 Marker) : this(AOwner) { }
+
+		public TWinControl ActiveControl
+		{
+			get => FActiveControl;
+			set
+			{
+				if (value != null && value.CanFocus())
+					value.SetFocus();
+				else
+					FActiveControl = value;
+			}
+		}
+
+		// Focus moved to Control: the old active control and those of its parents that do not
+		// hold Control get CM_EXIT (after the switch, so a handler may take focus back).
+		internal void SetFocusedControl(TWinControl Control)
+		{
+			TWinControl old = FActiveControl;
+			if (old == Control)
+				return;
+			List<TWinControl> exits = new List<TWinControl>();
+			for (TWinControl c = old; c != null && c != this && !c.ContainsControl(Control); c = c.FParent)
+				exits.Add(c);
+			FActiveControl = Control;
+			foreach (TWinControl c in exits)
+				c.Perform(Controls.CM_EXIT, 0, 0);
+			if (FActiveControl == Control)
+				Control.Perform(Controls.CM_ENTER, 0, 0);
+		}
+
+		public new void Show() { Visible = true; }
+		public void Close()
+		{
+			CloseCount++;
+			Visible = false;
+		}
+		// How many times Close ran (the columns editor closes when its grid is freed).
+		public int CloseCount { get; private set; }
+		public int ModalResult { get; set; }
+	}
+
+	public partial class TForm : TCustomForm
+	{
+		public TForm() : this(null) { }
+		public TForm(Component AOwner) : base(AOwner) { }
+		public TForm(Component AOwner, int Dummy, TCustomForm.__n42ae3995bb5a27f8201ec102 Marker) : base(AOwner, Dummy, Marker) { }
+	}
+
+	public partial class TCustomDockForm : TCustomForm
+	{
+		public TCustomDockForm() : this(null) { }
+		public TCustomDockForm(Component AOwner) : base(AOwner) { }
+
+		public partial class __ndbace885b3d44000446a4aac : TWinControl.__n5ba6374a88a2a02f3be7817a
+		{
+			public static TCustomDockForm.__ndbace885b3d44000446a4aac __nb235c1e93c71e7796b98d39c { get; } = new TCustomDockForm.__ndbace885b3d44000446a4aac();
+			public __ndbace885b3d44000446a4aac()
+			{
+				FInstanceTypeHandle = typeof(TCustomDockForm).TypeHandle;
+				FClassParent = TWinControl.__n5ba6374a88a2a02f3be7817a.__nb235c1e93c71e7796b98d39c;
+			}
+		}
+	}
+
+	// The host application: delivers posted messages and answers message boxes.
+	public partial class TApplication : TComponent
+	{
+		public TApplication() : this(null) { }
+		public TApplication(Component AOwner) : base(AOwner) { }
+
+		// The answer the next MessageBox returns (consumed once); else IDOK (1).
+		public int? NextAnswer { get; set; }
+		public string LastMessage { get; set; }
+		public bool Terminated { get; set; }
+
+		public int MessageBox(string Text, string Caption, int Flags)
+		{
+			Console.WriteLine("[MessageBox] " + Caption + ": " + Text);
+			LastMessage = Text;
+			int result = NextAnswer ?? 1;
+			NextAnswer = null;
+			return result;
+		}
+
+		// Delivers the queued messages (also those posted meanwhile, up to a bound so a message
+		// that keeps re-posting itself cannot hang the caller).
+		public void ProcessMessages()
+		{
+			for (int i = 0; i < 10000; i++)
+			{
+				if (!Windows.TakeMessage(0, 0, 0, true, out Windows.QueuedMessage m))
+					return;
+				if (m.Message == Messages.WM_QUIT)
+				{
+					Terminated = true;
+					continue;
+				}
+				Windows.FindControl(m.Wnd)?.Perform((int)m.Message, m.WParam, m.LParam);
+			}
+		}
+	}
+
+	public partial class TScreen : TComponent
+	{
+		public TScreen() : this(null) { }
+		public TScreen(Component AOwner) : base(AOwner) { }
+		public int Width { get; set; } = 1024;
+		public int Height { get; set; } = 768;
+		public string DefaultIme { get; set; } = "";
+		public uint DefaultKbLayout { get; set; } = 0x04110411;
+		public TWinControl ActiveControl => Windows.FFocusedControl;
 	}
 }
 
@@ -319,132 +1180,151 @@ namespace Borland.Vcl.Units
 {
 	public static partial class Controls
 	{
-		public const int CM_BIDIMODECHANGED = 45116;
-		public const int CM_DESIGNHITTEST = 45084;
-		public const int CM_ENABLEDCHANGED = 45068;
-		public const int CM_EXIT = 45083;
-		public const int CM_FONTCHANGED = 45070;
-		public const int CM_PARENTCOLORCHANGED = 45065;
+		public const int CM_BASE = 0xB000;
+		public const int CM_ACTIVATE = CM_BASE + 0;
+		public const int CM_CANCELMODE = CM_BASE + 4;
+		public const int CM_PARENTCOLORCHANGED = CM_BASE + 9;
+		public const int CM_COLORCHANGED = CM_BASE + 11;
+		public const int CM_ENABLEDCHANGED = CM_BASE + 12;
+		public const int CM_FONTCHANGED = CM_BASE + 14;
+		public const int CM_ENTER = CM_BASE + 26;
+		public const int CM_EXIT = CM_BASE + 27;
+		public const int CM_DESIGNHITTEST = CM_BASE + 28;
+		public const int CM_BIDIMODECHANGED = CM_BASE + 60;
+		// src dispatches CMParentFontChanged on this literal ($B108).
+		public const int CM_PARENTFONTCHANGED = 45320;
+		public const int mrNone = 0;
+		public const int mrOk = 1;
 		public const int mrCancel = 2;
 		public const int mrYes = 6;
-		public static void ChangeBiDiModeAlignment(ref TAlignment Alignment) { throw new NotImplementedException(); }
-		public static void SetImeMode(uint hWnd, TImeMode Mode) { throw new NotImplementedException(); }
-		public static void SetImeName(string Name) { throw new NotImplementedException(); }
+		public const int mrNo = 7;
+
+		// The last IME settings applied, for tests.
+		public static string LastImeName;
+		public static TImeMode LastImeMode = TImeMode.imDontCare;
+		public static uint LastImeWindow;
+
+		// Swaps left and right alignment (centre stays).
+		public static void ChangeBiDiModeAlignment(ref TAlignment Alignment)
+		{
+			if (Alignment == TAlignment.taLeftJustify)
+				Alignment = TAlignment.taRightJustify;
+			else if (Alignment == TAlignment.taRightJustify)
+				Alignment = TAlignment.taLeftJustify;
+		}
+		public static void SetImeMode(uint hWnd, TImeMode Mode)
+		{
+			LastImeWindow = hWnd;
+			LastImeMode = Mode;
+		}
+		public static void SetImeName(string Name)
+		{
+			LastImeName = Name;
+		}
 	}
+
 	public static partial class Dialogs
 	{
-		public static int MessageDlg(string Msg, TMsgDlgType DlgType, TMsgDlgButtons Buttons, int HelpCtx) { throw new NotImplementedException(); }
+		// Test hooks: the answer the next MessageDlg returns (consumed once; else the default
+		// button's result) and the text of the last one shown.
+		public static int? NextAnswer;
+		public static string LastMessage;
+		public static int MessageCount;
+
+		public static int MessageDlg(string Msg, TMsgDlgType DlgType, TMsgDlgButtons Buttons, int HelpCtx)
+		{
+			Console.WriteLine("[MessageDlg " + DlgType + "] " + Msg);
+			LastMessage = Msg;
+			MessageCount++;
+			int? answer = NextAnswer;
+			NextAnswer = null;
+			return answer ?? DefaultResult(Buttons);
+		}
+
+		// As VCL picks the default button: OK, else Yes, else the first button.
+		static int DefaultResult(TMsgDlgButtons Buttons)
+		{
+			if ((Buttons & TMsgDlgButtons.mbOK) != 0) return Controls.mrOk;
+			if ((Buttons & TMsgDlgButtons.mbYes) != 0) return Controls.mrYes;
+			if ((Buttons & TMsgDlgButtons.mbNo) != 0) return Controls.mrNo;
+			if ((Buttons & TMsgDlgButtons.mbCancel) != 0) return Controls.mrCancel;
+			if ((Buttons & TMsgDlgButtons.mbAbort) != 0) return (int)TModalResult.mrAbort;
+			if ((Buttons & TMsgDlgButtons.mbRetry) != 0) return (int)TModalResult.mrRetry;
+			if ((Buttons & TMsgDlgButtons.mbIgnore) != 0) return (int)TModalResult.mrIgnore;
+			return Controls.mrNone;
+		}
 	}
+
 	public static partial class Forms
 	{
-		public static TApplication Application { get; set; }
-		public static TShiftState KeysToShiftState(ushort Keys) { throw new NotImplementedException(); }
-		public static TScreen Screen { get; set; }
-		public static TCustomForm ValidParentForm(TControl Control, bool AllowRaise) { throw new NotImplementedException(); }
+		public static TApplication Application { get; set; } = new TApplication(null);
+		public static TScreen Screen { get; set; } = new TScreen(null);
+
+		// Test hook: the keyboard state (Shift/Ctrl/Alt) the keys and mouse messages see.
+		public static TShiftState KeyboardShift;
+
+		// Mouse key flags (MK_*) plus the keyboard's Shift/Ctrl/Alt.
+		public static TShiftState KeysToShiftState(ushort Keys)
+		{
+			TShiftState result = KeyboardShift & (TShiftState.ssShift | TShiftState.ssCtrl | TShiftState.ssAlt);
+			if ((Keys & 4) != 0) result |= TShiftState.ssShift;
+			if ((Keys & 8) != 0) result |= TShiftState.ssCtrl;
+			if ((Keys & 1) != 0) result |= TShiftState.ssLeft;
+			if ((Keys & 2) != 0) result |= TShiftState.ssRight;
+			if ((Keys & 16) != 0) result |= TShiftState.ssMiddle;
+			return result;
+		}
+
+		// Key messages: the keyboard state, Alt also from KeyData bit 29.
+		public static TShiftState KeyDataToShiftState(int KeyData)
+		{
+			TShiftState result = KeyboardShift & (TShiftState.ssShift | TShiftState.ssCtrl | TShiftState.ssAlt);
+			if ((KeyData & 0x20000000) != 0) result |= TShiftState.ssAlt;
+			return result;
+		}
+
+		public static TCustomForm GetParentForm(TControl Control)
+		{
+			TControl c = Control;
+			while (c != null && !(c is TCustomForm))
+				c = c.Parent;
+			return c as TCustomForm;
+		}
+
+		public static TCustomForm ValidParentForm(TControl Control, bool AllowRaise)
+		{
+			TCustomForm result = GetParentForm(Control);
+			if (result == null && AllowRaise)
+				throw new InvalidOperationException("Control '" + (Control as TComponent)?.Name + "' has no parent window");
+			return result;
+		}
 	}
+
 	public static partial class Messages
 	{
-		public const int WM_CHAR = 258;
-		public const int WM_HSCROLL = 276;
-		public const int WM_IME_STARTCOMPOSITION = 269;
-		public const int WM_KILLFOCUS = 8;
-		public const int WM_MOUSEWHEEL = 522;
-		public const int WM_RBUTTONUP = 517;
-		public const int WM_SETCURSOR = 32;
-		public const int WM_SETFOCUS = 7;
 		public const int WM_SIZE = 5;
+		public const int WM_SETFOCUS = 7;
+		public const int WM_KILLFOCUS = 8;
+		public const int WM_PAINT = 15;
+		public const int WM_QUIT = 18;
+		public const int WM_SETCURSOR = 32;
+		public const int WM_CANCELMODE = 31;
+		public const int WM_KEYDOWN = 256;
+		public const int WM_KEYUP = 257;
+		public const int WM_CHAR = 258;
+		public const int WM_IME_STARTCOMPOSITION = 269;
+		public const int WM_HSCROLL = 276;
 		public const int WM_VSCROLL = 277;
-		public static TMessage UnwrapMessage(object Msg) { throw new NotImplementedException(); }
-	}
-	public static partial class Windows
-	{
-		public const int BDR_RAISEDINNER = 4;
-		public const int BF_BOTTOMRIGHT = 12;
-		public const int BF_TOPLEFT = 3;
-		public const int CF_BITMAP = 2;
-		public const int DFCS_ADJUSTRECT = 8192;
-		public const int DFCS_BUTTON3STATE = 8;
-		public const int DFCS_BUTTONPUSH = 16;
-		public const int DFCS_CHECKED = 1024;
-		public const int DFCS_FLAT = 16384;
-		public const int DFCS_INACTIVE = 256;
-		public const int DFCS_PUSHED = 512;
-		public const int DFC_BUTTON = 4;
-		public const int DFC_SCROLL = 3;
-		public const int DT_NOPREFIX = 2048;
-		public const int DT_WORDBREAK = 16;
-		public const int IDC_ARROW = 32512;
-		public const int KLF_ACTIVATE = 1;
-		public const int SB_BOTTOM = 7;
-		public const int SB_LINEDOWN = 1;
-		public const int SB_LINEUP = 0;
-		public const int SB_PAGEDOWN = 3;
-		public const int SB_PAGEUP = 2;
-		public const int SB_THUMBPOSITION = 4;
-		public const int SB_TOP = 6;
-		public const int SB_VERT = 1;
-		public const int SIF_ALL = 23;
-		public const int SM_CXHSCROLL = 21;
-		public const int SM_CXVSCROLL = 2;
-		public const int SM_CYHSCROLL = 3;
-		public const int SWP_HIDEWINDOW = 128;
-		public const int SWP_NOACTIVATE = 16;
-		public const int SWP_NOMOVE = 2;
-		public const int SWP_NOSIZE = 1;
-		public const int SWP_NOZORDER = 4;
-		public const int SW_INVALIDATE = 2;
-		public const int VK_DELETE = 46;
-		public const int VK_DOWN = 40;
-		public const int VK_END = 35;
-		public const int VK_ESCAPE = 27;
-		public const int VK_F2 = 113;
-		public const int VK_HOME = 36;
-		public const int VK_INSERT = 45;
-		public const int VK_LEFT = 37;
-		public const int VK_NEXT = 34;
-		public const int VK_PRIOR = 33;
-		public const int VK_RETURN = 13;
-		public const int VK_RIGHT = 39;
-		public const int VK_TAB = 9;
-		public const int VK_UP = 38;
-		public static uint ActivateKeyboardLayout(uint hkl, uint Flags) { throw new NotImplementedException(); }
-		public static LongBool BitBlt(uint DestDC, int X, int Y, int Width, int Height, uint SrcDC, int XSrc, int YSrc, uint Rop) { throw new NotImplementedException(); }
-		public static LongBool DrawEdge(uint hdc, ref TRect qrc, uint edge, uint grfFlags) { throw new NotImplementedException(); }
-		public static LongBool DrawFocusRect(uint hDC, ref TRect lprc) { throw new NotImplementedException(); }
-		public static LongBool DrawFrameControl(uint DC, ref TRect Rect, uint uType, uint uState) { throw new NotImplementedException(); }
-		public static int DrawText(uint hDC, string lpString, int nCount, ref TRect lpRect, uint uFormat) { throw new NotImplementedException(); }
-		public static int ExcludeClipRect(uint DC, int LeftRect, int TopRect, int RightRect, int BottomRect) { throw new NotImplementedException(); }
-		public static uint GetCapture() { throw new NotImplementedException(); }
-		public static uint GetDC(uint hWnd) { throw new NotImplementedException(); }
-		public static uint GetNearestColor(uint DC, uint p2) { throw new NotImplementedException(); }
-		public static LongBool GetScrollInfo(uint hWnd, int BarFlag, ref tagSCROLLINFO ScrollInfo) { throw new NotImplementedException(); }
-		public static int GetScrollPos(uint hWnd, int nBar) { throw new NotImplementedException(); }
-		public static int GetSystemMetrics(int nIndex) { throw new NotImplementedException(); }
-		public static LongBool GetTextMetrics(uint DC, out tagTEXTMETRIC TM) { throw new NotImplementedException(); }
-		public static LongBool HideCaret(uint hWnd) { throw new NotImplementedException(); }
-		public static LongBool InflateRect(ref TRect lprc, int dx, int dy) { throw new NotImplementedException(); }
-		public static int IntersectClipRect(uint DC, int X1, int Y1, int X2, int Y2) { throw new NotImplementedException(); }
-		public static LongBool InvalidateRect(uint hWnd, ref TRect lpRect, bool bErase) { throw new NotImplementedException(); }
-		public static uint LoadCursor(uint hInstance, int lpCursorName) { throw new NotImplementedException(); }
-		public static void OutputDebugString(string lpOutputString) { throw new NotImplementedException(); }
-		public static LongBool PeekMessage(out tagMSG lpMsg, uint hWnd, uint wMsgFilterMin, uint wMsgFilterMax, uint wRemoveMsg) { throw new NotImplementedException(); }
-		public static LongBool PostMessage(uint hWnd, uint Msg, int wParam, int lParam) { throw new NotImplementedException(); }
-		public static void PostQuitMessage(int nExitCode) { throw new NotImplementedException(); }
-		public static LongBool ReleaseCapture() { throw new NotImplementedException(); }
-		public static int ReleaseDC(uint hWnd, uint hDC) { throw new NotImplementedException(); }
-		public static LongBool RestoreDC(uint DC, int SavedDC) { throw new NotImplementedException(); }
-		public static int SaveDC(uint DC) { throw new NotImplementedException(); }
-		public static int ScrollWindowEx(uint hWnd, int dx, int dy, ref TRect prcScroll, ref TRect prcClip, uint hrgnUpdate, IntPtr prcUpdate, uint flags) { throw new NotImplementedException(); }
-		public static int SendMessage(uint hWnd, uint Msg, int wParam, int lParam) { throw new NotImplementedException(); }
-		public static uint SetBkColor(uint DC, uint Color) { throw new NotImplementedException(); }
-		public static int SetBkMode(uint DC, int BkMode) { throw new NotImplementedException(); }
-		public static uint SetCursor(uint hCursor) { throw new NotImplementedException(); }
-		public static int SetScrollInfo(uint hWnd, int BarFlag, ref tagSCROLLINFO ScrollInfo, bool Redraw) { throw new NotImplementedException(); }
-		public static uint SetTextColor(uint DC, uint Color) { throw new NotImplementedException(); }
-		public static LongBool SetWindowPos(uint hWnd, uint hWndInsertAfter, int X, int Y, int cx, int cy, uint uFlags) { throw new NotImplementedException(); }
-		public static TPoint SmallPointToPoint(TSmallPoint P) { throw new NotImplementedException(); }
-		public static LongBool ValidateRect(uint hWnd, IntPtr lpRect) { throw new NotImplementedException(); }
-		public static LongBool ValidateRect(uint hWnd, ref TRect lpRect) { throw new NotImplementedException(); }
+		public const int WM_MOUSEMOVE = 512;
+		public const int WM_LBUTTONDOWN = 513;
+		public const int WM_LBUTTONUP = 514;
+		public const int WM_LBUTTONDBLCLK = 515;
+		public const int WM_RBUTTONDOWN = 516;
+		public const int WM_RBUTTONUP = 517;
+		public const int WM_MOUSEWHEEL = 522;
+		public const int WM_USER = 1024;
+
+		// The TMessage a handler's message object is (or wraps).
+		public static TMessage UnwrapMessage(object Msg) => Msg as TMessage;
 	}
 }
-

@@ -1,0 +1,361 @@
+// Stand-in for VCL.NET's Menus, ActnList and the ComCtrls/ExtCtrls controls of the columns editor form (TListView, TToolBar, TToolButton, TSplitter, TPanel).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using Borland.Delphi;
+using Borland.Vcl.Units;
+
+namespace Borland.Vcl
+{
+	// ---- actions ----
+
+	public partial class TBasicAction : TComponent
+	{
+		public TBasicAction() : this(null) { }
+		public TBasicAction(Component AOwner) : base(AOwner) { }
+
+		public TNotifyEvent OnExecute { get; set; }
+		public TNotifyEvent OnUpdate { get; set; }
+		// The menu item or button that ran the action last.
+		public Component ActionComponent { get; set; }
+
+		// OnExecute, else the focused control's ExecuteAction (as Application.ExecuteAction).
+		public virtual bool Execute()
+		{
+			if (OnExecute != null)
+			{
+				OnExecute(this);
+				return true;
+			}
+			TWinControl focused = Windows.FFocusedControl;
+			return focused != null && focused.ExecuteAction(this);
+		}
+
+		// OnUpdate, else the focused control's UpdateAction.
+		public virtual bool Update()
+		{
+			if (OnUpdate != null)
+			{
+				OnUpdate(this);
+				return true;
+			}
+			TWinControl focused = Windows.FFocusedControl;
+			return focused != null && focused.UpdateAction(this);
+		}
+	}
+
+	// Caption, Enabled and Visible are pushed to the menu items and buttons linked to the action.
+	public partial class TAction : TBasicAction
+	{
+		internal readonly List<object> FClients = new List<object>();
+		string FCaption = "";
+		bool FEnabled = true;
+		bool FVisible = true;
+
+		public TAction() : this(null) { }
+		public TAction(Component AOwner) : base(AOwner) { }
+
+		public TActionList ActionList { get; set; }
+
+		public string Caption
+		{
+			get => FCaption;
+			set { FCaption = value ?? ""; Propagate(); }
+		}
+		public bool Enabled
+		{
+			get => FEnabled;
+			set { FEnabled = value; Propagate(); }
+		}
+		public bool Visible
+		{
+			get => FVisible;
+			set { FVisible = value; Propagate(); }
+		}
+
+		internal void Propagate()
+		{
+			foreach (object client in FClients)
+			{
+				if (client is TMenuItem item)
+				{
+					item.FCaption = FCaption;
+					item.FEnabled = FEnabled;
+					item.FVisible = FVisible;
+				}
+				else if (client is TControl control)
+				{
+					control.Caption = FCaption;
+					control.Enabled = FEnabled;
+					control.Visible = FVisible;
+				}
+			}
+		}
+
+		// A disabled action does not run.
+		public override bool Execute()
+		{
+			Update();
+			return FEnabled && base.Execute();
+		}
+	}
+
+	public partial class TActionList : TComponent
+	{
+		public TActionList() : this(null) { }
+		public TActionList(Component AOwner) : base(AOwner) { }
+		public List<TBasicAction> Actions { get; } = new List<TBasicAction>();
+		public int ActionCount => Actions.Count;
+	}
+
+	// ---- menus ----
+
+	public partial class TMenuItem : TComponent, IEnumerable<TMenuItem>
+	{
+		internal readonly List<TMenuItem> FItems = new List<TMenuItem>();
+		internal string FCaption = "";
+		internal bool FEnabled = true;
+		internal bool FVisible = true;
+		TBasicAction FAction;
+
+		public TMenuItem() : this(null) { }
+		public TMenuItem(Component AOwner) : base(AOwner) { }
+
+		public string Caption { get => FCaption; set => FCaption = value ?? ""; }
+		public bool Enabled { get => FEnabled; set => FEnabled = value; }
+		public bool Visible { get => FVisible; set => FVisible = value; }
+		public TNotifyEvent OnClick { get; set; }
+		public TMenuItem Parent { get; internal set; }
+
+		public TBasicAction Action
+		{
+			get => FAction;
+			set
+			{
+				(FAction as TAction)?.FClients.Remove(this);
+				FAction = value;
+				if (value is TAction a)
+				{
+					a.FClients.Add(this);
+					a.Propagate();
+				}
+			}
+		}
+
+		// OnClick, else the action (VCL: an OnClick other than the action's own wins).
+		public virtual void Click()
+		{
+			if (!FEnabled)
+				return;
+			if (OnClick != null && (FAction == null || OnClick != FAction.OnExecute))
+				OnClick(this);
+			else if (FAction != null)
+			{
+				FAction.ActionComponent = this;
+				FAction.Execute();
+			}
+		}
+
+		public void Add(TMenuItem Item)
+		{
+			FItems.Add(Item);
+			Item.Parent = this;
+		}
+		public void Insert(int Index, TMenuItem Item)
+		{
+			FItems.Insert(Index, Item);
+			Item.Parent = this;
+		}
+		public void Remove(TMenuItem Item)
+		{
+			FItems.Remove(Item);
+			Item.Parent = null;
+		}
+		public void Clear() { FItems.Clear(); }
+		public int Count => FItems.Count;
+		public int IndexOf(TMenuItem Item) => FItems.IndexOf(Item);
+		[System.Runtime.CompilerServices.IndexerName("Items")]
+		public TMenuItem this[int Index] => FItems[Index];
+		public TMenuItem Find(string ACaption) => FItems.Find(i => i.Caption.Replace("&", "") == (ACaption ?? "").Replace("&", ""));
+		public IEnumerator<TMenuItem> GetEnumerator() => FItems.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => FItems.GetEnumerator();
+	}
+
+	public partial class TPopupMenu : TComponent
+	{
+		public TPopupMenu() : this(null) { }
+		public TPopupMenu(Component AOwner) : base(AOwner)
+		{
+			Items = new TMenuItem(this);
+		}
+
+		public TMenuItem Items { get; }
+		public bool AutoPopup { get; set; } = true;
+		public Component PopupComponent { get; set; }
+		public TNotifyEvent OnPopup { get; set; }
+
+		// Test hooks: how often and where the menu was shown; the last menu shown anywhere.
+		public int PopupCount { get; private set; }
+		public TPoint LastPopupPoint { get; private set; }
+		public static TPopupMenu LastPopupMenu;
+
+		// Showing runs OnPopup and the items' action updates (which decide what is visible); the
+		// menu then counts as shown at (X, Y). The test picks an item with Click().
+		public virtual void Popup(int X, int Y)
+		{
+			OnPopup?.Invoke(this);
+			foreach (TMenuItem item in Items)
+				item.Action?.Update();
+			PopupCount++;
+			LastPopupPoint = Types.Point(X, Y);
+			LastPopupMenu = this;
+		}
+	}
+
+	// ---- the columns editor form's controls ----
+
+	public partial class TListItem : System.MarshalByRefObject
+	{
+		internal TListItems FOwner;
+		public TListItem() { }
+		public TListItem(TListItems AOwner) { FOwner = AOwner; }
+		public string Caption { get; set; } = "";
+		public object Data { get; set; }
+		public int Index => FOwner == null ? -1 : FOwner.FItems.IndexOf(this);
+		// Selected is the list view's ItemIndex.
+		public bool Selected
+		{
+			get => FOwner?.FView != null && FOwner.FView.ItemIndex == Index;
+			set
+			{
+				if (FOwner?.FView == null)
+					return;
+				if (value)
+					FOwner.FView.ItemIndex = Index;
+				else if (FOwner.FView.ItemIndex == Index)
+					FOwner.FView.ItemIndex = -1;
+			}
+		}
+	}
+
+	public partial class TListItems : System.MarshalByRefObject
+	{
+		internal readonly List<TListItem> FItems = new List<TListItem>();
+		internal TCustomListView FView;
+		public TListItems() { }
+		public TListItems(TCustomListView AOwner) { FView = AOwner; }
+
+		public TListItem Add()
+		{
+			TListItem item = new TListItem(this);
+			FItems.Add(item);
+			return item;
+		}
+		// Clearing also drops the selection.
+		public void Clear()
+		{
+			FItems.Clear();
+			if (FView != null)
+				FView.ItemIndex = -1;
+		}
+		public void Delete(int Index) { FItems.RemoveAt(Index); }
+		public int Count => FItems.Count;
+		[System.Runtime.CompilerServices.IndexerName("Item")]
+		public TListItem this[int Index] => FItems[Index];
+	}
+
+	public delegate void TLVEditingEvent(object Sender, TListItem Item, ref bool AllowEdit);
+
+	public partial class TCustomListView : TCustomListControl
+	{
+		// Rows are this many pixels high for GetItemAt.
+		public const int ItemHeight = 16;
+
+		public TCustomListView() : this(null) { }
+		public TCustomListView(Component AOwner) : base(AOwner)
+		{
+			Items = new TListItems(this);
+		}
+
+		public TListItems Items { get; }
+		public TLVEditingEvent OnEditing { get; set; }
+
+		// Whether the item's caption may be edited in place (OnEditing decides).
+		public bool CanEdit(TListItem Item)
+		{
+			bool allow = true;
+			OnEditing?.Invoke(this, Item, ref allow);
+			return allow;
+		}
+
+		public TListItem GetItemAt(int X, int Y)
+		{
+			if (X < 0 || Y < 0 || (Width > 0 && X >= Width))
+				return null;
+			int index = Y / ItemHeight;
+			return index < Items.Count ? Items[index] : null;
+		}
+	}
+
+	public partial class TListView : TCustomListView
+	{
+		public TListView() : this(null) { }
+		public TListView(Component AOwner) : base(AOwner) { }
+	}
+
+	public partial class TToolBar : TWinControl
+	{
+		public TToolBar() : this(null) { }
+		public TToolBar(Component AOwner) : base(AOwner) { }
+	}
+
+	public partial class TToolButton : TControl
+	{
+		TBasicAction FAction;
+
+		public TToolButton() : this(null) { }
+		public TToolButton(Component AOwner) : base(AOwner) { }
+
+		public TBasicAction Action
+		{
+			get => FAction;
+			set
+			{
+				(FAction as TAction)?.FClients.Remove(this);
+				FAction = value;
+				if (value is TAction a)
+				{
+					a.FClients.Add(this);
+					a.Propagate();
+				}
+			}
+		}
+
+		// OnClick, else the action; a disabled button does nothing.
+		public override void Click()
+		{
+			if (!Enabled)
+				return;
+			if (OnClick != null && (FAction == null || OnClick != FAction.OnExecute))
+				OnClick(this);
+			else if (FAction != null)
+			{
+				FAction.ActionComponent = this;
+				FAction.Execute();
+			}
+		}
+	}
+
+	public partial class TSplitter : TControl
+	{
+		public TSplitter() : this(null) { }
+		public TSplitter(Component AOwner) : base(AOwner) { }
+	}
+
+	public partial class TPanel : TWinControl
+	{
+		public TPanel() : this(null) { }
+		public TPanel(Component AOwner) : base(AOwner) { }
+	}
+}

@@ -1,0 +1,123 @@
+using System;
+using Borland.Vcl;
+using Borland.Vcl.Units;
+using TorveLix.Vcl;
+using TorveLix.Vcl.Units;
+using Xunit;
+
+namespace TorveLix.Vcl.Tests
+{
+	public class GridTests
+	{
+		[Fact]
+		public void J1_ShowsEachRecordWithTitlesAndIndicator()
+		{
+			Host h = new Host(Host.Products());
+			h.Paint();
+			Assert.Equal(4, h.Grid.Columns.Count);
+			Assert.Equal(TJDBGridColumnsState.csDefault, h.Grid.Columns.State);
+			Assert.Equal("NAME", h.Text(2, 0));
+			Assert.Equal("Apple", h.Text(2, 1));
+			Assert.Equal("Banana", h.Text(2, 2));
+			Assert.Equal("Cherry", h.Text(2, 3));
+			Assert.Equal(0, h.Grid.RecordIndex);
+			h.DataSet.Next();
+			h.Paint();
+			Assert.Equal(1, h.Grid.RecordIndex);
+			Assert.Equal(2, h.Grid.Row);
+		}
+
+		[Fact]
+		public void J3_RowsPerRecordSplitsRecordsAndRefusesMoreLinesThanColumns()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.RowsPerRecord = 2;
+			h.Paint();
+			// Two lines per record, two cells a line: record 1 on rows 2-3, its NAME under ID.
+			Assert.Equal("1", h.Text(1, 2));
+			Assert.Equal("Apple", h.Text(2, 2));
+			Assert.Equal("1.5", h.Text(1, 3));
+			Assert.Equal("2", h.Text(1, 4));
+			Exception e = Assert.ThrowsAny<Exception>(() => h.Grid.RowsPerRecord = 5);
+			Assert.Equal(JRTLConsts.SRowsPerRecordTooBig, e.Message);
+		}
+
+		[Fact]
+		public void MoveCol_FiresColExitThenColEnter()
+		{
+			Host h = new Host(Host.Products());
+			h.Paint();
+			string log = "";
+			h.Grid.OnColExit += s => log += "exit" + h.Grid.SelectedIndex + ";";
+			h.Grid.OnColEnter += s => log += "enter" + h.Grid.SelectedIndex + ";";
+			h.Key(Windows.VK_RIGHT);
+			Assert.Equal("exit0;enter1;", log);
+			Assert.Equal("NAME", h.Grid.SelectedField.FieldName);
+		}
+
+		[Fact]
+		public void J2_CustomizedColumnsShowTheirTitleColourAndAlignment()
+		{
+			Host h = new Host(Host.Products());
+			TJColumn c = h.Grid.Columns.Add();
+			c.FieldName = "NAME";
+			c.Title.Caption = "名前";
+			c.Color = (TColor)0x00FF00;
+			c.Alignment = TAlignment.taRightJustify;
+			Assert.Equal(TJDBGridColumnsState.csCustomized, h.Grid.Columns.State);
+			h.Paint();
+			Assert.Equal("名前", h.Text(1, 0));
+			Assert.Equal("Apple", h.Text(1, 1));
+			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == (TColor)0x00FF00);
+			Assert.Equal(TAlignment.taRightJustify, c.Alignment);
+		}
+
+		[Fact]
+		public void J2_AddAllFieldsAsksOnlyWhenColumnsExist()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.Columns.Add().FieldName = "NAME";
+			Dialogs.NextAnswer = (int)TModalResult.mrCancel;
+			h.Grid.Columns.AddAllFields();
+			Assert.Equal(1, h.Grid.Columns.Count);
+			Dialogs.NextAnswer = (int)TModalResult.mrNo;
+			h.Grid.Columns.AddAllFields();
+			Assert.Equal(5, h.Grid.Columns.Count);
+			Dialogs.NextAnswer = (int)TModalResult.mrYes;
+			h.Grid.Columns.AddAllFields();
+			Assert.Equal(4, h.Grid.Columns.Count);
+			Assert.Equal(JRTLConsts.SConfirmDeleteItem, Dialogs.LastMessage);
+		}
+
+		[Fact]
+		public void J10_ButtonColumnDrawsCaptionAndClickFiresEvents()
+		{
+			Host h = new Host(Host.Products());
+			TJColumn b = h.Grid.Columns.Add();
+			b.FieldName = "NAME";
+			b.ButtonStyle = TJColumnButtonStyle.cbsButton;
+			b.ButtonCaption = "押す";
+			string fired = "";
+			b.OnClick += s => fired += "column;";
+			h.Grid.OnCellClick += col => fired += "cell;";
+			h.Paint();
+			Assert.Contains(h.Grid.Canvas.TextLog, t => t.Text == "押す");
+			h.Click(1, 2);
+			Assert.Contains("column;", fired);
+			Assert.Contains("cell;", fired);
+		}
+
+		[Fact]
+		public void J10_CheckColumnTogglesBooleanField()
+		{
+			Host h = new Host(Host.Products());
+			TJColumn c = h.Grid.Columns.Add();
+			c.FieldName = "ACTIVE";
+			c.ButtonStyle = TJColumnButtonStyle.cbsCheck;
+			h.Paint();
+			Assert.True(h.DataSet.FieldByName("ACTIVE").AsBoolean);
+			h.Click(1, 1);
+			Assert.False(h.DataSet.FieldByName("ACTIVE").AsBoolean);
+		}
+	}
+}

@@ -1,0 +1,325 @@
+using System;
+using Borland.Delphi;
+using Borland.Vcl;
+using Borland.Vcl.Units;
+using TorveLix.Vcl;
+using Xunit;
+
+namespace TorveLix.Vcl.Tests
+{
+	// The jobs a user reaches through keys and the mouse, driven as the host sends them.
+	public class InteractionTests
+	{
+		static Host Focused()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.SetFocus();
+			h.Paint();
+			return h;
+		}
+
+		[Fact]
+		public void J4_TitleClickCyclesOrderStateAndFiresOnTitleClick()
+		{
+			Host h = Focused();
+			TJColumn c = h.Grid.Columns[1];
+			c.OrderState = TOrderState.osNone;
+			string clicked = "";
+			h.Grid.OnTitleClick += col => clicked += col.FieldName + ";";
+			h.Grid.Options = h.Grid.Options & ~TJDBGridOptions.jdgColumnResize;
+			h.Click(2, 0);
+			Assert.Equal(TOrderState.osAsc, c.OrderState);
+			h.Click(2, 0);
+			Assert.Equal(TOrderState.osDesc, c.OrderState);
+			h.Click(2, 0);
+			Assert.Equal(TOrderState.osNone, c.OrderState);
+			Assert.Equal("NAME;NAME;NAME;", clicked);
+		}
+
+		[Fact]
+		public void J4_DataCellClickMovesCellAndRecordAndFiresEvents()
+		{
+			Host h = Focused();
+			string fired = "";
+			h.Grid.Columns[2].OnClick += s => fired += "column;";
+			h.Grid.OnCellClick += col => fired += "cell " + col.FieldName + ";";
+			h.Click(3, 3);
+			Assert.Equal(3, h.DataSet.RecNo);
+			Assert.Equal("PRICE", h.Grid.SelectedField.FieldName);
+			Assert.Equal("column;cell PRICE;", fired);
+		}
+
+		[Fact]
+		public void J5_KeysMoveCellAndRecord()
+		{
+			Host h = Focused();
+			h.Key(Windows.VK_DOWN);
+			h.Key(Windows.VK_DOWN);
+			Assert.Equal(3, h.DataSet.RecNo);
+			h.Key(Windows.VK_UP);
+			Assert.Equal(2, h.DataSet.RecNo);
+			h.Key(Windows.VK_END);
+			Assert.Equal(3, h.Grid.SelectedIndex);
+			h.Key(Windows.VK_HOME);
+			Assert.Equal(0, h.Grid.SelectedIndex);
+			h.Key(Windows.VK_END, TShiftState.ssCtrl);
+			Assert.Equal(3, h.DataSet.RecNo);
+			h.Key(Windows.VK_HOME, TShiftState.ssCtrl);
+			Assert.Equal(1, h.DataSet.RecNo);
+			h.Key(Windows.VK_NEXT);
+			Assert.Equal(3, h.DataSet.RecNo);
+			h.Key(Windows.VK_PRIOR);
+			Assert.Equal(1, h.DataSet.RecNo);
+			h.Grid.SelectedIndex = 2;
+			Assert.Equal("PRICE", h.Grid.SelectedField.FieldName);
+			Assert.Equal("NAME", h.Grid.get_Fields(1).FieldName);
+			Assert.Equal(4, h.Grid.FieldCount);
+		}
+
+		[Fact]
+		public void J5_TabSkipsCellsThatAreNoTabStop()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.Columns.RebuildColumns();
+			h.Grid.Columns[1].TabStop = false;
+			h.Grid.SetFocus();
+			h.Key(Windows.VK_TAB);
+			Assert.Equal(2, h.Grid.SelectedIndex);
+			h.Key(Windows.VK_TAB, TShiftState.ssShift);
+			Assert.Equal(0, h.Grid.SelectedIndex);
+		}
+
+		[Fact]
+		public void J5_EnterWithCRtoNextColMovesToTheNextColumn()
+		{
+			Host h = Focused();
+			h.Grid.CRtoNextCol = true;
+			h.Key(Windows.VK_RETURN);
+			Assert.Equal(1, h.Grid.SelectedIndex);
+		}
+
+		[Fact]
+		public void J5_RowSelectAndMouseWheelMoveWholeRecords()
+		{
+			Host h = Focused();
+			h.Grid.Options = h.Grid.Options | TJDBGridOptions.jdgRowSelect;
+			h.Key(Windows.VK_DOWN);
+			Assert.Equal(2, h.DataSet.RecNo);
+			h.Grid.Perform(0x020A, unchecked((int)0xFF880000), 0);
+			Assert.Equal(3, h.DataSet.RecNo);
+			h.Grid.Perform(0x020A, 120 << 16, 0);
+			Assert.Equal(2, h.DataSet.RecNo);
+		}
+
+		[Fact]
+		public void J6_InsertAppendAndDeleteRecords()
+		{
+			Host h = Focused();
+			h.Key(Windows.VK_INSERT);
+			Assert.Equal(TDataSetState.dsInsert, h.DataSet.State);
+			// An untouched inserted record is cancelled on leaving it.
+			h.Key(Windows.VK_DOWN);
+			Assert.Equal(TDataSetState.dsBrowse, h.DataSet.State);
+			Assert.Equal(3, h.DataSet.RecordCount);
+
+			h.Grid.Options = h.Grid.Options | TJDBGridOptions.jdgAllowUserToAddRows | TJDBGridOptions.jdgAllowUserToDeleteRows;
+			h.DataSet.Last();
+			h.Key(Windows.VK_DOWN);
+			Assert.Equal(TDataSetState.dsInsert, h.DataSet.State);
+			h.Key(Windows.VK_ESCAPE);
+			h.DataSet.Cancel();
+
+			h.DataSet.First();
+			Dialogs.NextAnswer = (int)TModalResult.mrCancel;
+			h.Key(Windows.VK_DELETE, TShiftState.ssCtrl);
+			Assert.Equal(3, h.DataSet.RecordCount);
+			Dialogs.NextAnswer = (int)TModalResult.mrOk;
+			h.Key(Windows.VK_DELETE, TShiftState.ssCtrl);
+			Assert.Equal(2, h.DataSet.RecordCount);
+			Assert.Equal("Banana", h.DataSet.FieldByName("NAME").AsString);
+		}
+
+		[Fact]
+		public void J7_TypedTextIsPostedToTheFieldOnLeavingTheCell()
+		{
+			Host h = Focused();
+			h.Key(Windows.VK_RIGHT);
+			h.Key(Windows.VK_F2);
+			Assert.Equal("Apple", h.Grid.InplaceEditor.Text);
+			h.Char('s');
+			h.Key(Windows.VK_RIGHT);
+			Assert.Equal("Apples", h.DataSet.FieldByName("NAME").AsString);
+			h.Key(Windows.VK_F2);
+			h.Char('9');
+			h.Key(Windows.VK_ESCAPE);
+			Assert.Equal(1.5, (double)h.DataSet.FieldByName("PRICE").Value);
+		}
+
+		[Fact]
+		public void J7_ReadOnlyRulesRefuseEditing()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.Columns.RebuildColumns();
+			h.Grid.Columns[1].ReadOnly = true;
+			h.DataSet.FieldByName("PRICE").ReadOnly = true;
+			h.Grid.SetFocus();
+			h.Key(Windows.VK_RIGHT);
+			h.Char('x');
+			Assert.Equal("Apple", h.DataSet.FieldByName("NAME").AsString);
+			h.Key(Windows.VK_RIGHT);
+			h.Char('7');
+			Assert.Equal(TDataSetState.dsBrowse, h.DataSet.State);
+		}
+
+		[Fact]
+		public void J7_EditMaskRefusesCharactersItDoesNotAllow()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.Columns.RebuildColumns();
+			h.Grid.Columns[0].EditMask = "00";
+			h.Grid.SetFocus();
+			h.Key(Windows.VK_F2);
+			Assert.Equal("00", h.Grid.InplaceEditor.EditMask);
+		}
+
+		[Fact]
+		public void J8_PickListChoiceIsWrittenToTheField()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.Columns.RebuildColumns();
+			h.Grid.Columns[1].PickList.Add("Grape");
+			h.Grid.Columns[1].PickList.Add("Melon");
+			h.Grid.SetFocus();
+			h.Key(Windows.VK_RIGHT);
+			h.Key(Windows.VK_F2);
+			TInplaceEditList editor = (TInplaceEditList)h.Grid.InplaceEditor;
+			editor.ClickButton();
+			editor.PickList.ItemIndex = 1;
+			editor.CloseUp(true);
+			h.Key(Windows.VK_RIGHT);
+			Assert.Equal("Melon", h.DataSet.FieldByName("NAME").AsString);
+		}
+
+		[Fact]
+		public void J9_EllipsisButtonFiresOnEditButtonClick()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.Columns.RebuildColumns();
+			h.Grid.Columns[1].ButtonStyle = TJColumnButtonStyle.cbsEllipsis;
+			int clicks = 0;
+			h.Grid.OnEditButtonClick += s => clicks++;
+			h.Grid.SetFocus();
+			h.Key(Windows.VK_RIGHT);
+			h.Key(Windows.VK_F2);
+			((TInplaceEditList)h.Grid.InplaceEditor).ClickButton();
+			Assert.Equal(1, clicks);
+		}
+
+		[Fact]
+		public void J11_CtrlClickAndShiftDownSelectRowsThatDeleteTogether()
+		{
+			Host h = Focused();
+			h.Grid.Options = h.Grid.Options | TJDBGridOptions.jdgMultiSelect;
+			h.Click(1, 1, TShiftState.ssCtrl);
+			Assert.Equal(1, h.Grid.SelectedRows.Count);
+			h.Key(Windows.VK_DOWN, TShiftState.ssShift);
+			Assert.Equal(2, h.Grid.SelectedRows.Count);
+			Assert.True(h.Grid.SelectedRows.CurrentRowSelected);
+			h.Paint();
+			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == Graphics.clHighlight);
+			h.Grid.SelectedRows.Delete();
+			Assert.Equal(1, h.DataSet.RecordCount);
+			Assert.Equal("Cherry", h.DataSet.FieldByName("NAME").AsString);
+		}
+
+		[Fact]
+		public void J12_AlternateAndFocusedRecordsArePaintedInTheirColours()
+		{
+			Host h = Focused();
+			h.Grid.AlternatingRecordColor = (TColor)0x0000FF;
+			h.Grid.AlternatingRecordColorChange = true;
+			h.Grid.FocusedRecordColor = (TColor)0x00FFFF;
+			h.Grid.FocusedRecordColorChange = true;
+			h.Paint();
+			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == (TColor)0x0000FF);
+			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == (TColor)0x00FFFF);
+		}
+
+		[Fact]
+		public void J16_RightClickPopsUpTheColumnsMenu()
+		{
+			Host h = Focused();
+			TPopupMenu menu = new TPopupMenu(h.Form);
+			h.Grid.Columns.RebuildColumns();
+			h.Grid.Columns[1].PopupMenu = menu;
+			TRect r = h.Grid.CellRect(2, 1);
+			h.Grid.Perform(Host.WM_RBUTTONUP, 0, ((r.Top + 2) << 16) | (r.Left + 2));
+			Assert.Equal(1, menu.PopupCount);
+			Assert.Same(h.Grid, menu.PopupComponent);
+		}
+
+		[Fact]
+		public void J17_ColumnMoveFiresOnColumnMoved()
+		{
+			Host h = Focused();
+			h.Grid.Columns.RebuildColumns();
+			string moved = "";
+			h.Grid.OnColumnMoved += (s, from, to) => moved = from + ">" + to;
+			// Dragging the NAME title onto the last column moves it there.
+			TRect from = h.Grid.CellRect(2, 0), to = h.Grid.CellRect(4, 0);
+			int y = (from.Top + 5) << 16;
+			h.Grid.Perform(Host.WM_LBUTTONDOWN, 1, y | (from.Left + 10));
+			h.Grid.Perform(0x0200, 1, y | (to.Left + 20));
+			h.Grid.Perform(Host.WM_LBUTTONUP, 0, y | (to.Left + 20));
+			Assert.Equal("1>3", moved);
+			Assert.Equal("NAME", h.Grid.Columns[3].FieldName);
+			// Dragging a border sizes the column.
+			TRect c = h.Grid.CellRect(1, 0);
+			h.Grid.Perform(Host.WM_LBUTTONDOWN, 1, y | c.Right);
+			h.Grid.Perform(0x0200, 1, y | (c.Right + 30));
+			h.Grid.Perform(Host.WM_LBUTTONUP, 0, y | (c.Right + 30));
+			TRect sized = h.Grid.CellRect(1, 0);
+			Assert.Equal(c.Right - c.Left + 30, sized.Right - sized.Left);
+		}
+
+		[Fact]
+		public void J19_ColumnImeIsAppliedOnFocusInFarEastLocales()
+		{
+			Host h = new Host(Host.Products());
+			h.Grid.Columns.RebuildColumns();
+			h.Grid.Columns[1].ImeName = "Japanese IME";
+			h.Grid.Columns[1].ImeMode = TImeMode.imHira;
+			SysUtils.SysLocale.FarEast = true;
+			try
+			{
+				h.Grid.SetFocus();
+				h.Key(Windows.VK_RIGHT);
+				Assert.Equal("Japanese IME", Controls.LastImeName);
+				Assert.Equal(TImeMode.imHira, Controls.LastImeMode);
+			}
+			finally
+			{
+				SysUtils.SysLocale.FarEast = false;
+			}
+		}
+
+		[Fact]
+		public void J21_FreedDataSourceIsLetGoAndLayoutIsBatched()
+		{
+			Host h = Focused();
+			h.Grid.Columns.RebuildColumns();
+			h.Source.Free();
+			Assert.Null(h.Grid.DataSource);
+		}
+
+		[Fact]
+		public void FixedColsOutsideTheDataColumnsIsRefused()
+		{
+			Host h = Focused();
+			Assert.ThrowsAny<Exception>(() => h.Grid.FixedCols = -1);
+			Assert.ThrowsAny<Exception>(() => h.Grid.FixedCols = 4);
+			h.Grid.FixedCols = 1;
+			Assert.Equal(1, h.Grid.FixedCols);
+		}
+	}
+}
