@@ -20,6 +20,11 @@ namespace Borland.Vcl
 		// The menu item or button that ran the action last.
 		public Component ActionComponent { get; set; }
 
+		// A target-aware action (a dataset action, say) says which targets it works on.
+		public virtual bool HandlesTarget(object Target) => false;
+		public virtual void ExecuteTarget(object Target) { }
+		public virtual void UpdateTarget(object Target) { }
+
 		// OnExecute, else the focused control's ExecuteAction (as Application.ExecuteAction).
 		public virtual bool Execute()
 		{

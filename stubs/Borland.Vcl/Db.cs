@@ -1189,14 +1189,16 @@ namespace Borland.Vcl
 		protected internal virtual void UpdateData() { }
 
 		// Dataset actions: an action that handles the data source as target runs on it (VCL's HandlesTarget/ExecuteTarget).
-		public virtual bool ExecuteAction(TBasicAction Action) => ActOn(Action, "ExecuteTarget");
-		public virtual bool UpdateAction(TBasicAction Action) => ActOn(Action, "UpdateTarget");
-		bool ActOn(TBasicAction Action, string Verb)
+		public virtual bool ExecuteAction(TBasicAction Action)
 		{
-			if (Action == null || FDataSource == null) return false;
-			MethodInfo h = Action.GetType().GetMethod("HandlesTarget", new[] { typeof(object) }), v = Action.GetType().GetMethod(Verb, new[] { typeof(object) });
-			if (h == null || v == null || !(bool)h.Invoke(Action, new object[] { FDataSource })) return false;
-			v.Invoke(Action, new object[] { FDataSource });
+			if (Action == null || FDataSource == null || !Action.HandlesTarget(FDataSource)) return false;
+			Action.ExecuteTarget(FDataSource);
+			return true;
+		}
+		public virtual bool UpdateAction(TBasicAction Action)
+		{
+			if (Action == null || FDataSource == null || !Action.HandlesTarget(FDataSource)) return false;
+			Action.UpdateTarget(FDataSource);
 			return true;
 		}
 

@@ -303,13 +303,143 @@ namespace TorveLix.Vcl.Tests
 			}
 		}
 
+
 		[Fact]
-		public void J21_FreedDataSourceIsLetGoAndLayoutIsBatched()
+		public void J8_LookupDropDownStoresTheChosenKey()
+		{
+			TDataSet categories = new TDataSet(null);
+			categories.AddField("ID", TFieldType.ftInteger);
+			categories.AddField("NAME", TFieldType.ftString, 10);
+			categories.Open();
+			categories.AppendRecord(10, "Fruit");
+			categories.AppendRecord(20, "Nut");
+			TDataSet ds = new TDataSet(null);
+			ds.AddField("ID", TFieldType.ftInteger);
+			ds.AddField("CATEGORY_ID", TFieldType.ftInteger);
+			ds.AddLookupField("CATEGORY", TFieldType.ftString, 10, categories, "CATEGORY_ID", "ID", "NAME");
+			ds.Open();
+			ds.AppendRecord(1, 10);
+			ds.First();
+			Host h = new Host(ds);
+			h.Grid.SetFocus();
+			h.Grid.SelectedIndex = 2;
+			h.Paint();
+			Assert.Equal("Fruit", h.Text(3, 1));
+			h.Key(Windows.VK_F2);
+			TInplaceEditList editor = (TInplaceEditList)h.Grid.InplaceEditor;
+			editor.ClickButton();
+			((TDBLookupListBox)editor.ActiveList).SelectRow(1);
+			editor.CloseUp(true);
+			Assert.Equal(20, Convert.ToInt32(ds.FieldByName("CATEGORY_ID").Value));
+			Assert.Equal("Nut", ds.FieldByName("CATEGORY").DisplayText);
+		}
+
+		[Fact]
+		public void J9_WithNoHandlerTheEllipsisOpensAGridOnTheNestedDataSet()
+		{
+			TDataSet ds = new TDataSet(null);
+			ds.AddField("ID", TFieldType.ftInteger);
+			TDataSetField items = (TDataSetField)ds.AddField("ITEMS", TFieldType.ftDataSet);
+			items.NestedDataSet.AddField("QTY", TFieldType.ftInteger);
+			items.NestedDataSet.Open();
+			items.NestedDataSet.AppendRecord(5);
+			ds.Open();
+			ds.AppendRecord(1);
+			ds.First();
+			Host h = new Host(ds);
+			h.Grid.SetFocus();
+			h.Grid.SelectedIndex = 1;
+			h.Key(Windows.VK_F2);
+			((TInplaceEditList)h.Grid.InplaceEditor).ClickButton();
+			TJCustomDBGrid popup = null;
+			for (int i = 0; i < TComponentHelper.get_ComponentCount(h.Grid); i++)
+				popup = TComponentHelper.get_Components(h.Grid, i) as TJCustomDBGrid ?? popup;
+			Assert.NotNull(popup);
+			Assert.Same(items.NestedDataSet, popup.DataSource.DataSet);
+			Assert.True(popup.Parent.Visible);
+		}
+
+		[Fact]
+		public void J18_ExpandingAnObjectColumnShowsItsChildColumns()
+		{
+			TDataSet ds = new TDataSet(null);
+			ds.AddField("ID", TFieldType.ftInteger);
+			TObjectField addr = (TObjectField)ds.AddField("ADDR", TFieldType.ftADT);
+			ds.AddChildField(addr, "CITY", TFieldType.ftString, 10);
+			ds.ObjectView = true;
+			ds.Open();
+			ds.AppendRecord(1, "Kyoto");
+			ds.First();
+			Host h = new Host(ds);
+			h.Paint();
+			TJColumn adt = h.Grid.Columns[1];
+			Assert.True(adt.Expanded);
+			Assert.True(h.Grid.Columns[2].Showing);
+			Assert.Contains(h.Grid.Canvas.TextLog, t => t.Text == "Kyoto");
+			adt.Expanded = false;
+			Assert.False(h.Grid.Columns[2].Showing);
+			h.Paint();
+			TRect child = h.Grid.CellRect(3, 1);
+			Assert.Equal(0, child.Right - child.Left);
+			Assert.DoesNotContain(h.Grid.Canvas.TextLog, t => t.Text == "Kyoto");
+		}
+
+		// A program's dataset action: it works on any data source and moves to the next record.
+		class NextAction : TAction
+		{
+			internal int Updates;
+			public NextAction() : base(null) { }
+			public override bool HandlesTarget(object Target) => Target is TDataSource;
+			public override void ExecuteTarget(object Target) => ((TDataSource)Target).DataSet.Next();
+			public override void UpdateTarget(object Target) => Updates++;
+		}
+
+		[Fact]
+		public void J21_ActionsRunThroughTheDataLinkAndLayoutIsBatched()
 		{
 			Host h = Focused();
+			NextAction next = new NextAction();
+			Assert.True(h.Grid.ExecuteAction(next));
+			Assert.Equal(2, h.DataSet.RecNo);
+			Assert.True(h.Grid.UpdateAction(next));
+			Assert.Equal(1, next.Updates);
+			Assert.False(h.Grid.ExecuteAction(new TAction(null)));
+
+			// A field freed while the dataset's controls are off: its column lets it go and the
+			// layout waits in the message queue until the host processes messages.
 			h.Grid.Columns.RebuildColumns();
+			TField price = h.DataSet.FieldByName("PRICE");
+			h.DataSet.DisableControls();
+			price.Free();
+			Assert.Null(h.Grid.Columns[2].Field);
+			Assert.Equal(1, Windows.PendingMessageCount);
+			h.DataSet.EnableControls();
+			Forms.Application.ProcessMessages();
+			Assert.Equal(0, Windows.PendingMessageCount);
+			h.Paint();
+			Assert.Equal("", h.Text(3, 1));
+
 			h.Source.Free();
 			Assert.Null(h.Grid.DataSource);
+		}
+
+		[Fact]
+		public void J26_DesignHitTestPassesTheMouseOnlyForCustomizedColumns()
+		{
+			TForm form = new TForm(null);
+			form.FComponentState |= TComponentState.csDesigning;
+			TDataSource source = new TDataSource(form);
+			source.DataSet = Host.Products();
+			TJDBGrid grid = new TJDBGrid(form);
+			grid.SetBounds(0, 0, 600, 400);
+			grid.Parent = form;
+			grid.DataSource = source;
+			TRect r = grid.CellRect(1, 0);
+			int border = (5 << 16) | r.Right;
+			Assert.Equal(0, grid.Perform(Controls.CM_DESIGNHITTEST, 0, border));
+			grid.Columns.RebuildColumns();
+			r = grid.CellRect(1, 0);
+			Assert.Equal(1, grid.Perform(Controls.CM_DESIGNHITTEST, 0, (5 << 16) | r.Right));
 		}
 
 		[Fact]
