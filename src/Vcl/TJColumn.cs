@@ -35,6 +35,10 @@ namespace TorveLix.Vcl
 				FOrderState = TOrderState.osDisable;
 				FGlyph = new TButtonGlyph();
 				FTitle = CreateTitle();
+				// A column draws itself until the layout links it into a merged cell (a column
+				// read from a form stream is asked for its grid's selected column before any layout).
+				FDrawColumn = this;
+				FDrawEndColumn = this;
 			}
 			finally
 			{

@@ -464,7 +464,32 @@ namespace Borland.Vcl
 		static bool IsStored(object Instance, PropertyInfo p)
 		{
 			MethodInfo m = Instance.GetType().GetMethod("stored_" + p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			return m == null || m.ReturnType != typeof(bool) || (bool)Unwrap(() => m.Invoke(Instance, null));
+			if (m != null && m.ReturnType == typeof(bool) && !(bool)Unwrap(() => m.Invoke(Instance, null)))
+				return false;
+			return !IsDefault(Instance, p);
+		}
+
+		// VCL's "default" specifier (VCL.NET: [DefaultValue]): an ordinal equal to it is not written.
+		// Booleans carry it as an ordinal (True is -1).
+		static bool IsDefault(object Instance, PropertyInfo p)
+		{
+			var d = p.GetCustomAttribute<DefaultValueAttribute>();
+			if (d == null || d.Value == null || p.PropertyType == typeof(string))
+				return false;
+			object v;
+			try
+			{
+				v = Unwrap(() => p.GetValue(Instance));
+			}
+			catch (NotImplementedException)
+			{
+				return false;
+			}
+			if (v is bool b)
+				return d.Value is bool db ? b == db : b == (Convert.ToInt64(d.Value) != 0);
+			if (v is Enum || v is IConvertible && !(v is double || v is float || v is decimal))
+				return Convert.ToInt64(v) == Convert.ToInt64(d.Value);
+			return false;
 		}
 
 		void WriteProperty(object Instance, PropertyInfo p)

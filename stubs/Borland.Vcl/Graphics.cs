@@ -763,41 +763,67 @@ namespace Borland.Vcl.Units
 
 		static TFont FontOf(uint DC) => CanvasOfDC(DC)?.Font ?? new TFont();
 
-		// DT_CALCRECT measures by the fixed rule (wrapping at the rectangle's width with
-		// DT_WORDBREAK) and draws nothing; otherwise the text and its rectangle are recorded.
+		// DT_CALCRECT measures by the fixed rule and draws nothing; otherwise the text and its
+		// rectangle are recorded, one record a line when DT_WORDBREAK wraps it.
 		public static int DrawText(uint hDC, string lpString, int nCount, ref TRect lpRect, uint uFormat)
 		{
 			string text = lpString ?? "";
 			if (nCount >= 0 && nCount < text.Length)
 				text = text.Substring(0, nCount);
 			TFont font = FontOf(hDC);
+			List<string> lines = TextLines(text, uFormat, lpRect.Right - lpRect.Left, font.CharWidth);
 			if ((uFormat & DT_CALCRECT) != 0)
 			{
-				int charWidth = font.CharWidth, lineHeight = font.LineHeight;
-				string[] paragraphs = (uFormat & DT_SINGLELINE) != 0 ? new[] { text.Replace("\r", "").Replace("\n", "") } : text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
-				int width = lpRect.Right - lpRect.Left, perLine = Math.Max(1, width / charWidth);
-				int lines = 0, widest = 0;
-				foreach (string p in paragraphs)
+				int widest = 0;
+				foreach (string l in lines)
+					widest = Math.Max(widest, l.Length * font.CharWidth);
+				lpRect.Right = lpRect.Left + widest;
+				lpRect.Bottom = lpRect.Top + lines.Count * font.LineHeight;
+				return lines.Count * font.LineHeight;
+			}
+			TCanvas canvas = CanvasOfDC(hDC);
+			if (lines.Count <= 1 || canvas == null)
+				canvas?.TextLog.Add((text, lpRect));
+			else
+				for (int i = 0; i < lines.Count; i++)
+					canvas.TextLog.Add((lines[i], Types.Rect(lpRect.Left, lpRect.Top + i * font.LineHeight, lpRect.Right, lpRect.Top + (i + 1) * font.LineHeight)));
+			return Math.Max(1, lines.Count) * font.LineHeight;
+		}
+
+		// The lines DrawText lays the text out on: one a paragraph, and with DT_WORDBREAK words
+		// wrap at the width (a word longer than a line stays whole on its own line).
+		static List<string> TextLines(string Text, uint Format, int Width, int CharWidth)
+		{
+			List<string> lines = new List<string>();
+			if (Text.Length == 0)
+				return lines;
+			if ((Format & DT_SINGLELINE) != 0)
+			{
+				lines.Add(Text.Replace("\r", "").Replace("\n", ""));
+				return lines;
+			}
+			int perLine = Math.Max(1, Width / CharWidth);
+			foreach (string p in Text.Replace("\r\n", "\n").Replace('\r', '\n').Split('\n'))
+			{
+				if ((Format & DT_WORDBREAK) == 0 || Width <= 0 || p.Length <= perLine)
 				{
-					if ((uFormat & DT_WORDBREAK) != 0 && width > 0 && p.Length > perLine)
+					lines.Add(p);
+					continue;
+				}
+				string line = "";
+				foreach (string word in p.Split(' '))
+				{
+					if (line.Length > 0 && line.Length + 1 + word.Length > perLine)
 					{
-						lines += (p.Length + perLine - 1) / perLine;
-						widest = Math.Max(widest, perLine * charWidth);
+						lines.Add(line);
+						line = word;
 					}
 					else
-					{
-						lines++;
-						widest = Math.Max(widest, p.Length * charWidth);
-					}
+						line = line.Length == 0 ? word : line + " " + word;
 				}
-				if (text.Length == 0)
-					lines = 0;
-				lpRect.Right = lpRect.Left + widest;
-				lpRect.Bottom = lpRect.Top + lines * lineHeight;
-				return lines * lineHeight;
+				lines.Add(line);
 			}
-			CanvasOfDC(hDC)?.TextLog.Add((text, lpRect));
-			return font.LineHeight;
+			return lines;
 		}
 
 		public static LongBool DrawEdge(uint hdc, ref TRect qrc, uint edge, uint grfFlags)

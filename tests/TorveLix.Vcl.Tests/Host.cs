@@ -2,6 +2,10 @@ using System.Linq;
 using Borland.Vcl;
 using TorveLix.Vcl;
 
+// The stand-in's host state (focus, message queue, dialog answers) is one per process, as a
+// host's is, so the tests run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TorveLix.Vcl.Tests
 {
 	// Plays the host's part: a form, a dataset built in the test, a data source and a grid on
