@@ -80,16 +80,13 @@ namespace Borland.Vcl
 		internal readonly List<TCollectionItem> FItems = new List<TCollectionItem>();
 		internal ClassRef FItemClass;
 		internal int FUpdateCount;
-		internal int FNextID;
 
 		public TCollection() { }
 		public TCollection(ClassRef ItemClass) { FItemClass = ItemClass; }
 
-		public ClassRef ItemClass => FItemClass;
 		public int Count => FItems.Count;
 		public TCollectionItem get_Items(int Index) => FItems[Index];
 		[System.Runtime.CompilerServices.IndexerName("Item")] public TCollectionItem this[int Index] { get => FItems[Index]; }
-		public MarshalByRefObject Owner() => GetOwner();
 
 		// The item's ctor inserts it. The update bracket defers the collection's Update(nil) until the
 		// item's constructor has finished (Delphi's item ctors lock their grid before inheriting;
@@ -109,15 +106,6 @@ namespace Borland.Vcl
 			}
 			return result;
 		}
-
-		public TCollectionItem Insert(int Index)
-		{
-			TCollectionItem result = Add();
-			result.Index = Index;
-			return result;
-		}
-
-		public void Delete(int Index) => FItems[Index].Free();
 
 		public virtual void Assign(MarshalByRefObject Source)
 		{
@@ -180,7 +168,6 @@ namespace Borland.Vcl
 		{
 			FItems.Add(Item);
 			Item.FCollection = this;
-			Item.FID = FNextID++;
 			Changed();
 		}
 
@@ -209,7 +196,6 @@ namespace Borland.Vcl
 	public partial class TCollectionItem : System.MarshalByRefObject
 	{
 		internal TCollection FCollection;
-		internal int FID;
 		bool FDestroyed;
 		protected internal bool Disposed_;
 
@@ -229,7 +215,6 @@ namespace Borland.Vcl
 				value?.InsertItem(this);
 			}
 		}
-		[Browsable(false)] public int ID => FID;
 		[Browsable(false)]
 		public int Index
 		{
@@ -285,7 +270,6 @@ namespace Borland.Vcl
 		internal string FPropPath = "";		// "Title." while the sub-properties of a nested object are streamed
 		public TFiler() { }
 		public MarshalByRefObject Ancestor { get; set; }
-		public Component Root => FRoot;
 		public virtual void DefineProperty(string Name, TReaderProc ReadData, TWriterProc WriteData, bool HasData) { }
 
 		// Which public properties stream, and how (VCL streams its published ones; the stand-in takes the
@@ -795,9 +779,7 @@ namespace Borland.Vcl
 			}
 		}
 		public object get_Items(int Index) => FList[Index];
-		public void set_Items(int Index, object Item) => FList[Index] = Item;
 		[System.Runtime.CompilerServices.IndexerName("Item")] public object this[int Index] { get => FList[Index]; set => FList[Index] = value; }
-		public int IndexOf(object Item) => FList.IndexOf(Item);
 		public int Add(object Item)
 		{
 			FList.Add(Item);
@@ -840,7 +822,6 @@ namespace Borland.Vcl
 	{
 		internal Stream FStream;
 		public TStream() { }
-		public Stream AsStream => FStream;
 		public long Size { get => FStream.Length; set => FStream.SetLength(value); }
 		public long Position { get => FStream.Position; set => FStream.Position = value; }
 		public int Read(byte[] Buffer, int Count) => FStream.Read(Buffer, 0, Count);
@@ -915,7 +896,6 @@ namespace Borland.Vcl
 		public int Right;
 		public int Bottom;
 		public TRect(int Left, int Top, int Right, int Bottom) { this.Left = Left; this.Top = Top; this.Right = Right; this.Bottom = Bottom; }
-		public TPoint TopLeft { get => new TPoint(Left, Top); set { Left = value.X; Top = value.Y; } }
 		public TPoint BottomRight { get => new TPoint(Right, Bottom); set { Right = value.X; Bottom = value.Y; } }
 		public override string ToString() => $"({Left},{Top},{Right},{Bottom})";
 	}
@@ -934,23 +914,7 @@ namespace Borland.Vcl
 		public int Count => FStrings.Count;
 		[System.Runtime.CompilerServices.IndexerName("Item")] public string this[int Index] { get => FStrings[Index]; set => FStrings[Index] = value; }
 		public int Add(string S) { FStrings.Add(S); return FStrings.Count - 1; }
-		public void Insert(int Index, string S) => FStrings.Insert(Index, S);
-		public void Delete(int Index) => FStrings.RemoveAt(Index);
 		public virtual void Clear() => FStrings.Clear();
-		// Case-insensitive, as TStringList's default.
-		public int IndexOf(string S) => FStrings.FindIndex(x => string.Equals(x, S, StringComparison.OrdinalIgnoreCase));
-		public void BeginUpdate() { }
-		public void EndUpdate() { }
-		public string Text
-		{
-			get => string.Concat(FStrings.Select(x => x + "\r\n"));
-			set
-			{
-				FStrings.Clear();
-				if (!string.IsNullOrEmpty(value))
-					FStrings.AddRange(value.Replace("\r\n", "\n").TrimEnd('\n').Split('\n'));
-			}
-		}
 		public virtual void Assign(MarshalByRefObject Source)
 		{
 			if (Source is TStrings s)

@@ -62,7 +62,6 @@ namespace Borland.Vcl
 		public int Result;
 		public TMessage() { }
 		public TMessage(int Msg, int WParam, int LParam) { this.Msg = Msg; this.WParam = WParam; this.LParam = LParam; }
-		public TMessage(TMessage AMessage) { if (AMessage != null) CopyFrom(AMessage); }
 		// Takes the raw message and fills the record's named fields from it.
 		internal void CopyFrom(TMessage m)
 		{
@@ -133,40 +132,20 @@ namespace Borland.Vcl
 	{
 		public int ScrollCode;
 		public int Pos;
-		public uint ScrollBar;
 		public TWMScroll() { }
 		protected internal override void Decode()
 		{
 			ScrollCode = (short)(WParam & 0xFFFF);
 			Pos = (short)((WParam >> 16) & 0xFFFF);
-			ScrollBar = (uint)LParam;
 		}
 	}
 	public partial class TWMSetCursor : TMessage
 	{
-		public uint CursorWnd;
-		public short HitTest;
-		public short MouseMsg;
 		public TWMSetCursor() { }
-		protected internal override void Decode()
-		{
-			CursorWnd = (uint)WParam;
-			HitTest = (short)(LParam & 0xFFFF);
-			MouseMsg = (short)((LParam >> 16) & 0xFFFF);
-		}
 	}
 	public partial class TWMSize : TMessage
 	{
-		public int SizeType;
-		public short Width;
-		public short Height;
 		public TWMSize() { }
-		protected internal override void Decode()
-		{
-			SizeType = WParam;
-			Width = (short)(LParam & 0xFFFF);
-			Height = (short)((LParam >> 16) & 0xFFFF);
-		}
 	}
 	public partial class TWMPaint : TMessage
 	{
@@ -195,7 +174,6 @@ namespace Borland.Vcl
 		internal TAlign FAlign;
 		internal string FText = "";
 		internal TPopupMenu FPopupMenu;
-		internal bool FDragging;
 		// Set by Invalidate, cleared by a paint: whether the control waits for a repaint.
 		internal bool FInvalid;
 
@@ -460,25 +438,9 @@ namespace Borland.Vcl
 				active.Perform(Controls.CM_CANCELMODE, 0, 0);
 		}
 
-		public void BeginDrag(bool Immediate, int Threshold)
-		{
-			FDragging = true;
-		}
-		public bool Dragging() => FDragging;
-		public void EndDrag(bool Drop) { FDragging = false; }
+		public void BeginDrag(bool Immediate, int Threshold) { }
 		public TDragDropEvent OnDragDrop { get; set; }
 		public TDragOverEvent OnDragOver { get; set; }
-		// The drag manager's calls on the target: may Source be dropped at (X, Y), and the drop.
-		public virtual bool DragOver(object Source, int X, int Y, TDragState State)
-		{
-			bool accept = OnDragOver != null;
-			OnDragOver?.Invoke(this, Source, X, Y, State, ref accept);
-			return accept;
-		}
-		public virtual void DragDrop(object Source, int X, int Y)
-		{
-			OnDragDrop?.Invoke(this, Source, X, Y);
-		}
 
 		// Floats the control in a new dock site of FloatingDockSiteClass placed at ScreenPos.
 		public void ManualFloat(TRect ScreenPos)
@@ -499,11 +461,6 @@ namespace Borland.Vcl
 		{
 			if (FInvalid && this is TWinControl w && w.HandleAllocated())
 				Perform(Messages.WM_PAINT, 0, 0);
-		}
-		public virtual void Repaint()
-		{
-			Invalidate();
-			Update();
 		}
 		// Whether Invalidate was called since the last paint.
 		public bool PaintPending => FInvalid;
@@ -555,11 +512,6 @@ namespace Borland.Vcl
 			}
 			return result;
 		}
-		public TPoint ScreenToClient(TPoint Point)
-		{
-			TPoint origin = ClientToScreen(Types.Point(0, 0));
-			return Types.Point(Point.X - origin.X, Point.Y - origin.Y);
-		}
 
 		// ---- state ----
 
@@ -594,7 +546,6 @@ namespace Borland.Vcl
 			}
 		}
 		public void Show() { Visible = true; }
-		public void Hide() { Visible = false; }
 
 		public bool Enabled
 		{
@@ -683,7 +634,6 @@ namespace Borland.Vcl
 		// the stand-in is not.
 		public bool IsRightToLeft() => false;
 		public virtual bool UseRightToLeftAlignment() => false;
-		public virtual bool UseRightToLeftReading() => false;
 		public int DrawTextBiDiModeFlags(int Flags) => Flags;
 
 		public TPopupMenu PopupMenu
@@ -760,8 +710,6 @@ namespace Borland.Vcl
 
 		// ---- children ----
 
-		public int ControlCount => FControls.Count;
-		public TControl get_Controls(int Index) => FControls[Index];
 
 		internal void InsertControl(TControl AControl)
 		{
@@ -1100,7 +1048,6 @@ namespace Borland.Vcl
 		}
 		// How many times Close ran (the columns editor closes when its grid is freed).
 		public int CloseCount { get; private set; }
-		public int ModalResult { get; set; }
 	}
 
 	public partial class TForm : TCustomForm
@@ -1172,7 +1119,6 @@ namespace Borland.Vcl
 		public int Height { get; set; } = 768;
 		public string DefaultIme { get; set; } = "";
 		public uint DefaultKbLayout { get; set; } = 0x04110411;
-		public TWinControl ActiveControl => Windows.FFocusedControl;
 	}
 }
 
@@ -1181,7 +1127,6 @@ namespace Borland.Vcl.Units
 	public static partial class Controls
 	{
 		public const int CM_BASE = 0xB000;
-		public const int CM_ACTIVATE = CM_BASE + 0;
 		public const int CM_CANCELMODE = CM_BASE + 4;
 		public const int CM_PARENTCOLORCHANGED = CM_BASE + 9;
 		public const int CM_COLORCHANGED = CM_BASE + 11;
@@ -1202,7 +1147,6 @@ namespace Borland.Vcl.Units
 		// The last IME settings applied, for tests.
 		public static string LastImeName;
 		public static TImeMode LastImeMode = TImeMode.imDontCare;
-		public static uint LastImeWindow;
 
 		// Swaps left and right alignment (centre stays).
 		public static void ChangeBiDiModeAlignment(ref TAlignment Alignment)
@@ -1214,7 +1158,6 @@ namespace Borland.Vcl.Units
 		}
 		public static void SetImeMode(uint hWnd, TImeMode Mode)
 		{
-			LastImeWindow = hWnd;
 			LastImeMode = Mode;
 		}
 		public static void SetImeName(string Name)
@@ -1229,13 +1172,11 @@ namespace Borland.Vcl.Units
 		// button's result) and the text of the last one shown.
 		public static int? NextAnswer;
 		public static string LastMessage;
-		public static int MessageCount;
 
 		public static int MessageDlg(string Msg, TMsgDlgType DlgType, TMsgDlgButtons Buttons, int HelpCtx)
 		{
 			Console.WriteLine("[MessageDlg " + DlgType + "] " + Msg);
 			LastMessage = Msg;
-			MessageCount++;
 			int? answer = NextAnswer;
 			NextAnswer = null;
 			return answer ?? DefaultResult(Buttons);
@@ -1310,7 +1251,6 @@ namespace Borland.Vcl.Units
 		public const int WM_SETCURSOR = 32;
 		public const int WM_CANCELMODE = 31;
 		public const int WM_KEYDOWN = 256;
-		public const int WM_KEYUP = 257;
 		public const int WM_CHAR = 258;
 		public const int WM_IME_STARTCOMPOSITION = 269;
 		public const int WM_HSCROLL = 276;
@@ -1322,7 +1262,6 @@ namespace Borland.Vcl.Units
 		public const int WM_RBUTTONDOWN = 516;
 		public const int WM_RBUTTONUP = 517;
 		public const int WM_MOUSEWHEEL = 522;
-		public const int WM_USER = 1024;
 
 		// The TMessage a handler's message object is (or wraps).
 		public static TMessage UnwrapMessage(object Msg) => Msg as TMessage;

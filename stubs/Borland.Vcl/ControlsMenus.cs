@@ -104,14 +104,37 @@ namespace Borland.Vcl
 			Update();
 			return FEnabled && base.Execute();
 		}
+
+		// The Action setter of menu items and tool buttons: Client leaves the old action's clients
+		// and, linked to a TAction, takes its Caption, Enabled and Visible.
+		internal static void Link(object Client, ref TBasicAction FAction, TBasicAction Value)
+		{
+			(FAction as TAction)?.FClients.Remove(Client);
+			FAction = Value;
+			if (Value is TAction a)
+			{
+				a.FClients.Add(Client);
+				a.Propagate();
+			}
+		}
+
+		// An enabled client's click: OnClick, else the action (VCL: an OnClick other than the action's own wins).
+		internal static void Click(Component Client, TNotifyEvent OnClick, TBasicAction FAction)
+		{
+			if (OnClick != null && (FAction == null || OnClick != FAction.OnExecute))
+				OnClick(Client);
+			else if (FAction != null)
+			{
+				FAction.ActionComponent = Client;
+				FAction.Execute();
+			}
+		}
 	}
 
 	public partial class TActionList : TComponent
 	{
 		public TActionList() : this(null) { }
 		public TActionList(Component AOwner) : base(AOwner) { }
-		public List<TBasicAction> Actions { get; } = new List<TBasicAction>();
-		public int ActionCount => Actions.Count;
 	}
 
 	// ---- menus ----
@@ -128,7 +151,6 @@ namespace Borland.Vcl
 		public TMenuItem(Component AOwner) : base(AOwner) { }
 
 		public string Caption { get => FCaption; set => FCaption = value ?? ""; }
-		public bool Enabled { get => FEnabled; set => FEnabled = value; }
 		public bool Visible { get => FVisible; set => FVisible = value; }
 		public TNotifyEvent OnClick { get; set; }
 		public TMenuItem Parent { get; internal set; }
@@ -136,30 +158,14 @@ namespace Borland.Vcl
 		public TBasicAction Action
 		{
 			get => FAction;
-			set
-			{
-				(FAction as TAction)?.FClients.Remove(this);
-				FAction = value;
-				if (value is TAction a)
-				{
-					a.FClients.Add(this);
-					a.Propagate();
-				}
-			}
+			set => TAction.Link(this, ref FAction, value);
 		}
 
 		// OnClick, else the action (VCL: an OnClick other than the action's own wins).
 		public virtual void Click()
 		{
-			if (!FEnabled)
-				return;
-			if (OnClick != null && (FAction == null || OnClick != FAction.OnExecute))
-				OnClick(this);
-			else if (FAction != null)
-			{
-				FAction.ActionComponent = this;
-				FAction.Execute();
-			}
+			if (FEnabled)
+				TAction.Click(this, OnClick, FAction);
 		}
 
 		public void Add(TMenuItem Item)
@@ -167,22 +173,8 @@ namespace Borland.Vcl
 			FItems.Add(Item);
 			Item.Parent = this;
 		}
-		public void Insert(int Index, TMenuItem Item)
-		{
-			FItems.Insert(Index, Item);
-			Item.Parent = this;
-		}
-		public void Remove(TMenuItem Item)
-		{
-			FItems.Remove(Item);
-			Item.Parent = null;
-		}
-		public void Clear() { FItems.Clear(); }
-		public int Count => FItems.Count;
-		public int IndexOf(TMenuItem Item) => FItems.IndexOf(Item);
 		[System.Runtime.CompilerServices.IndexerName("Items")]
 		public TMenuItem this[int Index] => FItems[Index];
-		public TMenuItem Find(string ACaption) => FItems.Find(i => i.Caption.Replace("&", "") == (ACaption ?? "").Replace("&", ""));
 		public IEnumerator<TMenuItem> GetEnumerator() => FItems.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => FItems.GetEnumerator();
 	}
@@ -200,10 +192,9 @@ namespace Borland.Vcl
 		public Component PopupComponent { get; set; }
 		public TNotifyEvent OnPopup { get; set; }
 
-		// Test hooks: how often and where the menu was shown; the last menu shown anywhere.
+		// Test hooks: how often and where the menu was shown.
 		public int PopupCount { get; private set; }
 		public TPoint LastPopupPoint { get; private set; }
-		public static TPopupMenu LastPopupMenu;
 
 		// Showing runs OnPopup and the items' action updates (which decide what is visible); the
 		// menu then counts as shown at (X, Y). The test picks an item with Click().
@@ -214,7 +205,6 @@ namespace Borland.Vcl
 				item.Action?.Update();
 			PopupCount++;
 			LastPopupPoint = Types.Point(X, Y);
-			LastPopupMenu = this;
 		}
 	}
 
@@ -226,22 +216,7 @@ namespace Borland.Vcl
 		public TListItem() { }
 		public TListItem(TListItems AOwner) { FOwner = AOwner; }
 		public string Caption { get; set; } = "";
-		public object Data { get; set; }
 		public int Index => FOwner == null ? -1 : FOwner.FItems.IndexOf(this);
-		// Selected is the list view's ItemIndex.
-		public bool Selected
-		{
-			get => FOwner?.FView != null && FOwner.FView.ItemIndex == Index;
-			set
-			{
-				if (FOwner?.FView == null)
-					return;
-				if (value)
-					FOwner.FView.ItemIndex = Index;
-				else if (FOwner.FView.ItemIndex == Index)
-					FOwner.FView.ItemIndex = -1;
-			}
-		}
 	}
 
 	public partial class TListItems : System.MarshalByRefObject
@@ -264,7 +239,6 @@ namespace Borland.Vcl
 			if (FView != null)
 				FView.ItemIndex = -1;
 		}
-		public void Delete(int Index) { FItems.RemoveAt(Index); }
 		public int Count => FItems.Count;
 		[System.Runtime.CompilerServices.IndexerName("Item")]
 		public TListItem this[int Index] => FItems[Index];
@@ -285,14 +259,6 @@ namespace Borland.Vcl
 
 		public TListItems Items { get; }
 		public TLVEditingEvent OnEditing { get; set; }
-
-		// Whether the item's caption may be edited in place (OnEditing decides).
-		public bool CanEdit(TListItem Item)
-		{
-			bool allow = true;
-			OnEditing?.Invoke(this, Item, ref allow);
-			return allow;
-		}
 
 		public TListItem GetItemAt(int X, int Y)
 		{
@@ -325,30 +291,14 @@ namespace Borland.Vcl
 		public TBasicAction Action
 		{
 			get => FAction;
-			set
-			{
-				(FAction as TAction)?.FClients.Remove(this);
-				FAction = value;
-				if (value is TAction a)
-				{
-					a.FClients.Add(this);
-					a.Propagate();
-				}
-			}
+			set => TAction.Link(this, ref FAction, value);
 		}
 
 		// OnClick, else the action; a disabled button does nothing.
 		public override void Click()
 		{
-			if (!Enabled)
-				return;
-			if (OnClick != null && (FAction == null || OnClick != FAction.OnExecute))
-				OnClick(this);
-			else if (FAction != null)
-			{
-				FAction.ActionComponent = this;
-				FAction.Execute();
-			}
+			if (Enabled)
+				TAction.Click(this, OnClick, FAction);
 		}
 	}
 

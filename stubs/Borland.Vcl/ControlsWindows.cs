@@ -8,10 +8,8 @@ namespace Borland.Vcl
 {
 	public partial struct tagMSG
 	{
-		public uint hwnd;
 		public uint message;
 		public int wParam;
-		public int lParam;
 	}
 	public partial struct tagSCROLLINFO
 	{
@@ -29,19 +27,19 @@ namespace Borland.Vcl.Units
 {
 	public static partial class Windows
 	{
-		public const int VK_TAB = 9, VK_RETURN = 13, VK_SHIFT = 16, VK_CONTROL = 17, VK_ESCAPE = 27, VK_SPACE = 32;
+		public const int VK_TAB = 9, VK_RETURN = 13, VK_ESCAPE = 27;
 		public const int VK_PRIOR = 33, VK_NEXT = 34, VK_END = 35, VK_HOME = 36, VK_LEFT = 37, VK_UP = 38, VK_RIGHT = 39, VK_DOWN = 40;
 		public const int VK_INSERT = 45, VK_DELETE = 46, VK_F2 = 113;
 		public const int SB_HORZ = 0, SB_VERT = 1;
-		public const int SB_LINEUP = 0, SB_LINEDOWN = 1, SB_PAGEUP = 2, SB_PAGEDOWN = 3, SB_THUMBPOSITION = 4, SB_THUMBTRACK = 5, SB_TOP = 6, SB_BOTTOM = 7, SB_ENDSCROLL = 8;
-		public const int SIF_RANGE = 1, SIF_PAGE = 2, SIF_POS = 4, SIF_DISABLENOSCROLL = 8, SIF_TRACKPOS = 16, SIF_ALL = 23;
+		public const int SB_LINEUP = 0, SB_LINEDOWN = 1, SB_PAGEUP = 2, SB_PAGEDOWN = 3, SB_THUMBPOSITION = 4, SB_TOP = 6, SB_BOTTOM = 7;
+		public const int SIF_RANGE = 1, SIF_PAGE = 2, SIF_POS = 4, SIF_TRACKPOS = 16, SIF_ALL = 23;
 		public const int SW_INVALIDATE = 2;
 		public const int SM_CXVSCROLL = 2, SM_CYHSCROLL = 3, SM_CXHSCROLL = 21;
 		public const int SWP_NOSIZE = 1, SWP_NOMOVE = 2, SWP_NOZORDER = 4, SWP_NOACTIVATE = 16, SWP_SHOWWINDOW = 64, SWP_HIDEWINDOW = 128;
 		public const int CF_BITMAP = 2;
 		public const int KLF_ACTIVATE = 1;
 		public const int IDC_ARROW = 32512;
-		public const int PM_NOREMOVE = 0, PM_REMOVE = 1;
+		public const int PM_REMOVE = 1;
 
 		// ---- windows ----
 
@@ -67,7 +65,6 @@ namespace Borland.Vcl.Units
 		}
 		// The control owning a window handle (null for an unknown or destroyed one).
 		public static TWinControl FindControl(uint Wnd) => FWindows.TryGetValue(Wnd, out TWinControl c) ? c : null;
-		public static TWinControl GetFocusedControl() => FFocusedControl;
 
 		// ---- message queue ----
 
@@ -111,10 +108,8 @@ namespace Borland.Vcl.Units
 			lpMsg = default(tagMSG);
 			if (!TakeMessage(hWnd, wMsgFilterMin, wMsgFilterMax, (wRemoveMsg & PM_REMOVE) != 0, out QueuedMessage m))
 				return (LongBool)0;
-			lpMsg.hwnd = m.Wnd;
 			lpMsg.message = m.Message;
 			lpMsg.wParam = m.WParam;
-			lpMsg.lParam = m.LParam;
 			return (LongBool)1;
 		}
 
@@ -132,12 +127,6 @@ namespace Borland.Vcl.Units
 		// ---- capture, cursor, caret, keyboard ----
 
 		public static uint GetCapture() => FCaptureControl is TWinControl w && w.HandleAllocated() ? w.FHandle : 0;
-		public static uint SetCapture(uint hWnd)
-		{
-			uint old = GetCapture();
-			FCaptureControl = FindControl(hWnd);
-			return old;
-		}
 		public static LongBool ReleaseCapture()
 		{
 			FCaptureControl = null;
@@ -253,12 +242,6 @@ namespace Borland.Vcl.Units
 		{
 			FScrollBars.TryGetValue((hWnd, nBar), out tagSCROLLINFO bar);
 			return bar.nPos;
-		}
-		// The whole scroll-bar record of a window (for tests).
-		public static tagSCROLLINFO ScrollBarOf(uint hWnd, int nBar)
-		{
-			FScrollBars.TryGetValue((hWnd, nBar), out tagSCROLLINFO bar);
-			return bar;
 		}
 
 		// ---- points ----

@@ -36,7 +36,6 @@ namespace Borland.Vcl
 				o.InsertComponent(this);
 		}
 
-		public Component Owner => FOwner;
 		public TComponentState ComponentState => FComponentState;
 		public int ComponentCount => FComponents?.Count ?? 0;
 

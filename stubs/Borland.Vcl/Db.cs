@@ -66,7 +66,7 @@ namespace Borland.Vcl
 		internal readonly TFields FFields;
 		internal readonly TFieldList FFieldList = new TFieldList();
 		internal readonly List<TDataSource> FDataSources = new List<TDataSource>();
-		internal bool FActive, FModified, FReadOnly, FBOF = true, FEOF = true, FObjectView;
+		internal bool FActive, FModified, FBOF = true, FEOF = true, FObjectView;
 		internal TDataSetState FState;
 		// Record buffer as VCL's: a window of FBufferCount records starting at record index FBufStart.
 		internal int FBufStart, FBufferCount = 1, FActiveRecord;
@@ -77,7 +77,7 @@ namespace Borland.Vcl
 		internal object[] FOldValues;
 
 		public TDataSet() : this(null) { }
-		public TDataSet(Component AOwner) : base(AOwner) { FFields = new TFields(this, null); }
+		public TDataSet(Component AOwner) : base(AOwner) { FFields = new TFields(); }
 
 		// ---- building ----
 		public TField AddField(string FieldName, TFieldType DataType, int Size = 0) => AddChildField(null, FieldName, DataType, Size);
@@ -88,7 +88,7 @@ namespace Borland.Vcl
 			f.FFieldName = FieldName;
 			f.FDataType = DataType;
 			f.FSize = Size == 0 && f is TStringField ? 20 : Size;
-			if (f is TDataSetField df) { df.FNestedDataSet = new TDataSet(null); df.FNestedDataSet.FDataSetField = df; }
+			if (f is TDataSetField df) df.FNestedDataSet = new TDataSet(null);
 			BindField(f, Parent);
 			return f;
 		}
@@ -337,8 +337,7 @@ namespace Borland.Vcl
 		public int RecordCount => FRecs.Count - (FState == TDataSetState.dsInsert && FEditRec != null ? 1 : 0);
 		public TDataSetState State => FState;
 		public bool Modified => FModified;
-		public bool ReadOnly { get => FReadOnly; set => FReadOnly = value; }
-		public bool CanModify => !FReadOnly;
+		public bool CanModify => true;
 		public virtual void UpdateCursorPos() { }
 
 		public void First()
@@ -358,7 +357,6 @@ namespace Borland.Vcl
 		}
 
 		public void Next() => MoveBy(1);
-		public void Prior() => MoveBy(-1);
 
 		public int MoveBy(int Distance)
 		{
@@ -579,10 +577,6 @@ namespace Borland.Vcl
 			foreach (TField f in FFieldList.FList) List.Add(f.FullName);
 		}
 
-		// The dataset field this dataset is nested in, if any.
-		internal TDataSetField FDataSetField;
-		public TDataSetField DataSetField => FDataSetField;
-
 		public override void Destroy()
 		{
 			if (FActive) Close();
@@ -594,15 +588,9 @@ namespace Borland.Vcl
 	public partial class TFields : System.MarshalByRefObject
 	{
 		internal readonly List<TField> FList = new List<TField>();
-		internal TDataSet FDataSet;
-		internal TObjectField FParent;
 		public TFields() { }
-		internal TFields(TDataSet DataSet, TObjectField Parent) { FDataSet = DataSet; FParent = Parent; }
 		public int Count => FList.Count;
 		public TField get_Fields(int Index) => FList[Index];
-		[System.Runtime.CompilerServices.IndexerName("Item")] public TField this[int Index] => FList[Index];
-		public int IndexOf(TField Field) => FList.IndexOf(Field);
-		public TDataSet DataSet => FDataSet;
 	}
 
 	public partial class TFieldList : System.MarshalByRefObject
@@ -621,7 +609,7 @@ namespace Borland.Vcl
 		internal TFields FOwnerList;
 		internal TObjectField FParentField;
 		internal int FSlot = -1;
-		internal string FFieldName = "", FDisplayLabel, FEditMask = "";
+		internal string FFieldName = "", FEditMask = "";
 		internal TFieldType FDataType;
 		internal TFieldKind FFieldKind;
 		internal int FSize, FDisplayWidth = -1;
@@ -653,8 +641,7 @@ namespace Borland.Vcl
 		public int Size { get => FSize; set => FSize = value; }
 		public TObjectField ParentField => FParentField;
 		public string FullName => FParentField == null ? FFieldName : FParentField.FullName + "." + FFieldName;
-		public string DisplayLabel { get => FDisplayLabel ?? FFieldName; set { FDisplayLabel = value; PropertyChanged(true); } }
-		public string DisplayName => string.IsNullOrEmpty(FDisplayLabel) ? FFieldName : FDisplayLabel;
+		public string DisplayName => FFieldName;
 		public int DisplayWidth { get => FDisplayWidth >= 0 ? FDisplayWidth : DefaultWidth(); set { FDisplayWidth = value; PropertyChanged(true); } }
 		internal virtual int DefaultWidth() => 10;
 		public TAlignment Alignment { get => FAlignmentSet ? FAlignment : DefaultAlignment(); set { FAlignment = value; FAlignmentSet = true; PropertyChanged(false); } }
@@ -744,8 +731,6 @@ namespace Borland.Vcl
 			get { object v = Value; return v != null && (v is string s ? TBooleanField.ParseBool(s, this) : Convert.ToBoolean(v, CultureInfo.InvariantCulture)); }
 			set => Value = ConvertValue(value);
 		}
-		public int AsInteger { get { object v = Value; return v == null ? 0 : Convert.ToInt32(v, CultureInfo.InvariantCulture); } set => Value = ConvertValue(value); }
-		public double AsFloat { get { object v = Value; return v == null ? 0 : Convert.ToDouble(v, CultureInfo.InvariantCulture); } set => Value = ConvertValue(value); }
 
 		// Text is the edit text, DisplayText the cell text.
 		public string Text
@@ -758,8 +743,6 @@ namespace Borland.Vcl
 
 		public virtual bool IsValidChar(char InputChar) => true;
 
-		// Asks the data-aware controls to focus this field (links get FocusControl).
-		public void FocusControl() { if (FDataSet != null && FDataSet.FActive) FDataSet.DataEvent(TDataEvent.deFocusControl, 0, this); }
 
 		public virtual void Assign(MarshalByRefObject Source)
 		{
@@ -937,7 +920,7 @@ namespace Borland.Vcl
 	{
 		internal readonly TFields FFields;
 		public TObjectField() : this(null) { }
-		public TObjectField(Component AOwner) : base(AOwner) { FFields = new TFields(null, this); }
+		public TObjectField(Component AOwner) : base(AOwner) { FFields = new TFields(); }
 		internal override TFieldType DefaultType() => TFieldType.ftADT;
 		public TFields Fields => FFields;
 		// The value is the children's values; the text lists their display texts, as VCL's "(a, b)".
@@ -973,14 +956,12 @@ namespace Borland.Vcl
 		internal TDataSet FDataSet;
 		internal readonly List<TDataLink> FDataLinks = new List<TDataLink>();
 		internal TDataSetState FState;
-		internal bool FEnabled = true;
 
 		public TDataSource() : this(null) { }
 		public TDataSource(Component AOwner) : base(AOwner) { }
 
 		public bool AutoEdit { get; set; } = true;
 		public TDataSetState State => FState;
-		public bool Enabled { get => FEnabled; set { FEnabled = value; NotifyState(); } }
 
 		public TDataSet DataSet
 		{
@@ -999,7 +980,7 @@ namespace Borland.Vcl
 
 		internal void NotifyState()
 		{
-			TDataSetState s = FDataSet != null && FEnabled ? FDataSet.State : TDataSetState.dsInactive;
+			TDataSetState s = FDataSet != null ? FDataSet.State : TDataSetState.dsInactive;
 			if (s == FState) return;
 			FState = s;
 			NotifyLinks(TDataEvent.deUpdateState, 0, null);
@@ -1157,9 +1138,6 @@ namespace Borland.Vcl
 					break;
 				case TDataEvent.deUpdateRecord:
 					UpdateRecord();
-					break;
-				case TDataEvent.deFocusControl:
-					FocusControl(Field);
 					break;
 			}
 		}

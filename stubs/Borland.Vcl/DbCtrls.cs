@@ -31,9 +31,6 @@ namespace Borland.Vcl
 			if (ds != null && ds.Active && FKeyValue != null && ds.FindField(KeyField) != null) ds.Locate(KeyField, FKeyValue);
 		}
 
-		// Number of rows in the list dataset.
-		public int ListRowCount => ListDataSet != null && ListDataSet.Active ? ListDataSet.RecordCount : 0;
-
 		// For tests: choose row Index (0-based) of the list, as a click on it would; KeyValue becomes that row's key.
 		public void SelectRow(int Index)
 		{
@@ -41,16 +38,6 @@ namespace Borland.Vcl
 			if (ds == null || !ds.Active) return;
 			ds.RecNo = Index + 1;
 			FKeyValue = ds.FieldByName(KeyField).Value;
-		}
-
-		// The ListField text of the selected row.
-		public string SelectedText
-		{
-			get
-			{
-				TDataSet ds = ListDataSet;
-				return ds == null || !ds.Active || ds.FindField(ListField) == null ? "" : ds.FieldByName(ListField).DisplayText;
-			}
 		}
 	}
 

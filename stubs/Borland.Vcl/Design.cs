@@ -85,19 +85,11 @@ namespace Borland.Vcl.Design
 		internal PropertyInfo FProp;
 		public TPropertyEditor(IDesigner ADesigner, int APropCount) { FDesigner = ADesigner; FComponents = new MarshalByRefObject[APropCount]; }
 		public IDesigner Designer => FDesigner;
-		public int PropCount => FComponents.Length;
 		public MarshalByRefObject GetComponent(int Index) => FComponents[Index];
 		public virtual string GetName() => FProp?.Name ?? "";
 		public virtual void Edit() { }
 		public virtual TPropertyAttributes GetAttributes() => Attrs(TPropertyAttribute.paRevertable);
 		public virtual void GetValueList(TStrings List) { }
-		public virtual string GetValue() => Convert.ToString(FProp.GetValue(FComponents[0]));
-		public virtual void SetValue(string Value)
-		{
-			foreach (var c in FComponents)
-				FProp.SetValue(c, Convert.ChangeType(Value, FProp.PropertyType));
-			FDesigner?.Modified();
-		}
 		internal static TPropertyAttributes Attrs(params TPropertyAttribute[] A)
 		{
 			uint r = 0;

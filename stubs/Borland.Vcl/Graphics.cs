@@ -10,8 +10,6 @@ namespace Borland.Vcl
 {
 	public partial struct tagTEXTMETRIC
 	{
-		public int tmHeight;
-		public int tmAveCharWidth;
 		public int tmOverhang;
 	}
 
@@ -28,7 +26,6 @@ namespace Borland.Vcl
 	public enum TThemedButton : int { tbButtonDontCare, tbButtonRoot, tbPushButtonNormal, tbPushButtonHot, tbPushButtonPressed, tbPushButtonDisabled, tbPushButtonDefaulted }
 	public partial struct TThemedElementDetails
 	{
-		public TThemedButton Button;
 	}
 
 	// ---- graphics objects ----
@@ -131,7 +128,6 @@ namespace Borland.Vcl
 		TFont FFont = new TFont();
 		TBrush FBrush = new TBrush();
 		TPen FPen = new TPen();
-		int FLockCount;
 
 		public TCanvas() { }
 
@@ -176,16 +172,14 @@ namespace Borland.Vcl
 				FHandle = value;
 			}
 		}
-		public bool HandleAllocated() => FHandle != 0;
 
 		public TFont Font { get => FFont; set => FFont.Assign(value); }
 		public TBrush Brush { get => FBrush; set => FBrush.Assign(value); }
 		public TPen Pen { get => FPen; set => FPen.Assign(value); }
 		public TCanvasOrientation CanvasOrientation { get; set; }
 
-		public void Lock() { FLockCount++; }
-		public void Unlock() { FLockCount--; }
-		public int LockCount => FLockCount;
+		public void Lock() { }
+		public void Unlock() { }
 
 		public int TextWidth(string Text) => (Text ?? "").Length * FFont.CharWidth;
 		public int TextHeight(string Text) => FFont.LineHeight;
@@ -195,16 +189,6 @@ namespace Borland.Vcl
 		{
 			if (FBrush.Style != TBrushStyle.bsClear)
 				FillLog.Add((Rect, FBrush.Color));
-		}
-
-		public void TextOut(int X, int Y, string Text)
-		{
-			TextLog.Add((Text ?? "", Types.Rect(X, Y, X + TextWidth(Text), Y + TextHeight(Text))));
-		}
-
-		public void TextRect(TRect Rect, int X, int Y, string Text)
-		{
-			TextLog.Add((Text ?? "", Rect));
 		}
 
 		// The source's text and images land at the same place relative to Dest.
@@ -225,11 +209,6 @@ namespace Borland.Vcl
 		{
 			if (Graphic != null)
 				ImageLog.Add((Rect, -1, Graphic));
-		}
-		public void Draw(int X, int Y, TGraphic Graphic)
-		{
-			if (Graphic != null)
-				ImageLog.Add((Types.Rect(X, Y, X + Graphic.Width, Y + Graphic.Height), -1, Graphic));
 		}
 
 		static bool Inside(TRect r, TRect area) => r.Left >= area.Left && r.Top >= area.Top && r.Left < area.Right && r.Top < area.Bottom;
@@ -255,16 +234,6 @@ namespace Borland.Vcl
 		public virtual void Assign(MarshalByRefObject Source) => TPersistentHelper.Assign(this, Source);
 		public virtual void LoadFromStream(TStream Stream) { }
 		public virtual void SaveToStream(TStream Stream) { }
-		public void LoadFromFile(string FileName)
-		{
-			TFileStream s = new TFileStream(FileName, 0x0000 | 0x0020);
-			try { LoadFromStream(s); } finally { s.Free(); }
-		}
-		public void SaveToFile(string FileName)
-		{
-			TFileStream s = new TFileStream(FileName, 65535);
-			try { SaveToStream(s); } finally { s.Free(); }
-		}
 	}
 
 	// A bitmap is its size plus opaque pixel bytes. Stream format: "BM", width and height
@@ -442,11 +411,6 @@ namespace Borland.Vcl
 					break;
 			}
 		}
-
-		public void LoadFromFile(string FileName) { Bitmap.LoadFromFile(FileName); }
-		public void SaveToFile(string FileName) { FGraphic?.SaveToFile(FileName); }
-		public void LoadFromStream(TStream Stream) { Bitmap.LoadFromStream(Stream); }
-		public void SaveToStream(TStream Stream) { FGraphic?.SaveToStream(Stream); }
 	}
 
 	// ---- image lists ----
@@ -471,7 +435,6 @@ namespace Borland.Vcl
 		public int Width { get => FWidth; set { if (FWidth != value) { FWidth = value; FImages.Clear(); } } }
 		public int Height { get => FHeight; set { if (FHeight != value) { FHeight = value; FImages.Clear(); } } }
 		public TColor BkColor { get; set; } = Graphics.clNone;
-		public int Count => FImages.Count;
 		// The HIMAGELIST: maps back to this list for ImageList_DrawEx.
 		public uint Handle => FHandle != 0 ? FHandle : (FHandle = Windows.AllocImageList(this));
 
@@ -489,24 +452,11 @@ namespace Borland.Vcl
 			FImages.Add((Copy(Image), Copy(Mask)));
 			return FImages.Count - 1;
 		}
-		public int AddMasked(TBitmap Image, TColor MaskColor) => Add(Image, null);
-		public void Replace(int Index, TBitmap Image, TBitmap Mask)
-		{
-			CheckIndex(Index);
-			FImages[Index] = (Copy(Image), Copy(Mask));
-		}
 		public void ReplaceMasked(int Index, TBitmap NewImage, TColor MaskColor)
 		{
 			CheckIndex(Index);
 			FImages[Index] = (Copy(NewImage), null);
 		}
-		public void Delete(int Index)
-		{
-			CheckIndex(Index);
-			FImages.RemoveAt(Index);
-		}
-		public void Clear() { FImages.Clear(); }
-		public TBitmap GetImage(int Index) => FImages[Index].Image;
 		void CheckIndex(int Index)
 		{
 			if (Index < 0 || Index >= FImages.Count)
@@ -574,7 +524,7 @@ namespace Borland.Vcl
 	{
 		public TThemeServices() { }
 		public bool ThemesEnabled { get; set; }
-		public TThemedElementDetails GetElementDetails(TThemedButton Detail) => new TThemedElementDetails { Button = Detail };
+		public TThemedElementDetails GetElementDetails(TThemedButton Detail) => new TThemedElementDetails();
 		public void DrawIcon(uint DC, TThemedElementDetails Details, TRect R, uint himl, int Index)
 		{
 			Windows.CanvasOfDC(DC)?.ImageLog.Add((R, Index, Windows.ImageListOf(himl)));
@@ -589,7 +539,6 @@ namespace Borland.Vcl
 		public TOpenPictureDialog() : this(null) { }
 		public TOpenPictureDialog(Component AOwner) : base(AOwner) { }
 		public string FileName { get; set; } = "";
-		public string Filter { get; set; } = "";
 		public virtual bool Execute()
 		{
 			string name = NextFileName;
@@ -612,9 +561,6 @@ namespace Borland.Vcl.Units
 {
 	public static partial class Graphics
 	{
-		public const TColor clBlack = (TColor)0;
-		public const TColor clWhite = (TColor)0xFFFFFF;
-		public const TColor clOlive = (TColor)0x008080;
 		public const TColor clWindow = (TColor)(-16777211);
 		public const TColor clWindowText = (TColor)(-16777208);
 		public const TColor clHighlight = (TColor)(-16777203);
@@ -622,8 +568,6 @@ namespace Borland.Vcl.Units
 		public const TColor clBtnFace = (TColor)(-16777201);
 		public const TColor clBtnShadow = (TColor)(-16777200);
 		public const TColor clGrayText = (TColor)(-16777199);
-		public const TColor clBtnText = (TColor)(-16777198);
-		public const TColor clBtnHighlight = (TColor)(-16777196);
 		public const TColor clNone = (TColor)0x1FFFFFFF;
 		public const TColor clDefault = (TColor)0x20000000;
 
@@ -692,8 +636,8 @@ namespace Borland.Vcl.Units
 		public const int DFCS_CHECKED = 1024;
 		public const int DFCS_ADJUSTRECT = 8192;
 		public const int DFCS_FLAT = 16384;
-		public const int DT_CENTER = 1, DT_RIGHT = 2, DT_VCENTER = 4, DT_BOTTOM = 8, DT_WORDBREAK = 16, DT_SINGLELINE = 32;
-		public const int DT_CALCRECT = 1024, DT_NOPREFIX = 2048, DT_RTLREADING = 131072;
+		public const int DT_WORDBREAK = 16, DT_SINGLELINE = 32;
+		public const int DT_CALCRECT = 1024, DT_NOPREFIX = 2048;
 
 		static uint FNextDC = 0x20000;
 		static uint FNextImageList = 0x40000;
@@ -744,8 +688,6 @@ namespace Borland.Vcl.Units
 				FDCs.Remove(hDC);
 			return 1;
 		}
-		// The canvas a window's DC draws on (for tests of non-custom controls like the editor).
-		public static TCanvas WindowCanvas(uint hWnd) => CanvasOfDC(GetDC(hWnd));
 
 		public static int SaveDC(uint DC)
 		{
@@ -863,8 +805,7 @@ namespace Borland.Vcl.Units
 
 		public static LongBool GetTextMetrics(uint DC, out tagTEXTMETRIC TM)
 		{
-			TFont font = FontOf(DC);
-			TM = new tagTEXTMETRIC { tmHeight = font.LineHeight, tmAveCharWidth = font.CharWidth, tmOverhang = 0 };
+			TM = new tagTEXTMETRIC { tmOverhang = 0 };
 			return (LongBool)1;
 		}
 

@@ -708,7 +708,6 @@ namespace Borland.Vcl
 			UpdateEdit();
 		}
 
-		public void UpdateEditor() => UpdateEdit();
 
 		void UpdateEdit()
 		{
@@ -1267,7 +1266,6 @@ namespace Borland.Vcl
 			set { FSelLength = System.Math.Max(0, System.Math.Min(value, FText.Length - FSelStart)); }
 		}
 
-		public string SelText => FText.Substring(FSelStart, FSelLength);
 
 		public void SelectAll() { FSelStart = 0; FSelLength = FText.Length; }
 
@@ -1538,7 +1536,6 @@ namespace Borland.Vcl
 		public TWinControl ActiveList { get; set; }
 		public bool ListVisible { get; set; }
 		public int DropDownRows { get; set; }
-		public TEditStyle EditStyle => FEditStyle;
 
 		public TCustomListBox PickList
 		{

@@ -332,6 +332,11 @@ namespace TorveLix.Vcl.Tests
 			editor.CloseUp(true);
 			Assert.Equal(20, Convert.ToInt32(ds.FieldByName("CATEGORY_ID").Value));
 			Assert.Equal("Nut", ds.FieldByName("CATEGORY").DisplayText);
+			// A lookup field whose key field is read-only offers no list to choose from.
+			ds.Post();
+			ds.FieldByName("CATEGORY_ID").ReadOnly = true;
+			h.Key(Windows.VK_F2);
+			Assert.Null(((TInplaceEditList)h.Grid.InplaceEditor).ActiveList);
 		}
 
 		[Fact]
