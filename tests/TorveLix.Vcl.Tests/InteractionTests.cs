@@ -176,10 +176,17 @@ namespace TorveLix.Vcl.Tests
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.RebuildColumns();
-			h.Grid.Columns[0].EditMask = "00";
+			h.Grid.Columns[1].EditMask = "000000";
 			h.Grid.SetFocus();
+			h.Key(Windows.VK_RIGHT);
 			h.Key(Windows.VK_F2);
-			Assert.Equal("00", h.Grid.InplaceEditor.EditMask);
+			TInplaceEdit editor = h.Grid.InplaceEditor;
+			Assert.Equal("000000", editor.EditMask);
+			string before = editor.Text;
+			h.Char('x');
+			Assert.Equal(before, editor.Text);
+			h.Char('7');
+			Assert.NotEqual(before, editor.Text);
 		}
 
 		[Fact]
@@ -226,7 +233,9 @@ namespace TorveLix.Vcl.Tests
 			Assert.Equal(2, h.Grid.SelectedRows.Count);
 			Assert.True(h.Grid.SelectedRows.CurrentRowSelected);
 			h.Paint();
-			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == Graphics.clHighlight);
+			// Record 1 is selected but not current: its cells are drawn highlighted.
+			TRect first = h.Grid.CellRect(2, 1);
+			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == Graphics.clHighlight && f.Rect.Top >= first.Top && f.Rect.Bottom <= first.Bottom && f.Rect.Left >= first.Left);
 			h.Grid.SelectedRows.Delete();
 			Assert.Equal(1, h.DataSet.RecordCount);
 			Assert.Equal("Cherry", h.DataSet.FieldByName("NAME").AsString);
