@@ -39,7 +39,6 @@ namespace TorveLix.Vcl
 			AddBlobMenuItem("ストリームから読み込み(&R)", new TNotifyEvent(miLoadFromStreamClick));
 			// The blob menu is the grid's own menu until the program sets another.
 			base.PopupMenu = FBlobPopupMenu;
-			FOptions = 0;
 			SetOptions(TJDBGridOptions.jdgEditing | TJDBGridOptions.jdgTitles | TJDBGridOptions.jdgIndicator
 				| TJDBGridOptions.jdgColumnResize | TJDBGridOptions.jdgColLines | TJDBGridOptions.jdgRowLines
 				| TJDBGridOptions.jdgTabs | TJDBGridOptions.jdgConfirmDelete | TJDBGridOptions.jdgCancelOnExit);
