@@ -308,10 +308,7 @@ namespace TorveLix.Vcl.Units
                             }
                         default:
                             {
-                                ARect.Top = (int)(ARect.Top - ((CalcRect.Right - 
-                                    CalcRect.Left) / 
-                                    2 - (ARect.Right - ARect.Left) / 
-                                    2));
+                                // DT_CENTER in the style centres each line in the cell.
                                 break;
                             }
                     }

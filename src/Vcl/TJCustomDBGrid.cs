@@ -51,6 +51,10 @@ namespace TorveLix.Vcl
 		private TImageList CreatePlaceholderImages(int Count)
 		{
 			TImageList result = new TImageList(this);
+			// Two pixels short of the indicator column, so the image stays inside it after the
+			// cell's frame offset, and inside a title row.
+			result.Width = JDBGrid.IndicatorWidth - 2;
+			result.Height = JDBGrid.IndicatorWidth - 2;
 			TBitmap bitmap = new TBitmap();
 			bitmap.Width = result.Width;
 			bitmap.Height = result.Height;

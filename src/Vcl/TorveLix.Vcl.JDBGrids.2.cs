@@ -1016,7 +1016,7 @@ namespace TorveLix.Vcl
             // they do not show as separate colors.
             if (ParentColor && FAlternatingRecordColor != Color)
             {
-                AlternatingRecordColor = Color;
+                FAlternatingRecordColor = Color;
                 Invalidate();
             }
             if (ParentColor && FFocusedRecordColor != Color)
@@ -4449,7 +4449,7 @@ namespace TorveLix.Vcl
                 TGridCoord mousePos = base.MouseCoord(((TWMPosition)msg).XPos, ((TWMPosition)msg).YPos);
                 if (mousePos.X >= FIndicatorOffset && mousePos.Y >= 0)
                 {
-                    menu = GetColumns(RawToDataColumn(mousePos.X)).PopupMenu;
+                    menu = GetColumns(mousePos.Y < FTitleOffset ? RawToDataColumn(mousePos.X, mousePos.Y) : RawToDataColumn(mousePos.X)).PopupMenu;
                     if (menu?.AutoPopup == true)
                     {
                         base.SendCancelMode(null);
@@ -4844,6 +4844,11 @@ namespace TorveLix.Vcl
             int savedDC;
             bool rightToLeft;
             TRect cellRect = grid.CalcRect(Column, ARow);
+            if (grid.DataLink.DataSet != null && grid.DataLink.DataSet.ObjectView)
+            {
+                // A title row of an object view shows the column that owns it at that depth.
+                cellRect = grid.CalcTitleRect(Column, ARow, ref drawColumn);
+            }
             if (drawColumn == null)
             {
                 grid.Canvas.FillRect(state.ARect);
@@ -5266,10 +5271,6 @@ namespace TorveLix.Vcl
                     case TBindType.btLeft:
                         for (index = column.Index - 1; index >= grid.FColsPerRow * row; index--)
                         {
-                            if (i == grid.FColsPerRow - 1)
-                            {
-                                return;
-                            }
                             if (column.BindColumn != grid.FColumns[index].BindColumn && (byte)grid.FColumns[index].BindColumn == 0)
                             {
                                 column.FDrawColumn = grid.FColumns[index];

@@ -146,7 +146,7 @@ namespace TorveLix.Vcl.Tests
 			{
 				h.Paint();
 				TRect r = h.Grid.CellRect(0, h.Grid.Row);
-				return h.Grid.Canvas.ImageLog.Single(i => i.Rect.Top >= r.Top && i.Rect.Bottom <= r.Bottom && i.Rect.Right <= r.Right).Index;
+				return h.Grid.Canvas.ImageLog.Single(i => i.Rect.Left >= r.Left && i.Rect.Top >= r.Top && i.Rect.Bottom <= r.Bottom && i.Rect.Right <= r.Right).Index;
 			};
 			Assert.Equal(0, indicator());
 			h.DataSet.Edit();

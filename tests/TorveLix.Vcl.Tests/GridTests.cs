@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Borland.Vcl;
 using Borland.Vcl.Units;
 using TorveLix.Vcl;
@@ -40,6 +41,17 @@ namespace TorveLix.Vcl.Tests
 			Assert.Equal("2", h.Text(1, 4));
 			Exception e = Assert.ThrowsAny<Exception>(() => h.Grid.RowsPerRecord = 5);
 			Assert.Equal(JRTLConsts.SRowsPerRecordTooBig, e.Message);
+
+			// Bound cells: ACTIVE (btLeft, last of line 1) merges into NAME on its left, and PRICE
+			// (btUp) on line 2 merges into ID above it.
+			foreach (string name in new[] { "ID", "NAME", "ACTIVE", "PRICE", "NAME", "ACTIVE" })
+				h.Grid.Columns.Add().FieldName = name;
+			h.Grid.Columns[2].BindColumn = TBindType.btLeft;
+			h.Grid.Columns[3].BindColumn = TBindType.btUp;
+			h.Paint();
+			Assert.DoesNotContain(h.Grid.Canvas.TextLog, t => t.Text == "1.5");
+			Assert.Contains(h.Grid.Canvas.TextLog, t => t.Text == "Apple" && t.Rect.Right > h.Grid.CellRect(3, 2).Left);
+			Assert.Contains(h.Grid.Canvas.TextLog, t => t.Text == "1" && t.Rect.Bottom > h.Grid.CellRect(1, 3).Top);
 		}
 
 		[Fact]
@@ -70,6 +82,17 @@ namespace TorveLix.Vcl.Tests
 			Assert.Equal("Apple", h.Text(1, 1));
 			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == (TColor)0x00FF00);
 			Assert.Equal(TAlignment.taRightJustify, c.Alignment);
+
+			// A centred wrapped column keeps its text in its cell, centred.
+			h.Grid.RowsPerRecord = 1;
+			c.Alignment = TAlignment.taCenter;
+			c.Wordrap = true;
+			h.Grid.DefaultRowHeight = 30;
+			h.Paint();
+			TRect cell = h.Grid.CellRect(1, 1);
+			TRect text = h.Grid.Canvas.TextLog.Single(t => t.Text == "Apple").Rect;
+			Assert.InRange(text.Top, cell.Top, cell.Bottom);
+			Assert.Equal(cell.Left + cell.Right, text.Left + text.Right);
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Borland.Delphi;
 using Borland.Vcl;
 using Borland.Vcl.Units;
@@ -252,6 +253,12 @@ namespace TorveLix.Vcl.Tests
 			h.Paint();
 			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == (TColor)0x0000FF);
 			Assert.Contains(h.Grid.Canvas.FillLog, f => f.Color == (TColor)0x00FFFF);
+
+			// With ParentColor the grid and its stripes follow the form's colour.
+			h.Form.Color = (TColor)0x808080;
+			h.Grid.ParentColor = true;
+			Assert.True(h.Grid.ParentColor);
+			Assert.Equal((TColor)0x808080, h.Grid.AlternatingRecordColor);
 		}
 
 		[Fact]
@@ -265,6 +272,14 @@ namespace TorveLix.Vcl.Tests
 			h.Grid.Perform(Host.WM_RBUTTONUP, 0, ((r.Top + 2) << 16) | (r.Left + 2));
 			Assert.Equal(1, menu.PopupCount);
 			Assert.Same(h.Grid, menu.PopupComponent);
+
+			// With two lines a record, the line-2 title pops the menu of the line-2 column.
+			h.Grid.RowsPerRecord = 2;
+			TPopupMenu priceMenu = new TPopupMenu(h.Form);
+			h.Grid.Columns[2].PopupMenu = priceMenu;
+			r = h.Grid.CellRect(1, 1);
+			h.Grid.Perform(Host.WM_RBUTTONUP, 0, ((r.Top + 2) << 16) | (r.Left + 2));
+			Assert.Equal(1, priceMenu.PopupCount);
 		}
 
 		[Fact]
@@ -390,6 +405,9 @@ namespace TorveLix.Vcl.Tests
 			Assert.True(adt.Expanded);
 			Assert.True(h.Grid.Columns[2].Showing);
 			Assert.Contains(h.Grid.Canvas.TextLog, t => t.Text == "Kyoto");
+			// The expanded parent's caption and its collapse button head the title.
+			Assert.Contains(h.Grid.Canvas.TextLog, t => t.Text == "ADDR");
+			Assert.Single(h.Grid.Canvas.FrameLog.Distinct());
 			adt.Expanded = false;
 			Assert.False(h.Grid.Columns[2].Showing);
 			h.Paint();
