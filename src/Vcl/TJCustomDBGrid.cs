@@ -80,8 +80,8 @@ namespace TorveLix.Vcl
 		}
 
 		/// <summary>
-		/// Default columns follow the field map: one per mapped field, and columns whose field left
-		/// the map are dropped. Customized columns look their fields up again. Each column starts
+		/// Default columns follow the field map: one per mapped field, in map order, and columns
+		/// whose field left the map are dropped. Customized columns look their fields up again. Each column starts
 		/// out drawing itself; LinkDrawColumnCells then joins the bound ones.
 		/// </summary>
 		private static void ApplyBindings(TJCustomDBGrid grid)
@@ -93,16 +93,31 @@ namespace TorveLix.Vcl
 			{
 				if (dataLink.Active)
 				{
-					bool same = columns.Count == dataLink.FieldCount;
-					for (i = 0; same && i < columns.Count; i++)
-						same = columns[i].Field != null && columns[i].Field == dataLink.GetFields(i);
-					// Columns that still match the map keep their state (an object column's
-					// Expanded); otherwise they are made again in map order.
-					if (!same)
+					// Columns whose field is still mapped keep their state and handlers and take
+					// the map's order; the rest are freed. The lock keeps these moves from moving
+					// the fields again.
+					grid.BeginLayout();
+					try
 					{
-						columns.Clear();
 						for (i = 0; i < dataLink.FieldCount; i++)
-							columns.InternalAdd().Field = dataLink.GetFields(i);
+						{
+							TJColumn column = null;
+							for (int j = i; j < columns.Count; j++)
+								if (columns[j].Field != null && columns[j].Field == dataLink.GetFields(i))
+									column = columns[j];
+							if (column == null)
+							{
+								column = columns.InternalAdd();
+								column.Field = dataLink.GetFields(i);
+							}
+							column.Index = i;
+						}
+						while (columns.Count > dataLink.FieldCount)
+							columns[columns.Count - 1].Free();
+					}
+					finally
+					{
+						grid.CancelLayout();
 					}
 				}
 				else
@@ -147,6 +162,31 @@ namespace TorveLix.Vcl
 				base.set_TabStops(raw, column.Showing && !column.ReadOnly && DataLink.Active
 					&& column.Field != null && column.Field.FieldKind != TFieldKind.fkCalculated
 					&& !JDBGrid.ReadOnlyField(column.Field));
+			}
+		}
+
+		/// <summary>
+		/// Widths sized with the mouse are handed back to the columns, so the next layout and a
+		/// saved layout keep them. The layout lock keeps the layout's own width changes out.
+		/// </summary>
+		protected internal override void ColWidthsChanged()
+		{
+			base.ColWidthsChanged();
+			if (AcquireLayoutLock())
+			{
+				try
+				{
+					for (int i = 0; i < FColumns.Count && i < FColsPerRow; i++)
+					{
+						int width = base.get_ColWidths(DataToRawColumn(i));
+						if (FColumns[i].Showing && FColumns[i].Width != width)
+							FColumns[i].Width = width;
+					}
+				}
+				finally
+				{
+					EndLayout();
+				}
 			}
 		}
 

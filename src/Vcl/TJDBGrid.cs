@@ -87,6 +87,19 @@ namespace TorveLix.Vcl
 			}
 		}
 
+		public new TDataSource DataSource
+		{
+			get
+			{
+				TDataSource result = base.DataSource;
+				return result;
+			}
+			set
+			{
+				base.DataSource = value;
+			}
+		}
+
 		public new bool DefaultDrawing
 		{
 			get

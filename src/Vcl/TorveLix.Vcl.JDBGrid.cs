@@ -241,6 +241,8 @@ namespace TorveLix.Vcl
 				// source's FColumn, not this title's.
 				if (((Source as TJColumnTitle).FColumn.FAssignedValues & TJColumnValues.cvTitleAlignment) != 0)
 					Alignment = (Source as TJColumnTitle).Alignment;
+				if (((Source as TJColumnTitle).FColumn.FAssignedValues & TJColumnValues.cvTitleAlignmentV) != 0)
+					AlignmentV = (Source as TJColumnTitle).AlignmentV;
 				if (((Source as TJColumnTitle).FColumn.FAssignedValues & TJColumnValues.cvTitleColor) != 0)
 					Color = (Source as TJColumnTitle).Color;
 				if (((Source as TJColumnTitle).FColumn.FAssignedValues & TJColumnValues.cvTitleCaption) != 0)

@@ -1038,7 +1038,7 @@ namespace TorveLix.Vcl
 				EditMask = Column.EditMask;
 			}
 			// Memo fields show their text only when the column allows it.
-			switch (Column.Field.DataType)
+			switch (Column.Field?.DataType)
 			{
 			case Borland.Vcl.TFieldType.ftMemo:
 			case Borland.Vcl.TFieldType.ftFmtMemo:

@@ -997,6 +997,10 @@ namespace TorveLix.Vcl {
                                 != 0)) {
                         this.BindColumn = (Source as TJColumn).BindColumn;
                     }
+                    if ((((Source as TJColumn).AssignedValues & TJColumnValues.cvTabStop) 
+                                != 0)) {
+                        this.TabStop = (Source as TJColumn).TabStop;
+                    }
                     this.Title = (Source as TJColumn).Title;
                     this.DropDownRows = (Source as TJColumn).DropDownRows;
                     this.ButtonStyle = (Source as TJColumn).ButtonStyle;
@@ -1005,6 +1009,16 @@ namespace TorveLix.Vcl {
                     this.EditMask = (Source as TJColumn).EditMask;
                     this.PickList = (Source as TJColumn).PickList;
                     this.PopupMenu = (Source as TJColumn).PopupMenu;
+                    this.Wordrap = (Source as TJColumn).Wordrap;
+                    this.ShowImages = (Source as TJColumn).ShowImages;
+                    this.ShowMemoText = (Source as TJColumn).ShowMemoText;
+                    this.DropDownWidth = (Source as TJColumn).DropDownWidth;
+                    this.Layout = (Source as TJColumn).Layout;
+                    this.Margin = (Source as TJColumn).Margin;
+                    this.Spacing = (Source as TJColumn).Spacing;
+                    this.KeyField = (Source as TJColumn).KeyField;
+                    this.ListField = (Source as TJColumn).ListField;
+                    this.ListSource = (Source as TJColumn).ListSource;
                     // The raw fields are copied, not the computed Visible and Expanded, so the
                     // parent's state and expandability of the source do not leak into the copy.
                     this.FVisible = (Source as TJColumn).FVisible;

@@ -170,6 +170,13 @@ namespace TorveLix.Vcl.Tests
 			h.Key(Windows.VK_RIGHT);
 			h.Char('7');
 			Assert.Equal(TDataSetState.dsBrowse, h.DataSet.State);
+			// A column whose field the dataset lacks opens an empty editor that refuses typing.
+			h.Grid.Columns.Add().FieldName = "MISSING";
+			h.Grid.SelectedIndex = 4;
+			h.Key(Windows.VK_F2);
+			h.Char('x');
+			Assert.Equal("", h.Grid.InplaceEditor.Text);
+			Assert.Equal(TDataSetState.dsBrowse, h.DataSet.State);
 		}
 
 		[Fact]
@@ -304,6 +311,17 @@ namespace TorveLix.Vcl.Tests
 			h.Grid.Perform(Host.WM_LBUTTONUP, 0, y | (c.Right + 30));
 			TRect sized = h.Grid.CellRect(1, 0);
 			Assert.Equal(c.Right - c.Left + 30, sized.Right - sized.Left);
+			Assert.Equal(c.Right - c.Left + 30, h.Grid.Columns[0].Width);
+
+			// Default columns keep their objects when a move reorders the fields.
+			h = Focused();
+			TJColumn name = h.Grid.Columns[1];
+			h.Grid.Perform(Host.WM_LBUTTONDOWN, 1, y | (from.Left + 10));
+			h.Grid.Perform(0x0200, 1, y | (to.Left + 20));
+			h.Grid.Perform(Host.WM_LBUTTONUP, 0, y | (to.Left + 20));
+			Assert.Equal(TJDBGridColumnsState.csDefault, h.Grid.Columns.State);
+			Assert.Same(name, h.Grid.Columns[3]);
+			Assert.Equal(3, h.DataSet.FieldByName("NAME").Index);
 		}
 
 		[Fact]

@@ -9,7 +9,8 @@ namespace TorveLix.Vcl.Tests
 	// J20: column layouts saved to and loaded from a file, and a grid's columns in a form stream.
 	public class LayoutTests
 	{
-		// NAME (width, title caption, colour, pick list, ellipsis button) and PRICE (width, title colour).
+		// NAME (width, title caption, colour, pick list, ellipsis button, word wrap, drop-down width)
+		// and PRICE (width, title colour and bottom alignment, no tab stop).
 		static void Customize(TJDBGrid Grid)
 		{
 			TJColumn name = Grid.Columns.Add();
@@ -20,10 +21,14 @@ namespace TorveLix.Vcl.Tests
 			name.PickList.Add("Grape");
 			name.PickList.Add("Melon");
 			name.ButtonStyle = TJColumnButtonStyle.cbsEllipsis;
+			name.Wordrap = true;
+			name.DropDownWidth = 200;
 			TJColumn price = Grid.Columns.Add();
 			price.FieldName = "PRICE";
 			price.Width = 80;
 			price.Title.Color = (TColor)0x0000FF;
+			price.Title.AlignmentV = TAlignmentV.tavBottom;
+			price.TabStop = false;
 		}
 
 		// The grid shows the columns Customize made.
@@ -37,6 +42,10 @@ namespace TorveLix.Vcl.Tests
 			Assert.Equal(new[] { "Grape", "Melon" }, new[] { cols[0].PickList[0], cols[0].PickList[1] });
 			Assert.Equal(2, cols[0].PickList.Count);
 			Assert.Equal(TJColumnButtonStyle.cbsEllipsis, cols[0].ButtonStyle);
+			Assert.True(cols[0].Wordrap);
+			Assert.Equal(200u, cols[0].DropDownWidth);
+			Assert.Equal(TAlignmentV.tavBottom, cols[1].Title.AlignmentV);
+			Assert.False(cols[1].TabStop);
 			h.Paint();
 			Assert.Equal(120, h.Grid.get_ColWidths(1));
 			Assert.Equal(80, h.Grid.get_ColWidths(2));
@@ -75,11 +84,16 @@ namespace TorveLix.Vcl.Tests
 		{
 			Host h = new Host(Host.Products());
 			Customize(h.Grid);
+			h.Source.Name = "Source1";
 			TMemoryStream s = new TMemoryStream();
 			s.WriteComponent(h.Grid);
 			s.Position = 0;
+			// The grid finds its data source on the form again by name.
 			Host copy = new Host(Host.Products());
+			copy.Source.Name = "Source1";
+			copy.Grid.DataSource = null;
 			s.ReadComponent(copy.Grid);
+			Assert.Same(copy.Source, copy.Grid.DataSource);
 			AssertCustomized(copy);
 			// Loaded hooked each read column to the grid: a column's repaint reaches the grid even
 			// while the collection holds its change notices back.
