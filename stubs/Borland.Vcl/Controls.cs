@@ -543,6 +543,9 @@ namespace Borland.Vcl
 					w.RemoveFocus();
 				Invalidate();
 				FParent?.Invalidate();
+				// Showing or hiding an aligned control re-aligns its parent.
+				if (Align != TAlign.alNone)
+					FParent?.AlignControls();
 			}
 		}
 		public void Show() { Visible = true; }

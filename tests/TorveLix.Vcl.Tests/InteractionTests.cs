@@ -331,10 +331,19 @@ namespace TorveLix.Vcl.Tests
 			h.Grid.Columns.RebuildColumns();
 			h.Grid.Columns[1].ImeName = "Japanese IME";
 			h.Grid.Columns[1].ImeMode = TImeMode.imHira;
+			h.Grid.SelectedIndex = 1;
 			SysUtils.SysLocale.FarEast = true;
+			Controls.LastImeName = "";
+			Controls.LastImeMode = TImeMode.imDontCare;
 			try
 			{
+				// Focus entering the grid applies the IME of the column under the cursor, and so
+				// does a move between columns.
 				h.Grid.SetFocus();
+				Assert.Equal("Japanese IME", Controls.LastImeName);
+				Assert.Equal(TImeMode.imHira, Controls.LastImeMode);
+				h.Key(Windows.VK_LEFT);
+				Assert.Equal(TImeMode.imDontCare, Controls.LastImeMode);
 				h.Key(Windows.VK_RIGHT);
 				Assert.Equal("Japanese IME", Controls.LastImeName);
 				Assert.Equal(TImeMode.imHira, Controls.LastImeMode);
@@ -404,6 +413,10 @@ namespace TorveLix.Vcl.Tests
 			Assert.NotNull(popup);
 			Assert.Same(items.NestedDataSet, popup.DataSource.DataSet);
 			Assert.True(popup.Parent.Visible);
+			popup.Canvas.ClearLogs();
+			popup.Perform(Host.WM_PAINT, 0, 0);
+			Assert.Contains(popup.Canvas.TextLog, t => t.Text == "QTY");
+			Assert.Contains(popup.Canvas.TextLog, t => t.Text == "5");
 		}
 
 		[Fact]
