@@ -81,8 +81,8 @@ namespace TorveLix.Vcl
 
 		/// <summary>
 		/// Default columns follow the field map: one per mapped field, in map order, and columns
-		/// whose field left the map are dropped. Customized columns look their fields up again. Each column starts
-		/// out drawing itself; LinkDrawColumnCells then joins the bound ones.
+		/// whose field left the map are dropped. Customized columns look their fields up again.
+		/// Each column starts out drawing itself; LinkDrawColumnCells then joins the bound ones.
 		/// </summary>
 		private static void ApplyBindings(TJCustomDBGrid grid)
 		{
@@ -101,14 +101,15 @@ namespace TorveLix.Vcl
 					{
 						for (i = 0; i < dataLink.FieldCount; i++)
 						{
+							TField field = dataLink.GetFields(i);
 							TJColumn column = null;
 							for (int j = i; j < columns.Count; j++)
-								if (columns[j].Field != null && columns[j].Field == dataLink.GetFields(i))
+								if (columns[j].Field != null && columns[j].Field == field)
 									column = columns[j];
 							if (column == null)
 							{
 								column = columns.InternalAdd();
-								column.Field = dataLink.GetFields(i);
+								column.Field = field;
 							}
 							column.Index = i;
 						}

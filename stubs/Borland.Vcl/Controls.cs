@@ -856,6 +856,13 @@ namespace Borland.Vcl
 				if (Windows.FFocusedControl != this)
 					return;
 				Perform(Messages.WM_SETFOCUS, old != null ? (int)old.FHandle : 0, 0);
+				// As VCL's TWinControl: on Far-East locales the focused control's IME is applied,
+				// after the control's own focus handling has set it.
+				if (SysUtils.SysLocale.FarEast)
+				{
+					Controls.SetImeName(ImeName);
+					Controls.SetImeMode(FHandle, ImeMode);
+				}
 			}
 			Forms.GetParentForm(this)?.SetFocusedControl(this);
 		}

@@ -1194,12 +1194,6 @@ namespace Borland.Vcl
 		[MessageMethod(Messages.WM_SETFOCUS)]
 		public virtual void WMSetFocus(ref TWMSetFocus Msg)
 		{
-			// As VCL's TWinControl: on Far-East locales the focused control's IME is applied.
-			if (SysUtils.SysLocale.FarEast)
-			{
-				Controls.SetImeName(ImeName);
-				Controls.SetImeMode(Handle, ImeMode);
-			}
 			if (FInplaceEdit == null || Msg.FocusedWnd != FInplaceEdit.Handle)
 			{
 				Invalidate();
