@@ -486,7 +486,6 @@ namespace TorveLix.Vcl.Design.Units
             DesignIntf.RegisterPropertyInCategory("レイアウト", TJCustomDBGrid.GridFactory.Instance, "RowsPerRecord");
             DesignIntf.RegisterPropertyInCategory("表示", TJCustomDBGrid.GridFactory.Instance, "FocusedRecordColor");
             DesignIntf.RegisterPropertyInCategory("表示", TJCustomDBGrid.GridFactory.Instance, "FocusedRecordColorChange");
-            DesignIntf.RegisterPropertyInCategory("表示", TJCustomDBGrid.GridFactory.Instance, "FocusRecordColorChange");
             DesignIntf.RegisterPropertyInCategory("表示", TJCustomDBGrid.GridFactory.Instance, "RowsPerRecord");
             // These legacy property names are kept in a separate category from their current
             // counterparts.

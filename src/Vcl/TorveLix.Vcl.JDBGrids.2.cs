@@ -698,6 +698,7 @@ namespace TorveLix.Vcl
                     if (Equals(FColumns[i].Field, Value))
                     {
                         SetSelectedIndex(i);
+                        break;
                     }
                 }
             }
@@ -4479,12 +4480,12 @@ namespace TorveLix.Vcl
 
         /// <summary>
         /// Returns the column that draws the cell, which is different for bound columns. Indexes
-        /// past the end give null.
+        /// outside the list give null.
         /// </summary>
         public TJColumn GetColumns(int AValue)
         {
             TJColumn result;
-            if (AValue < FColumns.Count)
+            if (AValue >= 0 && AValue < FColumns.Count)
             {
                 result = FColumns[AValue].FDrawColumn;
             }
@@ -4681,9 +4682,16 @@ namespace TorveLix.Vcl
             if ((SelectedField is TGraphicField) && FDataLink.Edit())
             {
                 TOpenPictureDialog dialog = new TOpenPictureDialog(this);
-                if (dialog.Execute())
+                try
                 {
-                    (SelectedField as TBlobField).LoadFromFile(dialog.FileName);
+                    if (dialog.Execute())
+                    {
+                        (SelectedField as TBlobField).LoadFromFile(dialog.FileName);
+                    }
+                }
+                finally
+                {
+                    dialog.Free();
                 }
             }
         }
@@ -4694,20 +4702,27 @@ namespace TorveLix.Vcl
             if (SelectedField is TGraphicField)
             {
                 TSavePictureDialog dialog = new TSavePictureDialog(this);
-                if (dialog.Execute())
+                try
                 {
-                    // An existing file is replaced only after the user confirms.
-                    if (SysUtils.FileExists(dialog.FileName))
+                    if (dialog.Execute())
                     {
-                        if (Dialogs.MessageDlg(JRTLConsts.SConfirmOverwrite, TMsgDlgType.mtWarning, TMsgDlgButtons.mbYes | TMsgDlgButtons.mbNo, 0) == Controls.mrYes)
+                        // An existing file is replaced only after the user confirms.
+                        if (SysUtils.FileExists(dialog.FileName))
+                        {
+                            if (Dialogs.MessageDlg(JRTLConsts.SConfirmOverwrite, TMsgDlgType.mtWarning, TMsgDlgButtons.mbYes | TMsgDlgButtons.mbNo, 0) == Controls.mrYes)
+                            {
+                                (SelectedField as TBlobField).SaveToFile(dialog.FileName);
+                            }
+                        }
+                        else
                         {
                             (SelectedField as TBlobField).SaveToFile(dialog.FileName);
                         }
                     }
-                    else
-                    {
-                        (SelectedField as TBlobField).SaveToFile(dialog.FileName);
-                    }
+                }
+                finally
+                {
+                    dialog.Free();
                 }
             }
         }

@@ -264,7 +264,6 @@ namespace TorveLix.Vcl {
         internal Borland.Vcl.TNumGlyphs GetNumGlyphs() {
             Borland.Vcl.TNumGlyphs Result;
             Result = (this.FGlyph as TButtonGlyph).NumGlyphs;
-            this.Changed(false);
             return Result;
         }
 

@@ -125,6 +125,9 @@ namespace TorveLix.Vcl.Tests
 			h.Grid.OnCellClick += col => fired += "cell;";
 			h.Paint();
 			Assert.Contains(h.Grid.Canvas.TextLog, t => t.Text == "押す");
+			// Reading the glyph count, as the form writer does, asks for no repaint.
+			Assert.Equal(1, (int)b.NumGlyphs);
+			Assert.False(h.Grid.PaintPending);
 			h.Click(1, 2);
 			Assert.Contains("column;", fired);
 			Assert.Contains("cell;", fired);
