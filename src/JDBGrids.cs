@@ -214,31 +214,31 @@ namespace TorveLix
 				Borland.Vcl.TListView list = this.lstCols;
 				// With no row selected the designer inspects the column collection, or the grid
 				// itself when no collection is bound.
-				if (((Borland.Vcl.TCustomListControl)list).ItemIndex >= 0)
+				if (list.ItemIndex >= 0)
 				{
-					((Borland.Vcl.Design.IDesigner60)this.TheDesigner).SelectComponent(this.FColumns[((Borland.Vcl.TCustomListControl)list).ItemIndex]);
+					this.TheDesigner.SelectComponent(this.FColumns[list.ItemIndex]);
 				}
 				else if (!ReferenceEquals(this.FColumns, null))
 				{
-					((Borland.Vcl.Design.IDesigner60)this.TheDesigner).SelectComponent(this.FColumns);
+					this.TheDesigner.SelectComponent(this.FColumns);
 				}
 				else
 				{
-					((Borland.Vcl.Design.IDesigner60)this.TheDesigner).SelectComponent(this.FComponent);
+					this.TheDesigner.SelectComponent(this.FComponent);
 				}
 				// Move up needs a row above the selection and move down a row below it; remove
 				// needs any selection.
-				this.tbRemoveCol.Enabled = ((Borland.Vcl.TCustomListControl)list).ItemIndex > -1;
-				this.MoveUpCmd.Enabled = ((Borland.Vcl.TCustomListControl)list).ItemIndex > 0;
-				this.MoveDownCmd.Enabled = ((Borland.Vcl.TCustomListControl)list).ItemIndex > -1 && ((Borland.Vcl.TCustomListControl)list).ItemIndex < list.Items.Count - 1;
+				this.tbRemoveCol.Enabled = list.ItemIndex > -1;
+				this.MoveUpCmd.Enabled = list.ItemIndex > 0;
+				this.MoveDownCmd.Enabled = list.ItemIndex > -1 && list.ItemIndex < list.Items.Count - 1;
 			}
 			
 			public void tbAddColClick(object Sender)
 			{
 				this.FColumns.Add();
 				this.RefreshList();
-				((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = this.FColumns.Count - 1;
-				((Borland.Vcl.Design.IDesigner60)this.TheDesigner).Modified();
+				this.lstCols.ItemIndex = this.FColumns.Count - 1;
+				this.TheDesigner.Modified();
 			}
 			
 			public void tbRemoveColClick(object Sender)
@@ -246,18 +246,18 @@ namespace TorveLix
 				TorveLix.Vcl.TJDBGrid Grid = null;
 				// The index is read before the column is freed, because RefreshList rebuilds the
 				// list and may restore or drop the selection.
-				int OldIndex = ((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex;
-				this.FColumns[((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex].Free();
+				int OldIndex = this.lstCols.ItemIndex;
+				this.FColumns[this.lstCols.ItemIndex].Free();
 				this.RefreshList();
 				// Keeps the selection at the same position, or on the new last row when the
 				// removed column was last; with no columns left this sets -1.
 				if (OldIndex < this.lstCols.Items.Count)
 				{
-					((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = OldIndex;
+					this.lstCols.ItemIndex = OldIndex;
 				}
 				else
 				{
-					((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = this.lstCols.Items.Count - 1;
+					this.lstCols.ItemIndex = this.lstCols.Items.Count - 1;
 				}
 				Grid = (object)this.FComponent as TorveLix.Vcl.TJDBGrid;
 				// RowsPerRecord may not exceed the remaining column count, so it is clamped after
@@ -269,7 +269,7 @@ namespace TorveLix
 				// Re-runs the click handler so the designer selection and the button states match
 				// the new list.
 				this.lstColsClick(this.lstCols);
-				((Borland.Vcl.Design.IDesigner60)this.TheDesigner).Modified();
+				this.TheDesigner.Modified();
 			}
 			
 			public void MoveUpCmdExecute(object Sender)
@@ -277,9 +277,9 @@ namespace TorveLix
 				// Swaps by moving the column above the selection down into the selected slot;
 				// callers must ensure ItemIndex > 0, which lstColsClick enforces through
 				// MoveUpCmd.Enabled. The list selection then follows the moved column.
-				this.FColumns[((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex - 1].Index = ((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex;
-				((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = ((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex - 1;
-				((Borland.Vcl.Design.IDesigner60)this.TheDesigner).Modified();
+				this.FColumns[this.lstCols.ItemIndex - 1].Index = this.lstCols.ItemIndex;
+				this.lstCols.ItemIndex = this.lstCols.ItemIndex - 1;
+				this.TheDesigner.Modified();
 				this.RefreshList();
 			}
 			
@@ -287,23 +287,23 @@ namespace TorveLix
 			{
 				// Mirror of MoveUpCmdExecute: the column below takes the selected slot. Requires
 				// ItemIndex to be neither -1 nor the last row, as MoveDownCmd.Enabled guarantees.
-				this.FColumns[((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex + 1].Index = ((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex;
-				((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = ((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex + 1;
-				((Borland.Vcl.Design.IDesigner60)this.TheDesigner).Modified();
+				this.FColumns[this.lstCols.ItemIndex + 1].Index = this.lstCols.ItemIndex;
+				this.lstCols.ItemIndex = this.lstCols.ItemIndex + 1;
+				this.TheDesigner.Modified();
 				this.RefreshList();
 			}
 			
 			public void AddAllFieldsCmdExecute(object Sender)
 			{
 				this.FColumns.AddAllFields();
-				((Borland.Vcl.Design.IDesigner60)this.TheDesigner).Modified();
+				this.TheDesigner.Modified();
 				this.RefreshList();
 			}
 			
 			public void RestoreDefaultsCmdExecute(object Sender)
 			{
 				this.FColumns.RestoreDefaults();
-				((Borland.Vcl.Design.IDesigner60)this.TheDesigner).Modified();
+				this.TheDesigner.Modified();
 				this.RefreshList();
 			}
 			
@@ -313,14 +313,14 @@ namespace TorveLix
 				// in lstColsDragOver.
 				if (object.Equals(Sender, Source))
 				{
-					Borland.Vcl.TListItem Over = ((Borland.Vcl.TCustomListView)this.lstCols).GetItemAt(X, Y);
+					Borland.Vcl.TListItem Over = this.lstCols.GetItemAt(X, Y);
 					if (!ReferenceEquals(Over, null))
 					{
 						// Moves the dragged column into the slot of the row under the pointer; a
 						// drop on empty space does nothing.
-						this.FColumns[((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex].Index = Over.Index;
-						((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = Over.Index;
-						((Borland.Vcl.Design.IDesigner60)this.TheDesigner).Modified();
+						this.FColumns[this.lstCols.ItemIndex].Index = Over.Index;
+						this.lstCols.ItemIndex = Over.Index;
+						this.TheDesigner.Modified();
 						this.RefreshList();
 					}
 				}
@@ -364,7 +364,7 @@ namespace TorveLix
 				// instead of keeping a stale FComponent and FColumns.
 				Borland.Vcl.TComponentHelper.FreeNotification(this.FComponent, this);
 				this.FColumns = AGrid.Columns;
-				((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = -1;
+				this.lstCols.ItemIndex = -1;
 				this.RefreshList();
 				base.Show();
 			}
@@ -377,7 +377,7 @@ namespace TorveLix
 				{
 					// The previous selection is restored after the rebuild only while it is still
 					// in range; otherwise the list has no selection.
-					int prev_index = ((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex;
+					int prev_index = this.lstCols.ItemIndex;
 					this.lstCols.Items.Clear();
 					if (this.FComponent is TorveLix.Vcl.TJDBGrid && !ReferenceEquals(this.FColumns, null))
 					{
@@ -397,7 +397,7 @@ namespace TorveLix
 							}
 							if (prev_index < this.lstCols.Items.Count)
 							{
-								((Borland.Vcl.TCustomListControl)this.lstCols).ItemIndex = prev_index;
+								this.lstCols.ItemIndex = prev_index;
 							}
 							this.lstColsClick(this.lstCols);
 						}
@@ -441,7 +441,7 @@ namespace TorveLix
 				// for every grid; Edit rebinds it to the current grid and designer.
 				if (ReferenceEquals(TorveLix.Vcl.Units.JDBColnEd.JDBGridColumnsEditor, null))
 				{
-					TorveLix.Vcl.Units.JDBColnEd.JDBGridColumnsEditor = new TorveLix.Vcl.TJDBGridColumnsEditor((System.ComponentModel.Component)Borland.Vcl.Units.Forms
+					TorveLix.Vcl.Units.JDBColnEd.JDBGridColumnsEditor = new TorveLix.Vcl.TJDBGridColumnsEditor(Borland.Vcl.Units.Forms
 						.Application);
 				}
 				TorveLix.Vcl.Units.JDBColnEd.JDBGridColumnsEditor.TheDesigner = base.Designer;

@@ -112,7 +112,7 @@ namespace TorveLix.Vcl.Units
       public const ColumnValueFlags ColumnTitleValues = 
     (((ColumnValueFlags.cvTitleColor | ColumnValueFlags.cvTitleCaption) | ColumnValueFlags.cvTitleAlignment) 
     | ColumnValueFlags.cvTitleFont);
-    public const ushort CM_DEFERLAYOUT = (ushort)(1124);
+    public const ushort CM_DEFERLAYOUT = 1124;
     public const byte IndicatorWidth = 11;
     
      /// <summary>
@@ -162,10 +162,10 @@ namespace TorveLix.Vcl.Units
          internal static void KillMessage([HWND] uint Wnd, int Msg)
         {
              tagMSG msg = default(tagMSG);
-            msg.message = (uint)(0);
+            msg.message = 0;
             if (((Windows.PeekMessage(out msg, Wnd, (uint)(Msg), 
-            (uint)(Msg), (uint)(1)) != (LongBool)0) && 
-            (msg.message == (uint)(18))))
+            (uint)(Msg), 1) != (LongBool)0) && 
+            (msg.message == 18)))
             {
                 Windows.PostQuitMessage(msg.wParam);
             }
@@ -231,8 +231,8 @@ namespace TorveLix.Vcl.Units
                     Controls.ChangeBiDiModeAlignment(ref Alignment);
                 }
                 ACanvas.FillRect(ARect);
-                Windows.InflateRect(ref ARect, (int)(-DX), 
-                    (int)(-DY));
+                Windows.InflateRect(ref ARect, -DX, 
+                    -DY);
                 uint Flags = uint.MinValue;
                  // DT_NOPREFIX | DT_EXPANDTABS: an ampersand is drawn literally and tabs are
                  // expanded.
@@ -242,27 +242,27 @@ namespace TorveLix.Vcl.Units
                     // DT_WORDBREAK. The alternative, DT_SINGLELINE, is the only mode in which
                     // DT_VCENTER and DT_BOTTOM take effect. Wrapped text is positioned by hand
                     // below for that reason.
-                    TextStyle = (uint)(TextStyle | 16);
+                    TextStyle = TextStyle | 16;
                 }
                 else
                 {
-                    TextStyle = (uint)(TextStyle | 32);
+                    TextStyle = TextStyle | 32;
                 }
                 switch (Alignment)
                 {
                     case TAlignment.taLeftJustify:
                         {
-                            TextStyle = (uint)(TextStyle | 0);
+                            TextStyle = TextStyle | 0;
                             break;
                         }
                     case TAlignment.taRightJustify:
                         {
-                            TextStyle = (uint)(TextStyle | 2);
+                            TextStyle = TextStyle | 2;
                             break;
                         }
                     default:
                         {
-                            TextStyle = (uint)(TextStyle | 1);
+                            TextStyle = TextStyle | 1;
                             break;
                         }
                 }
@@ -270,17 +270,17 @@ namespace TorveLix.Vcl.Units
                 {
                     case TAlignmentV.tavTop:
                         {
-                            TextStyle = (uint)(TextStyle | 0);
+                            TextStyle = TextStyle | 0;
                             break;
                         }
                     case TAlignmentV.tavBottom:
                         {
-                            TextStyle = (uint)(TextStyle | 8);
+                            TextStyle = TextStyle | 8;
                             break;
                         }
                     default:
                         {
-                            TextStyle = (uint)(TextStyle | 4);
+                            TextStyle = TextStyle | 4;
                             break;
                         }
                 }
@@ -288,7 +288,7 @@ namespace TorveLix.Vcl.Units
                 {
                     // DT_CALCRECT only measures the text into CalcRect and draws nothing. ARect
                     // stays the drawing target.
-                    Flags = (uint)(TextStyle | 1024);
+                    Flags = TextStyle | 1024;
                     CalcRect = ARect;
                     Windows.DrawText(ACanvas.Handle, 
                         Text, ((Text == null) ? 0 : Text.Length), 
@@ -299,7 +299,7 @@ namespace TorveLix.Vcl.Units
                             {
                                 // Text wider than the cell is moved left by the overflow, so its
                                 // right edge meets the cell's right edge.
-                                ARect.Left = (int)(ARect.Left - (CalcRect.Right - ARect.Right));
+                                ARect.Left = ARect.Left - (CalcRect.Right - ARect.Right);
                                 break;
                             }
                         case TAlignment.taLeftJustify:
@@ -323,18 +323,18 @@ namespace TorveLix.Vcl.Units
                                 // Moves the top up by the amount the measured text runs past the
                                 // cell bottom. Example: CalcRect.Bottom 80 and ARect.Bottom 40
                                 // move Top up by 40, so the last line sits at the bottom.
-                                ARect.Top = (int)(ARect.Top - (CalcRect.Bottom - 
-                                    ARect.Bottom));
+                                ARect.Top = ARect.Top - (CalcRect.Bottom - 
+                                    ARect.Bottom);
                                 break;
                             }
                         default:
                             {
                                 // Centres the text block on the cell. Example: a text height of 60
                                 // in a cell 20 high gives Top -= 30 - 10, so Top moves up by 20.
-                                ARect.Top = (int)(ARect.Top - ((CalcRect.Bottom - 
+                                ARect.Top = ARect.Top - ((CalcRect.Bottom - 
                                     CalcRect.Top) / 
                                     2 - (ARect.Bottom - ARect.Top) / 
-                                    2));
+                                    2);
                                 break;
                             }
                     }
@@ -343,8 +343,8 @@ namespace TorveLix.Vcl.Units
                     0 : Text.Length), ref ARect, TextStyle);
                 // ARect is restored to its passed-in size after drawing. ARect is a by-value copy,
                 // so this has no effect on the caller.
-                Windows.InflateRect(ref ARect, (int)(DX), 
-                    (int)(DY));
+                Windows.InflateRect(ref ARect, DX, 
+                    DY);
             }
             else
             {
@@ -353,19 +353,19 @@ namespace TorveLix.Vcl.Units
                 {
                     // The bitmap only ever grows, so one bitmap serves every cell size without
                     // being reallocated each time.
-                    DrawBitmap.Width = (int)(Borland.Vcl.Units.Math.Max(DrawBitmap.Width, 
-                        ARect.Right - ARect.Left));
-                    DrawBitmap.Height = (int)(Borland.Vcl.Units.Math.Max(DrawBitmap.Height, 
-                        ARect.Bottom - ARect.Top));
+                    DrawBitmap.Width = Borland.Vcl.Units.Math.Max(DrawBitmap.Width, 
+                        ARect.Right - ARect.Left);
+                    DrawBitmap.Height = Borland.Vcl.Units.Math.Max(DrawBitmap.Height, 
+                        ARect.Bottom - ARect.Top);
                     // Text is laid out inside the bitmap at offset DX, DY from its origin and
                     // stops one pixel short of the cell's right and bottom edges.
-                    TextRect = Types.Rect((int)(DX), (int)(
-                        DY), (int)(((ARect.Right - ARect.Left) - 
-                        1)), (int)(((ARect.Bottom - 
-                        ARect.Top) - 1)));
-                    CalcRect = Types.Rect(0, 0, (int)(
-                        ARect.Right - ARect.Left), 
-                        (int)(ARect.Bottom - ARect.Top));
+                    TextRect = Types.Rect(DX,
+                        DY, ((ARect.Right - ARect.Left) - 
+                        1), ((ARect.Bottom - 
+                        ARect.Top) - 1));
+                    CalcRect = Types.Rect(0, 0,
+                        ARect.Right - ARect.Left, 
+                        ARect.Bottom - ARect.Top);
                     MemCanvas = DrawBitmap.Canvas;
                     MemCanvas.Font = ACanvas.Font;
                     MemCanvas.Font.Color = ACanvas.Font.Color;
@@ -374,7 +374,7 @@ namespace TorveLix.Vcl.Units
                     // transparently (SetBkMode 1), so the glyphs sit on that fill.
                     MemCanvas.Brush.Style = TBrushStyle.bsSolid;
                     MemCanvas.FillRect(CalcRect);
-                    Windows.SetBkMode(MemCanvas.Handle, (int)(1));
+                    Windows.SetBkMode(MemCanvas.Handle, 1);
                     if ((ACanvas.CanvasOrientation == 
                         TCanvasOrientation.coRightToLeft))
                     {
@@ -390,9 +390,9 @@ namespace TorveLix.Vcl.Units
                     if ((ACanvas.CanvasOrientation == 
                         TCanvasOrientation.coRightToLeft))
                     {
-                        X = (int)(ARect.Left);
-                        ARect.Left = (int)(ARect.Right);
-                        ARect.Right = (int)(X);
+                        X = ARect.Left;
+                        ARect.Left = ARect.Right;
+                        ARect.Right = X;
                     }
                     ACanvas.CopyRect(ARect, 
                                DrawBitmap.Canvas, CalcRect);
@@ -413,21 +413,21 @@ namespace TorveLix.Vcl.Units
          TField Field)
         {
             bool Result = false;
-            Result = (bool)(Field.ReadOnly);
+            Result = Field.ReadOnly;
             if ((!Result && (Field.FieldKind == 
                 TFieldKind.fkLookup)))
             {
-                Result = (bool)(true);
+                Result = true;
                 if ((Field.DataSet != null))
                 {
                      TField RefField = Field.DataSet.FindField(Field.KeyFields);
                     if ((RefField != null))
                     {
-                        Result = (bool)(RefField.ReadOnly);
+                        Result = RefField.ReadOnly;
                     }
                 }
             }
-            return (bool)(Result);
+            return Result;
         }
 
     }
@@ -447,7 +447,7 @@ namespace TorveLix.Vcl.Design.Units
         {
              // The selection exists only to feed GetComponentProperties. PropEd is freed in
              // finally, even if property enumeration throws.
-             IDesignerSelections Components = ((IDesignerSelections)new TDesignerSelections());
+             IDesignerSelections Components = new TDesignerSelections();
              PropertyNameEditor PropEd = default(PropertyNameEditor);
             Components.Add(AComponent);
             PropEd = new PropertyNameEditor(PropName);

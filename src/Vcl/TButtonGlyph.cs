@@ -34,7 +34,7 @@ public partial class TButtonGlyph : System.IDisposable
     internal void GlyphChanged(object Sender)
     {
         // Only changes to the source bitmap count. Any other sender is ignored.
-        if (System.Object.Equals(Sender, ((System.Object)(this.FOriginal))))
+        if (System.Object.Equals(Sender, this.FOriginal))
         {
             this.FTransparentColor = this.FOriginal.TransparentColor;
             this.Invalidate();
@@ -238,7 +238,7 @@ public partial class TButtonGlyph : System.IDisposable
                                 {
                                     tmpMask.Assign(this.FOriginal);
                                     tmpMask.HandleType = Borland.Vcl.TBitmapHandleType.bmDDB;
-                                    tmpMask.Canvas.Brush.Color = ((Borland.Vcl.TColor)(0));
+                                    tmpMask.Canvas.Brush.Color = 0;
                                     // The strip is cut down to one image width before the switch
                                     // to monochrome. The monochrome conversion then marks
                                     // background pixels white and drawn pixels black for the two

@@ -91,44 +91,44 @@ namespace TorveLix.Vcl
 		[TMethod(4u)]
 		public static string ClassName(TGlyphCache.SelfHandle Self)
 		{
-			return TObjectHelper.ClassName((ClassRef)Self);
+			return TObjectHelper.ClassName(Self);
 		}
 		
 		[TMethod(4u)]
 		public static bool ClassNameIs(TGlyphCache.SelfHandle Self, [In] string @Name)
 		{
-			return TObjectHelper.ClassNameIs((ClassRef)Self, Name);
+			return TObjectHelper.ClassNameIs(Self, Name);
 		}
 		
 		[TMethod(4u)]
 		[return: TAliasType(typeof(ClassRef))]
 		public static ClassRef ClassParent(TGlyphCache.SelfHandle Self)
 		{
-			return TObjectHelper.ClassParent((ClassRef)Self);
+			return TObjectHelper.ClassParent(Self);
 		}
 		
 		[TMethod(4u)]
 		public static Type ClassInfo(TGlyphCache.SelfHandle Self)
 		{
-			return TObjectHelper.ClassInfo((ClassRef)Self);
+			return TObjectHelper.ClassInfo(Self);
 		}
 		
 		[TMethod(4u)]
 		public static bool InheritsFrom(TGlyphCache.SelfHandle Self, ClassRef @AClass)
 		{
-			return TObjectHelper.InheritsFrom((ClassRef)Self, AClass);
+			return TObjectHelper.InheritsFrom(Self, AClass);
 		}
 		
 		[TMethod(4u)]
 		public static MemberInfo MethodAddress(TGlyphCache.SelfHandle Self, [In] string @AName)
 		{
-			return TObjectHelper.MethodAddress((ClassRef)Self, AName);
+			return TObjectHelper.MethodAddress(Self, AName);
 		}
 		
 		[TMethod(4u)]
 		public static string MethodName(TGlyphCache.SelfHandle Self, MemberInfo @ACode)
 		{
-			return TObjectHelper.MethodName((ClassRef)Self, ACode);
+			return TObjectHelper.MethodName(Self, ACode);
 		}
 		
 		public object FieldAddress([In] string @AName)
@@ -157,7 +157,7 @@ namespace TorveLix.Vcl
 			// set, Add returns 3 and Size becomes 4.
 			if (result >= Used.Size)
 			{
-				result = base.Add((Borland.Vcl.TBitmap)null, (Borland.Vcl.TBitmap)null);
+				result = base.Add(null, null);
 				Used.Size = result + 1;
 			}
 			Used.set_Bits(result, true);

@@ -513,10 +513,10 @@ namespace TorveLix.Vcl
 				{
 					// OnChange is detached during the copy because FontChanged would otherwise set
 					// cvTitleFont and turn the default font into an assigned one.
-					TNotifyEvent Save_OnChange = ((TGraphicsObject) FFont).OnChange;
-					((TGraphicsObject) FFont).OnChange = null;
+					TNotifyEvent Save_OnChange = FFont.OnChange;
+					FFont.OnChange = null;
 					FFont.Assign(DefaultFont());
-					((TGraphicsObject) FFont).OnChange = Save_OnChange;
+					FFont.OnChange = Save_OnChange;
 				}
 			}
 			return FFont;
@@ -612,15 +612,15 @@ namespace TorveLix.Vcl
 				// Same reason as in GetFont: copying the default must not fire FontChanged and
 				// mark the font as assigned. The try/finally keeps the handler restored even if
 				// Assign throws.
-				TNotifyEvent Save_OnChange = ((TGraphicsObject) FFont).OnChange;
-				((TGraphicsObject) FFont).OnChange = null;
+				TNotifyEvent Save_OnChange = FFont.OnChange;
+				FFont.OnChange = null;
 				try
 				{
 					FFont.Assign(DefaultFont());
 				}
 				finally
 				{
-					((TGraphicsObject) FFont).OnChange = Save_OnChange;
+					FFont.OnChange = Save_OnChange;
 				}
 			}
 			return;
@@ -634,7 +634,7 @@ namespace TorveLix.Vcl
 			// copied, so construction does not mark the font as assigned.
 			FFont = new TFont();
 			FFont.Assign(DefaultFont());
-			((TGraphicsObject) FFont).OnChange = new TNotifyEvent(FontChanged);
+			FFont.OnChange = new TNotifyEvent(FontChanged);
 		}
 
 		[BrowsableAttribute(false)]

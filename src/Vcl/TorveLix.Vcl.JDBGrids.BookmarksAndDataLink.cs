@@ -272,8 +272,8 @@ namespace TorveLix.Vcl
 		{
 			TDataSet DataSet = FGrid.DataLink.DataSource.DataSet;
 			int Result = 0;
-			IntPtr I1 = ((System.IntPtr) 0);
-			IntPtr I2 = ((System.IntPtr) 0);
+			IntPtr I1 = 0;
+			IntPtr I2 = 0;
 			try
 			{
 			I1 = Marshal.StringToHGlobalAnsi(Item1);
@@ -285,7 +285,7 @@ namespace TorveLix.Vcl
 				// I1 is freed without a zero check. I2 is checked because it stays zero when the
 				// first allocation throws.
 				Marshal.FreeHGlobal(I1);
-			if (I2 != ((System.IntPtr) System.IntPtr.Zero))
+			if (I2 != System.IntPtr.Zero)
 			{
 				Marshal.FreeHGlobal(I2);
 			}
@@ -321,44 +321,44 @@ namespace TorveLix.Vcl
 		[TMethod(4u)]
 		public static string ClassName(InstanceHandle Self)
 		{
-			return TObjectHelper.ClassName((ClassRef) Self);
+			return TObjectHelper.ClassName(Self);
 		}
 		
 		[TMethod(4u)]
 		public static bool ClassNameIs(InstanceHandle Self, [In] string Name)
 		{
-			return TObjectHelper.ClassNameIs((ClassRef) Self, Name);
+			return TObjectHelper.ClassNameIs(Self, Name);
 		}
 		
 		[TMethod(4u)]
 		[return: TAliasType(typeof(ClassRef))]
 		public static ClassRef ClassParent(InstanceHandle Self)
 		{
-			return TObjectHelper.ClassParent((ClassRef) Self);
+			return TObjectHelper.ClassParent(Self);
 		}
 		
 		[TMethod(4u)]
 		public static System.Type ClassInfo(InstanceHandle Self)
 		{
-			return TObjectHelper.ClassInfo((ClassRef) Self);
+			return TObjectHelper.ClassInfo(Self);
 		}
 		
 		[TMethod(4u)]
 		public static bool InheritsFrom(InstanceHandle Self, ClassRef AClass)
 		{
-			return TObjectHelper.InheritsFrom((ClassRef) Self, AClass);
+			return TObjectHelper.InheritsFrom(Self, AClass);
 		}
 		
 		[TMethod(4u)]
 		public static System.Reflection.MemberInfo MethodAddress(InstanceHandle Self, [In] string AName)
 		{
-			return TObjectHelper.MethodAddress((ClassRef) Self, AName);
+			return TObjectHelper.MethodAddress(Self, AName);
 		}
 		
 		[TMethod(4u)]
 		public static string MethodName(InstanceHandle Self, System.Reflection.MemberInfo ACode)
 		{
-			return TObjectHelper.MethodName((ClassRef) Self, ACode);
+			return TObjectHelper.MethodName(Self, ACode);
 		}
 		public object FieldAddress([In] string AName)
 		{
@@ -477,7 +477,7 @@ namespace TorveLix.Vcl
 			// database error.
 			if (Active && DataSource != null && DataSource.DataSet != null && DataSource.DataSet.IsUniDirectional)
 			{
-				Db.DatabaseError(Borland.Delphi.Units.System.LoadResString(typeof(DBConsts), "Borland.Vcl.DBConsts:SDataSetUnidirectional"), (Component) null);
+				Db.DatabaseError(Borland.Delphi.Units.System.LoadResString(typeof(DBConsts), "Borland.Vcl.DBConsts:SDataSetUnidirectional"), null);
 			}
 			FGrid.LinkActive(Active);
 			FModified = false;

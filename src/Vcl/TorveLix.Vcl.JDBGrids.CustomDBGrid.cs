@@ -92,7 +92,7 @@ namespace TorveLix.Vcl
             if (FAcquireFocus && CanFocus() && ((int)TComponentHelper.get_ComponentState(this) & StateDesigning) == 0)
             {
                 SetFocus();
-                result = Focused() || ((InplaceEditor != null) && ((TWinControl)InplaceEditor).Focused());
+                result = Focused() || ((InplaceEditor != null) && InplaceEditor.Focused());
             }
             return result;
         }
@@ -682,7 +682,7 @@ namespace TorveLix.Vcl
                 // to the first line of the record.
                 FOffset = 0;
                 LayoutChanged();
-                base.FixedRows = System.Math.Max(FFixedRows, (int)FTitleOffset);
+                base.FixedRows = System.Math.Max(FFixedRows, FTitleOffset);
             }
         }
 
@@ -823,7 +823,7 @@ namespace TorveLix.Vcl
             }
             if (FFixedRows < base.RowCount)
             {
-                base.FixedRows = System.Math.Max(FFixedRows, (int)FTitleOffset);
+                base.FixedRows = System.Math.Max(FFixedRows, FTitleOffset);
             }
             else
             {
@@ -931,18 +931,18 @@ namespace TorveLix.Vcl
 
             // At design time the grid takes no mouse input when its columns only mirror the
             // dataset.
-            if (((TWMNoParams)Msg).Result == 1)
+            if (Msg.Result == 1)
             {
                 if (FDataLink == null || (FColumns.State == TJDBGridColumnsState.csDefault && (FDataLink.DefaultFields || !FDataLink.Active)))
                 {
-                    ((TWMNoParams)Msg).Result = 0;
+                    Msg.Result = 0;
                     return;
                 }
             }
             // Expand buttons on customized columns react to design-time clicks.
-            if (((TWMNoParams)Msg).Result == 0 && FDataLink != null && FDataLink.Active && FColumns.State == TJDBGridColumnsState.csCustomized && PtInExpandButton(((TWMPosition)Msg).XPos, ((TWMPosition)Msg).YPos, ref column))
+            if (Msg.Result == 0 && FDataLink != null && FDataLink.Active && FColumns.State == TJDBGridColumnsState.csCustomized && PtInExpandButton(Msg.XPos, Msg.YPos, ref column))
             {
-                ((TWMNoParams)Msg).Result = 1;
+                Msg.Result = 1;
             }
         }
 
@@ -1088,7 +1088,7 @@ namespace TorveLix.Vcl
                 ImeName = Forms.Screen.DefaultIme;
                 ImeMode = TImeMode.imDontCare;
                 base.WMKillFocus(ref Message);
-                if (InplaceEditor == null || Message.FocusedWnd != ((TWinControl)InplaceEditor).Handle)
+                if (InplaceEditor == null || Message.FocusedWnd != InplaceEditor.Handle)
                 {
                     Windows.ActivateKeyboardLayout(Forms.Screen.DefaultKbLayout, Windows.KLF_ACTIVATE);
                 }
@@ -1144,7 +1144,7 @@ namespace TorveLix.Vcl
         [MessageMethodAttribute(Messages.WM_SETFOCUS)]
         public virtual void WMSetFocus(ref TWMSetFocus Message)
         {
-            if (InplaceEditor == null || Message.FocusedWnd != ((TWinControl)InplaceEditor).Handle)
+            if (InplaceEditor == null || Message.FocusedWnd != InplaceEditor.Handle)
             {
                 SetIme();
             }
@@ -1347,7 +1347,7 @@ namespace TorveLix.Vcl
                             }
                         }
                         catch { }
-                        if ((byte)Column.ButtonState == 0)
+                        if (Column.ButtonState == 0)
                         {
                             if (field.IsNull)
                             {
@@ -1852,9 +1852,9 @@ namespace TorveLix.Vcl
         {
             tagMSG msg;
 
-            if (base.HandleAllocated() && (Windows.PeekMessage(out msg, base.Handle, (uint)DeferLayoutMessage, (uint)DeferLayoutMessage, 0u) == false))
+            if (base.HandleAllocated() && (Windows.PeekMessage(out msg, base.Handle, DeferLayoutMessage, DeferLayoutMessage, 0u) == false))
             {
-                Windows.PostMessage(base.Handle, (uint)DeferLayoutMessage, 0, 0);
+                Windows.PostMessage(base.Handle, DeferLayoutMessage, 0, 0);
             }
             CancelLayout();
         }
@@ -2254,8 +2254,8 @@ namespace TorveLix.Vcl
                 if ((((byte)AState & DrawFixed) != 0) && (Options & (TJDBGridOptions.jdgRowLines | TJDBGridOptions.jdgColLines)) == (TJDBGridOptions.jdgRowLines | TJDBGridOptions.jdgColLines))
                 {
                     Windows.InflateRect(ref state.ARect, 1, 1);
-                    Windows.DrawEdge(base.Canvas.Handle, ref state.ARect, (uint)Windows.BDR_RAISEDINNER, (uint)Windows.BF_BOTTOMRIGHT);
-                    Windows.DrawEdge(base.Canvas.Handle, ref state.ARect, (uint)Windows.BDR_RAISEDINNER, (uint)Windows.BF_TOPLEFT);
+                    Windows.DrawEdge(base.Canvas.Handle, ref state.ARect, Windows.BDR_RAISEDINNER, Windows.BF_BOTTOMRIGHT);
+                    Windows.DrawEdge(base.Canvas.Handle, ref state.ARect, Windows.BDR_RAISEDINNER, Windows.BF_TOPLEFT);
                 }
             }
         }
@@ -2279,13 +2279,13 @@ namespace TorveLix.Vcl
                 case TJColumnButtonStyle.cbsButton:
                     cv = base.Canvas;
                     R = state.ARect;
-                    I = (int)(Windows.DFCS_BUTTONPUSH | Windows.DFCS_ADJUSTRECT);
+                    I = Windows.DFCS_BUTTONPUSH | Windows.DFCS_ADJUSTRECT;
                     // The button looks pressed only in the cell where the mouse went down.
                     if (ARow == FMouseDownPos.Y && ACol == FMouseDownPos.X)
                     {
-                        I = I | (int)Windows.DFCS_PUSHED;
+                        I = I | Windows.DFCS_PUSHED;
                     }
-                    Windows.DrawFrameControl(cv.Handle, ref R, (uint)Windows.DFC_BUTTON, (uint)I);
+                    Windows.DrawFrameControl(cv.Handle, ref R, Windows.DFC_BUTTON, (uint)I);
                     cv.Font.Color = Font.Color;
                     cv.Pen.Color = Graphics.clBtnShadow;
                     cv.Brush.Color = Graphics.clBtnFace;
@@ -2317,20 +2317,20 @@ namespace TorveLix.Vcl
                         R.Bottom = R.Top + I;
                         if (state.Column.Field == null)
                         {
-                            I = (int)(Windows.DFCS_BUTTON3STATE | Windows.DFCS_CHECKED);
+                            I = Windows.DFCS_BUTTON3STATE | Windows.DFCS_CHECKED;
                         }
                         else
                         {
                             // A null value is drawn as a three-state box.
                             if (state.Column.Field.IsNull)
                             {
-                                I = (int)(Windows.DFCS_BUTTON3STATE | Windows.DFCS_CHECKED);
+                                I = Windows.DFCS_BUTTON3STATE | Windows.DFCS_CHECKED;
                             }
                             else
                             {
                                 if (state.Column.Field.AsBoolean)
                                 {
-                                    I = (int)Windows.DFCS_CHECKED;
+                                    I = Windows.DFCS_CHECKED;
                                 }
                                 else
                                 {
@@ -2340,9 +2340,9 @@ namespace TorveLix.Vcl
                         }
                         if (!base.Enabled)
                         {
-                            I |= (int)Windows.DFCS_INACTIVE;
+                            I |= Windows.DFCS_INACTIVE;
                         }
-                        Windows.DrawFrameControl(base.Canvas.Handle, ref R, (uint)Windows.DFC_BUTTON, (uint)I);
+                        Windows.DrawFrameControl(base.Canvas.Handle, ref R, Windows.DFC_BUTTON, (uint)I);
                     }
                     break;
 
@@ -3046,7 +3046,7 @@ namespace TorveLix.Vcl
                     base.FixedCols = FFixedCols + FIndicatorOffset;
                     if (FFixedRows < base.RowCount)
                     {
-                        base.FixedRows = System.Math.Max(FFixedRows, (int)FTitleOffset);
+                        base.FixedRows = System.Math.Max(FFixedRows, FTitleOffset);
                     }
                     else
                     {
@@ -3231,7 +3231,7 @@ namespace TorveLix.Vcl
             if (suspendedState != TGridState.gsRowSizing && suspendedState != TGridState.gsColSizing)
             {
                 // Clicks inside a visible in-place editor are not counted as cell clicks.
-                if ((InplaceEditor == null || InplaceEditor.Visible() == false || Types.PtInRect(((TControl)InplaceEditor).BoundsRect, Types.Point(X, Y)) == false))
+                if ((InplaceEditor == null || InplaceEditor.Visible() == false || Types.PtInRect(InplaceEditor.BoundsRect, Types.Point(X, Y)) == false))
                 {
                     TGridCoord rawCoord = base.MouseCoord(X, Y);
                     if (Button == TMouseButton.mbLeft && rawCoord.X >= FIndicatorOffset && rawCoord.Y >= 0)
@@ -3344,7 +3344,7 @@ namespace TorveLix.Vcl
                     case TFieldType.ftTypedBinary:
                         // Pasting needs a bitmap on the clipboard and a record that can be edited.
                         // Only bitmap pictures are stored in the field.
-                        if (Clipbrd.Clipboard().HasFormat((ushort)Windows.CF_BITMAP) && FDataLink.Edit())
+                        if (Clipbrd.Clipboard().HasFormat(Windows.CF_BITMAP) && FDataLink.Edit())
                         {
                             pic = new TPicture();
                             try
@@ -4447,7 +4447,7 @@ namespace TorveLix.Vcl
                 TPopupMenu menu;
                 TWMMouse msg = new TWMMouse(message);
 
-                TGridCoord mousePos = base.MouseCoord(((TWMPosition)msg).XPos, ((TWMPosition)msg).YPos);
+                TGridCoord mousePos = base.MouseCoord(msg.XPos, msg.YPos);
                 if (mousePos.X >= FIndicatorOffset && mousePos.Y >= 0)
                 {
                     menu = GetColumns(mousePos.Y < FTitleOffset ? RawToDataColumn(mousePos.X, mousePos.Y) : RawToDataColumn(mousePos.X)).PopupMenu;
@@ -4455,9 +4455,9 @@ namespace TorveLix.Vcl
                     {
                         base.SendCancelMode(null);
                         menu.PopupComponent = this;
-                        var loc = base.ClientToScreen(Windows.SmallPointToPoint(((TWMPosition)msg).Pos));
+                        var loc = base.ClientToScreen(Windows.SmallPointToPoint(msg.Pos));
                         menu.Popup(loc.X, loc.Y);
-                        ((TWMNoParams)msg).Result = 1;
+                        msg.Result = 1;
                     }
                 }
             }
@@ -4538,7 +4538,7 @@ namespace TorveLix.Vcl
                     grid.Columns.State = FColumns.State;
                     grid.Columns[0].Expanded = true;
                     grid.Visible = false;
-                    grid.FloatingDockSiteClass = (TWinControl.__n5ba6374a88a2a02f3be7817a)TCustomDockForm.__ndbace885b3d44000446a4aac.__nb235c1e93c71e7796b98d39c;
+                    grid.FloatingDockSiteClass = TCustomDockForm.__ndbace885b3d44000446a4aac.__nb235c1e93c71e7796b98d39c;
                     var pt = base.ClientToScreen(base.CellRect(Col, Row).BottomRight);
                     // int.MinValue means no position was given, so the grid opens at the bottom
                     // right of the current cell.
@@ -4898,7 +4898,7 @@ namespace TorveLix.Vcl
                         {
                             buttonRect.Right = buttonRect.Right + (Windows.GetSystemMetrics(Windows.SM_CXHSCROLL) + 4);
                         }
-                        Windows.DrawFrameControl(grid.Canvas.Handle, ref buttonRect, (uint)Windows.DFC_SCROLL, (uint)(ScrollArrowTable.ScrollArrows[rightToLeft ? 1 : 0, drawColumn.Expanded ? 1 : 0] | Windows.DFCS_FLAT));
+                        Windows.DrawFrameControl(grid.Canvas.Handle, ref buttonRect, Windows.DFC_SCROLL, (uint)(ScrollArrowTable.ScrollArrows[rightToLeft ? 1 : 0, drawColumn.Expanded ? 1 : 0] | Windows.DFCS_FLAT));
                     }
                     finally
                     {
@@ -4923,8 +4923,8 @@ namespace TorveLix.Vcl
                 if ((grid.Options & (TJDBGridOptions.jdgRowLines | TJDBGridOptions.jdgColLines)) == (TJDBGridOptions.jdgRowLines | TJDBGridOptions.jdgColLines))
                 {
                     Windows.InflateRect(ref cellRect, 1, 1);
-                    Windows.DrawEdge(grid.Canvas.Handle, ref cellRect, (uint)Windows.BDR_RAISEDINNER, (uint)Windows.BF_BOTTOMRIGHT);
-                    Windows.DrawEdge(grid.Canvas.Handle, ref cellRect, (uint)Windows.BDR_RAISEDINNER, (uint)Windows.BF_TOPLEFT);
+                    Windows.DrawEdge(grid.Canvas.Handle, ref cellRect, Windows.BDR_RAISEDINNER, Windows.BF_BOTTOMRIGHT);
+                    Windows.DrawEdge(grid.Canvas.Handle, ref cellRect, Windows.BDR_RAISEDINNER, Windows.BF_TOPLEFT);
                 }
                 AState = (TGridDrawState)(byte)((byte)AState & ~DrawFixed);
             }
@@ -4957,13 +4957,13 @@ namespace TorveLix.Vcl
                 }
                 if (picture.Graphic != null && !picture.Graphic.Empty)
                 {
-                    float aspect = (float)((double)picture.Width / (double)picture.Height);
+                    float aspect = (float)(picture.Width / (double)picture.Height);
                     height = rect.Bottom - rect.Top;
-                    width = (int)System.Math.Round((double)height * (double)aspect);
+                    width = (int)System.Math.Round(height * (double)aspect);
                     if (width > state.ARect.Right - state.ARect.Left)
                     {
                         width = state.ARect.Right - state.ARect.Left;
-                        height = (int)System.Math.Round((double)width / (double)aspect);
+                        height = (int)System.Math.Round(width / (double)aspect);
                     }
                     rect.Left = (state.ARect.Right + state.ARect.Left - width) >> 1;
                     rect.Right = rect.Left + width;
@@ -5000,7 +5000,7 @@ namespace TorveLix.Vcl
                 // Room for a vertical scroll bar is left at the right side, so the text does not
                 // reach it.
                 rect.Right = rect.Right - Windows.GetSystemMetrics(Windows.SM_CXVSCROLL);
-                Windows.DrawText(grid.Canvas.Handle, text, -1, ref rect, (uint)(Windows.DT_WORDBREAK | Windows.DT_NOPREFIX));
+                Windows.DrawText(grid.Canvas.Handle, text, -1, ref rect, Windows.DT_WORDBREAK | Windows.DT_NOPREFIX);
             }
         }
 
@@ -5275,7 +5275,7 @@ namespace TorveLix.Vcl
                         for (j = row - 1; j >= 0; j--)
                         {
                             index = j * grid.FColsPerRow + col;
-                            if (column.BindColumn != grid.FColumns[index].BindColumn && (byte)grid.FColumns[index].BindColumn == 0)
+                            if (column.BindColumn != grid.FColumns[index].BindColumn && grid.FColumns[index].BindColumn == 0)
                             {
                                 column.FDrawColumn = grid.FColumns[index];
                                 column.FDrawColumn.FDrawEndColumn = grid.FColumns[i];
@@ -5286,7 +5286,7 @@ namespace TorveLix.Vcl
                     case TBindType.btLeft:
                         for (index = column.Index - 1; index >= grid.FColsPerRow * row; index--)
                         {
-                            if (column.BindColumn != grid.FColumns[index].BindColumn && (byte)grid.FColumns[index].BindColumn == 0)
+                            if (column.BindColumn != grid.FColumns[index].BindColumn && grid.FColumns[index].BindColumn == 0)
                             {
                                 column.FDrawColumn = grid.FColumns[index];
                                 column.FDrawColumn.FDrawEndColumn = grid.FColumns[i];
