@@ -9,7 +9,7 @@ using Xunit;
 
 namespace TorveLix.Vcl.Tests
 {
-	// Memo and picture cells (J13), the picture clipboard (J14), the blob popup menu (J15) and
+	// Memo and picture cells, the picture clipboard, the blob popup menu and
 	// the indicator images, driven as the host drives the grid.
 	public class BlobTests
 	{
@@ -53,7 +53,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J13_PictureScaledMemoWrappedOrTypeNames()
+		public void PictureScaledMemoWrappedOrTypeNames()
 		{
 			Host h = Photos();
 			TRect cell = h.Grid.CellRect(PhotoCol, 1);
@@ -79,7 +79,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J14_CtrlCXVGoThroughTheClipboard()
+		public void CtrlCXVGoThroughTheClipboard()
 		{
 			Host h = Photos();
 			h.Click(PhotoCol, 1);
@@ -95,7 +95,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J15_BlobMenuLoadsAndSavesFileAndStream()
+		public void BlobMenuLoadsAndSavesFileAndStream()
 		{
 			Host h = Photos();
 			h.Grid.DefaultMenuShow = true;

@@ -42,7 +42,7 @@ namespace TorveLix.Vcl.Tests
 			Enumerable.Range(0, Editor.lstCols.Items.Count).Select(i => Editor.lstCols.Items[i].Caption).ToArray();
 
 		[Fact]
-		public void J22_RegisterGivesTheGridItsComponentAndColumnsEditors()
+		public void RegisterGivesTheGridItsComponentAndColumnsEditors()
 		{
 			RegisterAll();
 			Assert.Contains(Classes.RegisteredComponents, r => r.Page == "Data Controls" && r.Class.InstanceType == typeof(TJDBGrid));
@@ -56,7 +56,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J23_VerbsShowTheVersionAndOpenTheColumnsEditor()
+		public void VerbsShowTheVersionAndOpenTheColumnsEditor()
 		{
 			RegisterAll();
 			Host h = new Host(Host.Products());
@@ -76,7 +76,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J24_ColumnsEditorAddsRemovesMovesAndRestores()
+		public void ColumnsEditorAddsRemovesMovesAndRestores()
 		{
 			RegisterAll();
 			Host h = new Host(Host.Products());
@@ -118,7 +118,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J25_FieldNameAndListFieldListTheirDatasetsFields()
+		public void FieldNameAndListFieldListTheirDatasetsFields()
 		{
 			RegisterAll();
 			Host h = new Host(Host.Products());

@@ -11,7 +11,7 @@ namespace TorveLix.Vcl.Tests
 	public class GridTests
 	{
 		[Fact]
-		public void J1_ShowsEachRecordWithTitlesAndIndicator()
+		public void ShowsEachRecordWithTitlesAndIndicator()
 		{
 			Host h = new Host(Host.Products());
 			h.Paint();
@@ -29,7 +29,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J3_RowsPerRecordSplitsRecordsAndRefusesMoreLinesThanColumns()
+		public void RowsPerRecordSplitsRecordsAndRefusesMoreLinesThanColumns()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.RowsPerRecord = 2;
@@ -68,7 +68,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J2_CustomizedColumnsShowTheirTitleColourAndAlignment()
+		public void CustomizedColumnsShowTheirTitleColourAndAlignment()
 		{
 			Host h = new Host(Host.Products());
 			TJColumn c = h.Grid.Columns.Add();
@@ -96,7 +96,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J2_AddAllFieldsAsksOnlyWhenColumnsExist()
+		public void AddAllFieldsAsksOnlyWhenColumnsExist()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.Add().FieldName = "NAME";
@@ -113,7 +113,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J10_ButtonColumnDrawsCaptionAndClickFiresEvents()
+		public void ButtonColumnDrawsCaptionAndClickFiresEvents()
 		{
 			Host h = new Host(Host.Products());
 			TJColumn b = h.Grid.Columns.Add();
@@ -134,7 +134,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J10_CheckColumnTogglesBooleanField()
+		public void CheckColumnTogglesBooleanField()
 		{
 			Host h = new Host(Host.Products());
 			TJColumn c = h.Grid.Columns.Add();

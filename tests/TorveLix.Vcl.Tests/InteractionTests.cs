@@ -8,7 +8,7 @@ using Xunit;
 
 namespace TorveLix.Vcl.Tests
 {
-	// The jobs a user reaches through keys and the mouse, driven as the host sends them.
+	// What a user reaches through keys and the mouse, driven as the host sends them.
 	public class InteractionTests
 	{
 		static Host Focused()
@@ -20,7 +20,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J4_TitleClickCyclesOrderStateAndFiresOnTitleClick()
+		public void TitleClickCyclesOrderStateAndFiresOnTitleClick()
 		{
 			Host h = Focused();
 			TJColumn c = h.Grid.Columns[1];
@@ -38,7 +38,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J4_DataCellClickMovesCellAndRecordAndFiresEvents()
+		public void DataCellClickMovesCellAndRecordAndFiresEvents()
 		{
 			Host h = Focused();
 			string fired = "";
@@ -51,7 +51,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J5_KeysMoveCellAndRecord()
+		public void KeysMoveCellAndRecord()
 		{
 			Host h = Focused();
 			h.Key(Windows.VK_DOWN);
@@ -78,7 +78,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J5_TabSkipsCellsThatAreNoTabStop()
+		public void TabSkipsCellsThatAreNoTabStop()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.RebuildColumns();
@@ -91,7 +91,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J5_EnterWithCRtoNextColMovesToTheNextColumn()
+		public void EnterWithCRtoNextColMovesToTheNextColumn()
 		{
 			Host h = Focused();
 			h.Grid.CRtoNextCol = true;
@@ -100,7 +100,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J5_RowSelectAndMouseWheelMoveWholeRecords()
+		public void RowSelectAndMouseWheelMoveWholeRecords()
 		{
 			Host h = Focused();
 			h.Grid.Options = h.Grid.Options | TJDBGridOptions.jdgRowSelect;
@@ -113,7 +113,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J6_InsertAppendAndDeleteRecords()
+		public void InsertAppendAndDeleteRecords()
 		{
 			Host h = Focused();
 			h.Key(Windows.VK_INSERT);
@@ -141,7 +141,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J7_TypedTextIsPostedToTheFieldOnLeavingTheCell()
+		public void TypedTextIsPostedToTheFieldOnLeavingTheCell()
 		{
 			Host h = Focused();
 			h.Key(Windows.VK_RIGHT);
@@ -157,7 +157,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J7_ReadOnlyRulesRefuseEditing()
+		public void ReadOnlyRulesRefuseEditing()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.RebuildColumns();
@@ -180,7 +180,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J7_EditMaskRefusesCharactersItDoesNotAllow()
+		public void EditMaskRefusesCharactersItDoesNotAllow()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.RebuildColumns();
@@ -198,7 +198,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J8_PickListChoiceIsWrittenToTheField()
+		public void PickListChoiceIsWrittenToTheField()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.RebuildColumns();
@@ -216,7 +216,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J9_EllipsisButtonFiresOnEditButtonClick()
+		public void EllipsisButtonFiresOnEditButtonClick()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.RebuildColumns();
@@ -231,7 +231,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J11_CtrlClickAndShiftDownSelectRowsThatDeleteTogether()
+		public void CtrlClickAndShiftDownSelectRowsThatDeleteTogether()
 		{
 			Host h = Focused();
 			h.Grid.Options = h.Grid.Options | TJDBGridOptions.jdgMultiSelect;
@@ -250,7 +250,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J12_AlternateAndFocusedRecordsArePaintedInTheirColours()
+		public void AlternateAndFocusedRecordsArePaintedInTheirColours()
 		{
 			Host h = Focused();
 			h.Grid.AlternatingRecordColor = (TColor)0x0000FF;
@@ -269,7 +269,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J16_RightClickPopsUpTheColumnsMenu()
+		public void RightClickPopsUpTheColumnsMenu()
 		{
 			Host h = Focused();
 			TPopupMenu menu = new TPopupMenu(h.Form);
@@ -290,7 +290,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J17_ColumnMoveFiresOnColumnMoved()
+		public void ColumnMoveFiresOnColumnMoved()
 		{
 			Host h = Focused();
 			h.Grid.Columns.RebuildColumns();
@@ -325,7 +325,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J19_ColumnImeIsAppliedOnFocusInFarEastLocales()
+		public void ColumnImeIsAppliedOnFocusInFarEastLocales()
 		{
 			Host h = new Host(Host.Products());
 			h.Grid.Columns.RebuildColumns();
@@ -356,7 +356,7 @@ namespace TorveLix.Vcl.Tests
 
 
 		[Fact]
-		public void J8_LookupDropDownStoresTheChosenKey()
+		public void LookupDropDownStoresTheChosenKey()
 		{
 			TDataSet categories = new TDataSet(null);
 			categories.AddField("ID", TFieldType.ftInteger);
@@ -391,7 +391,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J9_WithNoHandlerTheEllipsisOpensAGridOnTheNestedDataSet()
+		public void WithNoHandlerTheEllipsisOpensAGridOnTheNestedDataSet()
 		{
 			TDataSet ds = new TDataSet(null);
 			ds.AddField("ID", TFieldType.ftInteger);
@@ -420,7 +420,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J18_ExpandingAnObjectColumnShowsItsChildColumns()
+		public void ExpandingAnObjectColumnShowsItsChildColumns()
 		{
 			TDataSet ds = new TDataSet(null);
 			ds.AddField("ID", TFieldType.ftInteger);
@@ -458,7 +458,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J21_ActionsRunThroughTheDataLinkAndLayoutIsBatched()
+		public void ActionsRunThroughTheDataLinkAndLayoutIsBatched()
 		{
 			Host h = Focused();
 			NextAction next = new NextAction();
@@ -487,7 +487,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J26_DesignHitTestPassesTheMouseOnlyForCustomizedColumns()
+		public void DesignHitTestPassesTheMouseOnlyForCustomizedColumns()
 		{
 			TForm form = new TForm(null);
 			form.FComponentState |= TComponentState.csDesigning;

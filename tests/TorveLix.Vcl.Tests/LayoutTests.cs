@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TorveLix.Vcl.Tests
 {
-	// J20: column layouts saved to and loaded from a file, and a grid's columns in a form stream.
+	// Column layouts saved to and loaded from a file, and a grid's columns in a form stream.
 	public class LayoutTests
 	{
 		// NAME (width, title caption, colour, pick list, ellipsis button, word wrap, drop-down width)
@@ -58,11 +58,11 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J20_ColumnsSavedToFileAndLoadedBack()
+		public void ColumnsSavedToFileAndLoadedBack()
 		{
 			Host h = new Host(Host.Products());
 			Customize(h.Grid);
-			string file = Path.Combine(Path.GetTempPath(), "J20_" + System.Guid.NewGuid().ToString("N") + ".col");
+			string file = Path.Combine(Path.GetTempPath(), "Columns_" + System.Guid.NewGuid().ToString("N") + ".col");
 			try
 			{
 				h.Grid.Columns.SaveToFile(file);
@@ -80,7 +80,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J20_GridStreamedOutAndReadIntoANewGridKeepsItsColumns()
+		public void GridStreamedOutAndReadIntoANewGridKeepsItsColumns()
 		{
 			Host h = new Host(Host.Products());
 			Customize(h.Grid);
@@ -105,7 +105,7 @@ namespace TorveLix.Vcl.Tests
 		}
 
 		[Fact]
-		public void J20_DefaultColumnsAreNotWrittenAndComeBackFromTheDataSet()
+		public void DefaultColumnsAreNotWrittenAndComeBackFromTheDataSet()
 		{
 			Host h = new Host(Host.Products());
 			TMemoryStream s = new TMemoryStream();
