@@ -79,7 +79,7 @@ namespace TorveLix.Vcl
         private const int DoubleClick = 64;
         private const int ScrollUp = 4;
         private const int ScrollDown = 8;
-        private const int DeferLayoutMessage = 1124;
+        private const int DeferLayoutMessage = JDBGrid.CM_DEFERLAYOUT;
 
 
         /// <summary>
@@ -320,7 +320,7 @@ namespace TorveLix.Vcl
         /// </summary>
         internal void RecordChanged(TField Field)
         {
-            TField field;
+            TField selectedField;
             int i;
 
             if (base.HandleAllocated())
@@ -339,12 +339,12 @@ namespace TorveLix.Vcl
                         }
                     }
                 }
-                field = SelectedField;
+                selectedField = SelectedField;
                 // The editor is reloaded only when the field text differs from what was edited.
                 // For locale 18 this is done only after Escape.
-                if (Field == null || Equals(field, Field))
+                if (Field == null || Equals(selectedField, Field))
                 {
-                    if (field != null && (field.Text != FEditText))
+                    if (selectedField != null && (selectedField.Text != FEditText))
                     {
                         if (SysUtils.SysLocale.PriLangID != 18 || FIsESCKey)
                         {
@@ -402,16 +402,16 @@ namespace TorveLix.Vcl
         internal void SetDataRowHeight([In] int AValue)
         {
             int i;
-            int[] r;
+            int[] titleHeights;
 
             if (FDataRowHeight != AValue && AValue >= 0)
             {
-                r = new int[FTitleOffset];
+                titleHeights = new int[FTitleOffset];
                 try
                 {
                     for (i = 0; i < FTitleOffset; i++)
                     {
-                        r[i] = base.get_RowHeights(i);
+                        titleHeights[i] = base.get_RowHeights(i);
                     }
                     FDataRowHeight = AValue;
                     // Zero means automatic height. The height is then computed again from the font
@@ -427,7 +427,7 @@ namespace TorveLix.Vcl
                     }
                     for (i = 0; i < FTitleOffset; i++)
                     {
-                        base.set_RowHeights(i, r[i]);
+                        base.set_RowHeights(i, titleHeights[i]);
                     }
                 }
                 finally
@@ -499,7 +499,7 @@ namespace TorveLix.Vcl
             BeginUpdate();
             try
             {
-                int num = FFixedCols;
+                int oldFixedCols = FFixedCols;
                 // The selected column is saved before relinking and restored after it, because
                 // relinking moves the selection.
                 int selectedIndex = SelectedIndex;
@@ -511,7 +511,7 @@ namespace TorveLix.Vcl
                 }
                 catch
                 {
-                    FFixedCols = num;
+                    FFixedCols = oldFixedCols;
                 }
             }
             finally
@@ -633,7 +633,7 @@ namespace TorveLix.Vcl
                 }
                 // Keeps the options that differ between the old and the new value (exclusive or).
                 // Only a change in a layout option causes a new layout below.
-                TJDBGridOptions tJDBGridOptions = (FOptions | Value) & ~(FOptions & Value);
+                TJDBGridOptions changedOptions = (FOptions | Value) & ~(FOptions & Value);
 
                 // The indicator column is one of the base fixed columns, so turning it on or off
                 // moves FixedCols by exactly one.
@@ -646,7 +646,7 @@ namespace TorveLix.Vcl
                     base.FixedCols += 1;
                 }
                 FOptions = Value;
-                if ((tJDBGridOptions & (TJDBGridOptions.jdgEditing | TJDBGridOptions.jdgAlwaysShowEditor | TJDBGridOptions.jdgTitles | TJDBGridOptions.jdgIndicator | TJDBGridOptions.jdgColLines | TJDBGridOptions.jdgRowLines | TJDBGridOptions.jdgRowSelect | TJDBGridOptions.jdgAlwaysShowSelection)) != 0)
+                if ((changedOptions & (TJDBGridOptions.jdgEditing | TJDBGridOptions.jdgAlwaysShowEditor | TJDBGridOptions.jdgTitles | TJDBGridOptions.jdgIndicator | TJDBGridOptions.jdgColLines | TJDBGridOptions.jdgRowLines | TJDBGridOptions.jdgRowSelect | TJDBGridOptions.jdgAlwaysShowSelection)) != 0)
                 {
                     LayoutChanged();
                     LinkActive(DataLink.Active);
@@ -660,8 +660,7 @@ namespace TorveLix.Vcl
         /// </summary>
         internal void SetRecordIndex()
         {
-            TJGridDataLink dataLink = FDataLink;
-            FRecordIndex = dataLink.DataSet.RecNo - 1;
+            FRecordIndex = FDataLink.DataSet.RecNo - 1;
         }
 
 
@@ -815,7 +814,7 @@ namespace TorveLix.Vcl
         internal void UpdateRowCount()
         {
             TJGridDataLink dataLink;
-            int row = base.RowCount;
+            int oldRowCount = base.RowCount;
 
             if (base.RowCount <= FTitleOffset)
             {
@@ -856,7 +855,7 @@ namespace TorveLix.Vcl
                 UpdateActive();
             }
             // Repaints only when the number of rows really changed.
-            if (row != base.RowCount)
+            if (oldRowCount != base.RowCount)
             {
                 Invalidate();
             }
@@ -1028,7 +1027,7 @@ namespace TorveLix.Vcl
         }
 
 
-        [MessageMethodAttribute(45320)]
+        [MessageMethodAttribute(Controls.CM_PARENTFONTCHANGED)]
         public virtual void CMParentFontChanged(ref TCMParentFontChanged Message)
         {
             // With ParentFont set, the title font follows the font. The flag stops
@@ -1403,9 +1402,9 @@ namespace TorveLix.Vcl
         protected internal TRect CalcRect(TJColumn Col, int ARawRow)
         {
             var result = base.CellRect(DataToRawColumn(Col.Index), ARawRow);
-            TPoint point = GetRelativeCell(this, Col.FDrawColumn.Index, ARawRow);
-            TPoint point2 = GetRelativeCell(this, Col.FDrawColumn.FDrawEndColumn.Index, ARawRow);
-            return base.BoxRect(point.X, point.Y, point2.X, point2.Y);
+            TPoint startCell = GetRelativeCell(this, Col.FDrawColumn.Index, ARawRow);
+            TPoint endCell = GetRelativeCell(this, Col.FDrawColumn.FDrawEndColumn.Index, ARawRow);
+            return base.BoxRect(startCell.X, startCell.Y, endCell.X, endCell.Y);
         }
 
 
@@ -1454,8 +1453,7 @@ namespace TorveLix.Vcl
                     }
                     else if (!BidiRowOrder)
                     {
-                        var R = base.CellRect(DataToRawColumn(i), ARow);
-                        Index = R.Right;
+                        Index = base.CellRect(DataToRawColumn(i), ARow).Right;
                         // A right edge of 0 means the column is scrolled out of view, so nothing
                         // further to the right is visible.
                         if (Index == 0)
@@ -1618,10 +1616,10 @@ namespace TorveLix.Vcl
                 {
                     SysUtils.Assert("アサートの", "TorveLix.Vcl.JDBGrid.pas", 6248);
                 }
-                int num = FDragCol.Depth();
+                int depth = FDragCol.Depth();
                 if (Destination != Origin)
                 {
-                    TJColumn column = ColumnAtDepth(FColumns[RawToDataColumn(Destination)], num);
+                    TJColumn column = ColumnAtDepth(FColumns[RawToDataColumn(Destination)], depth);
                     if (!Equals(column.ParentColumn, FDragCol.ParentColumn))
                     {
                         if (Destination < Origin)
@@ -1647,7 +1645,7 @@ namespace TorveLix.Vcl
 
                         // Moving to the right lands after all columns that belong to the target
                         // column at this depth.
-                        while ((i < FColumns.Count) && Equals(ColumnAtDepth(FColumns[i], num), column))
+                        while ((i < FColumns.Count) && Equals(ColumnAtDepth(FColumns[i], depth), column))
                         {
                             i++;
                         }
@@ -1742,8 +1740,8 @@ namespace TorveLix.Vcl
 
         protected internal virtual TJDBGridColumns CreateColumns()
         {
-            TJDBGridColumns grid = new TJDBGridColumns(this, TJColumn.ColumnClass.Instance);
-            return grid;
+            TJDBGridColumns result = new TJDBGridColumns(this, TJColumn.ColumnClass.Instance);
+            return result;
         }
 
 
@@ -1880,10 +1878,10 @@ namespace TorveLix.Vcl
             else
             {
                 DataLink.SparseMap = false;
-                TDataSet tDataSet = DataLink.DataSet;
-                for (I = 0; I < tDataSet.FieldList.Count; I++)
+                TDataSet dataSet = DataLink.DataSet;
+                for (I = 0; I < dataSet.FieldList.Count; I++)
                 {
-                    field = tDataSet.FieldList.get_Fields(I);
+                    field = dataSet.FieldList.get_Fields(I);
                     if (field.Visible)
                     {
                         DataLink.AddMapping(field.FullName);
@@ -1898,22 +1896,22 @@ namespace TorveLix.Vcl
         /// </summary>
         protected internal override void DefineProperties(TFiler Filer)
         {
-            bool value;
+            bool hasData;
 
             TJDBGridColumnsState state = Columns.State;
             if (Filer.Ancestor == null)
             {
-                value = (state == TJDBGridColumnsState.csCustomized);
+                hasData = (state == TJDBGridColumnsState.csCustomized);
             }
             else if (state != ((TJCustomDBGrid)Filer.Ancestor).Columns.State)
             {
-                value = true;
+                hasData = true;
             }
             else
             {
-                value = (state == TJDBGridColumnsState.csCustomized) && !Classes.CollectionsEqual(FColumns, ((TJCustomDBGrid)Filer.Ancestor).Columns, this, ((TJCustomDBGrid)Filer.Ancestor));
+                hasData = (state == TJDBGridColumnsState.csCustomized) && !Classes.CollectionsEqual(FColumns, ((TJCustomDBGrid)Filer.Ancestor).Columns, this, ((TJCustomDBGrid)Filer.Ancestor));
             }
-            Filer.DefineProperty("Columns", new TReaderProc(ReadColumns), new TWriterProc(WriteColumns), value);
+            Filer.DefineProperty("Columns", new TReaderProc(ReadColumns), new TWriterProc(WriteColumns), hasData);
         }
 
 
@@ -1941,7 +1939,7 @@ namespace TorveLix.Vcl
                 int R;
 
 
-                int dataRow = ARow;
+                int rawRow = ARow;
                 // After this ARow and ACol are relative to the data area: title rows are negative
                 // and the indicator column is -1.
                 ARow -= FTitleOffset;
@@ -1951,7 +1949,7 @@ namespace TorveLix.Vcl
                 if (((byte)AState & DrawFixed) != 0 && ACol >= 0 && ARow >= 0)
                 {
                     AState = (TGridDrawState)(byte)((byte)AState & ~DrawFixed);
-                    if ((Options & TJDBGridOptions.jdgRowSelect) != 0 && dataRow == Row)
+                    if ((Options & TJDBGridOptions.jdgRowSelect) != 0 && rawRow == Row)
                     {
                         AState = (TGridDrawState)(byte)((byte)AState | DrawSelected);
                     }
@@ -2604,8 +2602,8 @@ namespace TorveLix.Vcl
                         {
                             // A lookup field shows a pick list only if its key field can be
                             // changed and neither the column, the field nor the link is read only.
-                            TField field2 = field.DataSet.FieldByName(field.KeyFields);
-                            if ((field2 != null && field2.CanModify == true && ((column.AssignedValues & TJColumnValues.cvReadOnly) == 0 || column.ReadOnly == false) && (!field.ReadOnly && DataLink.Active && !DataLink.ReadOnly)))
+                            TField keyField = field.DataSet.FieldByName(field.KeyFields);
+                            if ((keyField != null && keyField.CanModify == true && ((column.AssignedValues & TJColumnValues.cvReadOnly) == 0 || column.ReadOnly == false) && (!field.ReadOnly && DataLink.Active && !DataLink.ReadOnly)))
                             {
                                 result = TJEditStyle.esPickList;
                                 (InplaceEditor as GridLookupEditList).FUseDataList = true;
@@ -2682,9 +2680,9 @@ namespace TorveLix.Vcl
         {
             int RelrowIndex, RelColIndex;
             bool result;
-            TRect rect2 = base.CellRect(ACol, ARow);
+            TRect cellRect = base.CellRect(ACol, ARow);
             TRect rc;
-            TPoint p = Types.Point(rect2.Left + ((rect2.Right - rect2.Left) / 2), rect2.Top + ((rect2.Bottom - rect2.Top) / 2));
+            TPoint p = Types.Point(cellRect.Left + ((cellRect.Right - cellRect.Left) / 2), cellRect.Top + ((cellRect.Bottom - cellRect.Top) / 2));
             RelrowIndex = Row % FRowsPerRecord;
             RelColIndex = Column.Index / FColsPerRow;
             rc = CalcRect(Column, (Row - RelrowIndex) + RelColIndex);
@@ -2731,9 +2729,9 @@ namespace TorveLix.Vcl
             var userEvents = base.OnKeyDown;
             if (userEvents != null)
             {
-                ushort keys = Key;
+                ushort oldKey = Key;
                 userEvents(this, ref Key, state.Shift);
-                if (keys != Key)
+                if (oldKey != Key)
                 {
                     Invalidate();
                     Forms.Application.ProcessMessages();
@@ -2741,7 +2739,7 @@ namespace TorveLix.Vcl
             }
             if (FDataLink.Active && CanGridAcceptKey(Key, state.Shift))
             {
-                TDataSet set;
+                TDataSet dataSet;
                 // In right-to-left layouts left and right are swapped, so arrows move the way they
                 // look.
                 if (this.UseRightToLeftAlignment())
@@ -2755,7 +2753,7 @@ namespace TorveLix.Vcl
                         Key = Windows.VK_LEFT;
                     }
                 }
-                set = FDataLink.DataSet;
+                dataSet = FDataLink.DataSet;
                 // Ctrl combinations that jump records clear the multi-select first.
                 if (((int)state.Shift & CtrlKey) != 0)
                 {
@@ -2789,14 +2787,14 @@ namespace TorveLix.Vcl
                             MoveCol(ColCount - 1, -1);
                             break;
                         case Windows.VK_HOME:
-                            set.First();
+                            dataSet.First();
                             break;
                         case Windows.VK_END:
-                            set.Last();
+                            dataSet.Last();
                             break;
                         case Windows.VK_DELETE:
-                            if ((!ReadOnly && !set.IsEmpty() && (Options & TJDBGridOptions.jdgAllowUserToDeleteRows) != 0 
-                                 && set.CanModify && ConfirmDelete(this)))
+                            if ((!ReadOnly && !dataSet.IsEmpty() && (Options & TJDBGridOptions.jdgAllowUserToDeleteRows) != 0 
+                                 && dataSet.CanModify && ConfirmDelete(this)))
                             {
                                 // If rows are selected, all of them are deleted. Otherwise only
                                 // the current record is deleted.
@@ -2806,7 +2804,7 @@ namespace TorveLix.Vcl
                                 }
                                 else
                                 {
-                                    set.Delete();
+                                    dataSet.Delete();
                                 }
                             }
                             break;
@@ -2825,7 +2823,7 @@ namespace TorveLix.Vcl
                             }
                             else
                             {
-                                BPrevRow(ref state, this, true, true);
+                                PrevRow(ref state, this, true, true);
                             }
                             break;
                         case Windows.VK_DOWN:
@@ -2835,7 +2833,7 @@ namespace TorveLix.Vcl
                             }
                             else
                             {
-                                BNextRow(ref state, this, true, true);
+                                NextRow(ref state, this, true, true);
                             }
                             break;
 
@@ -2844,7 +2842,7 @@ namespace TorveLix.Vcl
                         case Windows.VK_LEFT:
                             if ((Options & TJDBGridOptions.jdgRowSelect) != 0)
                             {
-                                BPrevRow(ref state, this, false, true);
+                                PrevRow(ref state, this, false, true);
                             }
                             else
                             {
@@ -2854,7 +2852,7 @@ namespace TorveLix.Vcl
                         case Windows.VK_RIGHT:
                             if ((Options & TJDBGridOptions.jdgRowSelect) != 0)
                             {
-                                BNextRow(ref state, this, false, true);
+                                NextRow(ref state, this, false, true);
                             }
                             else
                             {
@@ -2868,7 +2866,7 @@ namespace TorveLix.Vcl
                             if ((ColCount == (FIndicatorOffset + 1)) || ((Options & TJDBGridOptions.jdgRowSelect) != 0))
                             {
                                 ClearSelection(this);
-                                set.First();
+                                dataSet.First();
                             }
                             else
                             {
@@ -2879,7 +2877,7 @@ namespace TorveLix.Vcl
                             if ((ColCount == (FIndicatorOffset + 1)) || ((Options & TJDBGridOptions.jdgRowSelect) != 0))
                             {
                                 ClearSelection(this);
-                                set.Last();
+                                dataSet.Last();
                             }
                             else
                             {
@@ -2897,16 +2895,16 @@ namespace TorveLix.Vcl
                             break;
 
                         case Windows.VK_INSERT:
-                            if (set.CanModify && !ReadOnly && (Options & TJDBGridOptions.jdgEditing) != 0)
+                            if (dataSet.CanModify && !ReadOnly && (Options & TJDBGridOptions.jdgEditing) != 0)
                             {
                                 ClearSelection(this);
-                                set.Insert();
+                                dataSet.Insert();
                             }
                             break;
                         case Windows.VK_TAB:
                             if (((int)state.Shift & AltKey) == 0)
                             {
-                                BNextCol(ref state, this, ((int)state.Shift & ShiftKey) == 0);
+                                NextCol(ref state, this, ((int)state.Shift & ShiftKey) == 0);
                             }
                             break;
                         // Enter moves to the next column only when CRtoNextCol is set. The key is
@@ -2914,7 +2912,7 @@ namespace TorveLix.Vcl
                         case Windows.VK_RETURN:
                             if (FCRtoNextCol && ((int)state.Shift & AltKey) == 0)
                             {
-                                BNextCol(ref state, this, ((int)state.Shift & ShiftKey) == 0);
+                                NextCol(ref state, this, ((int)state.Shift & ShiftKey) == 0);
                                 Key = 0;
                             }
                             break;
@@ -3100,7 +3098,7 @@ namespace TorveLix.Vcl
                 }
                 else
                 {
-                    int ACol, ARow;
+                    int oldCol, oldRow;
                     TJBookmarkList bookmarks;
                     TGridCoord rawCoord = base.MouseCoord(X, Y);
                     if (rawCoord.X < 0 && rawCoord.Y < 0)
@@ -3134,8 +3132,8 @@ namespace TorveLix.Vcl
                             {
                                 FDataLink.UpdateData();
                                 base.HideEditor();
-                                ACol = Col;
-                                ARow = Row;
+                                oldCol = Col;
+                                oldRow = Row;
                                 // The cursor moves by whole records. With two title rows and two
                                 // rows per record, going from row 3 to row 6 moves (6 - 2) / 2 -
                                 // (3 - 2) / 2 = 2 records.
@@ -3178,7 +3176,7 @@ namespace TorveLix.Vcl
                                 // The editor opens only on a second click in the same cell, or at
                                 // once when it is always shown. It never opens on blob fields.
                                 if ((Button == TMouseButton.mbLeft) &&
-                                    (((rawCoord.X == ACol) && (rawCoord.Y == ARow)) || ((Options & TJDBGridOptions.jdgAlwaysShowEditor) != 0)))
+                                    (((rawCoord.X == oldCol) && (rawCoord.Y == oldRow)) || ((Options & TJDBGridOptions.jdgAlwaysShowEditor) != 0)))
                                 {
                                     column = GetColumns(SelectedIndex);
                                     TJColumnButtonStyle buttonStyle = column.ButtonStyle;
@@ -3226,9 +3224,9 @@ namespace TorveLix.Vcl
         {
             // The grid state is saved before the base call resets it. The end of a sizing drag
             // then does not count as a click.
-            TGridState suspendedState = FGridState;
+            TGridState oldGridState = FGridState;
             base.MouseUp(Button, Shift, X, Y);
-            if (suspendedState != TGridState.gsRowSizing && suspendedState != TGridState.gsColSizing)
+            if (oldGridState != TGridState.gsRowSizing && oldGridState != TGridState.gsColSizing)
             {
                 // Clicks inside a visible in-place editor are not counted as cell clicks.
                 if ((InplaceEditor == null || InplaceEditor.Visible() == false || Types.PtInRect(InplaceEditor.BoundsRect, Types.Point(X, Y)) == false))
@@ -3289,7 +3287,7 @@ namespace TorveLix.Vcl
                     {
                         TJColumn column;
 
-                        bool cancel = false;
+                        bool fieldRemoved = false;
                         BeginLayout();
                         try
                         {
@@ -3306,7 +3304,7 @@ namespace TorveLix.Vcl
                                     {
                                         column.ButtonStyle = TJColumnButtonStyle.cbsAuto;
                                     }
-                                    cancel = true;
+                                    fieldRemoved = true;
                                 }
                             }
                         }
@@ -3315,7 +3313,7 @@ namespace TorveLix.Vcl
                             // The layout runs at once only if the dataset is alive and its
                             // controls are enabled. Otherwise it is deferred, and the lock is
                             // released either way.
-                            if (cancel && FDataLink.DataSet != null && ((int)TComponentHelper.get_ComponentState(FDataLink.DataSet) & StateDestroying) == 0 && FDataLink.DataSet.ControlsDisabled() == false)
+                            if (fieldRemoved && FDataLink.DataSet != null && ((int)TComponentHelper.get_ComponentState(FDataLink.DataSet) & StateDestroying) == 0 && FDataLink.DataSet.ControlsDisabled() == false)
                             {
                                 EndLayout();
                             }
@@ -3424,7 +3422,7 @@ namespace TorveLix.Vcl
             TRect rect, rectDraw;
             if (base.HandleAllocated())
             {
-                var fRowInitial = base.BoxRect(0, Row, (ColCount - 1), Row);
+                var oldRowRect = base.BoxRect(0, Row, (ColCount - 1), Row);
 
                 // If the active record is past the rows that exist, the row count is computed
                 // again first.
@@ -3437,8 +3435,8 @@ namespace TorveLix.Vcl
                 SetRecordIndex();
                 rect = base.BoxRect(0, Row, (ColCount - 1), Row);
                 // The old current row is repainted, so its highlight and indicator are removed.
-                Windows.ValidateRect(base.Handle, ref fRowInitial);
-                Windows.InvalidateRect(base.Handle, ref fRowInitial, false);
+                Windows.ValidateRect(base.Handle, ref oldRowRect);
+                Windows.InvalidateRect(base.Handle, ref oldRowRect, false);
                 Windows.InvalidateRect(base.Handle, ref rect, false);
                 if (Distance != 0)
                 {
@@ -3648,11 +3646,11 @@ namespace TorveLix.Vcl
         protected internal override void WndProc(ref TMessage Message)
         {
             base.WndProc(ref Message);
-            if (Message.Msg == 276 || Message.Msg == 277 || Message.Msg == 256)
+            if (Message.Msg == Messages.WM_HSCROLL || Message.Msg == Messages.WM_VSCROLL || Message.Msg == Messages.WM_KEYDOWN)
             {
-                if (FOldPos != Windows.GetScrollPos(base.Handle, 1))
+                if (FOldPos != Windows.GetScrollPos(base.Handle, Windows.SB_VERT))
                 {
-                    FOldPos = Windows.GetScrollPos(base.Handle, 1);
+                    FOldPos = Windows.GetScrollPos(base.Handle, Windows.SB_VERT);
                     if (Color != FAlternatingRecordColor)
                     {
                         Invalidate();
@@ -4377,18 +4375,18 @@ namespace TorveLix.Vcl
                 object columns = FColumns;
                 SysUtils.FreeAndNil(ref columns);
                 FColumns = columns as TJDBGridColumns;
-                object list = FVisibleColumns;
-                SysUtils.FreeAndNil(ref list);
-                FVisibleColumns = list as TList;
-                object jgridDataLink = FDataLink;
-                SysUtils.FreeAndNil(ref jgridDataLink);
-                FDataLink = jgridDataLink as TJGridDataLink;
-                object imageList = FOrderArrow;
-                SysUtils.FreeAndNil(ref imageList);
-                FOrderArrow = imageList as TImageList;
-                object imageList2 = FIndicators;
-                SysUtils.FreeAndNil(ref imageList2);
-                FIndicators = imageList2 as TImageList;
+                object visibleColumns = FVisibleColumns;
+                SysUtils.FreeAndNil(ref visibleColumns);
+                FVisibleColumns = visibleColumns as TList;
+                object dataLink = FDataLink;
+                SysUtils.FreeAndNil(ref dataLink);
+                FDataLink = dataLink as TJGridDataLink;
+                object orderArrow = FOrderArrow;
+                SysUtils.FreeAndNil(ref orderArrow);
+                FOrderArrow = orderArrow as TImageList;
+                object indicators = FIndicators;
+                SysUtils.FreeAndNil(ref indicators);
+                FIndicators = indicators as TImageList;
                 object font = FTitleFont;
                 SysUtils.FreeAndNil(ref font);
                 FTitleFont = font as TFont;
@@ -4408,7 +4406,7 @@ namespace TorveLix.Vcl
         /// </summary>
         public void DefaultDrawDataCell([In] TRect Rect, TField Field, TGridDrawState State)
         {
-            TAlignment alignment = (TAlignment)0;
+            TAlignment alignment = TAlignment.taLeftJustify;
             TAlignmentV alignmentV = TAlignmentV.tavCenter;
             string text = "";
             if (Field != null)
@@ -4503,7 +4501,7 @@ namespace TorveLix.Vcl
         /// </summary>
         public virtual void ShowPopupEditor(TJColumn Column, int X = int.MinValue, int Y = int.MinValue)
         {
-            int RawIndex;
+            int ColumnsWidth;
             TJCustomDBGrid grid;
             TControl control;
             TRect Rect = default(TRect);
@@ -4564,12 +4562,12 @@ namespace TorveLix.Vcl
                     Rect.Bottom = Rect.Top + base.Height;
                     grid.ManualFloat(Rect);
                     grid.Parent.BiDiMode = base.BiDiMode;
-                    RawIndex = grid.CellRect(grid.ColCount - 1, 0).Right;
+                    ColumnsWidth = grid.CellRect(grid.ColCount - 1, 0).Right;
                     // The floating window fits the width of the columns when they use less than
                     // half the screen. Otherwise it takes a quarter of the screen.
-                    if ((RawIndex > 0) && (RawIndex < (Forms.Screen.Width / 2)))
+                    if ((ColumnsWidth > 0) && (ColumnsWidth < (Forms.Screen.Width / 2)))
                     {
-                        grid.Parent.ClientWidth = RawIndex;
+                        grid.Parent.ClientWidth = ColumnsWidth;
                     }
                     else
                     {
@@ -5070,7 +5068,7 @@ namespace TorveLix.Vcl
         /// untouched insert at the end is not left. At end of file a new record is appended when
         /// editing and adding rows are both allowed.
         /// </summary>
-        private static void BNextRow(ref ShiftStateHolder state, TJCustomDBGrid grid, bool Select, bool Eve = true)
+        private static void NextRow(ref ShiftStateHolder state, TJCustomDBGrid grid, bool Select, bool UseMoveCol = true)
         {
             TDataSet dataSet = grid.FDataLink.DataSet;
             if (grid.GetOffset(grid.Row) != grid.FRowsPerRecord - 1)
@@ -5079,7 +5077,7 @@ namespace TorveLix.Vcl
                 {
                     grid.UpdateData();
                 }
-                if (Eve)
+                if (UseMoveCol)
                 {
                     grid.MoveCol(grid.Col, 0, grid.Row + 1, 1, state.Shift);
                 }
@@ -5116,7 +5114,7 @@ namespace TorveLix.Vcl
         /// Moving up from the first line goes to the last line of the previous record, except on
         /// record 1. An untouched appended record is cancelled instead.
         /// </summary>
-        private static void BPrevRow(ref ShiftStateHolder state, TJCustomDBGrid grid, bool Select, bool Eve = true)
+        private static void PrevRow(ref ShiftStateHolder state, TJCustomDBGrid grid, bool Select, bool UseMoveCol = true)
         {
             TDataSet dataSet = grid.FDataLink.DataSet;
             if (grid.GetOffset(grid.Row) != 0)
@@ -5125,7 +5123,7 @@ namespace TorveLix.Vcl
                 {
                     grid.UpdateData();
                 }
-                if (Eve)
+                if (UseMoveCol)
                 {
                     grid.MoveCol(grid.Col, 0, grid.Row - 1, -1, state.Shift);
                 }
@@ -5157,7 +5155,7 @@ namespace TorveLix.Vcl
         /// Tabs through the raw columns, wrapping onto the next or previous line. Bound and
         /// non-tab-stop cells are skipped. It stops when it comes back to the start column.
         /// </summary>
-        private static void BNextCol(ref ShiftStateHolder state, TJCustomDBGrid grid, bool GoForward)
+        private static void NextCol(ref ShiftStateHolder state, TJCustomDBGrid grid, bool GoForward)
         {
             int column = grid.Col;
             TJColumn nextColumn;
@@ -5177,12 +5175,12 @@ namespace TorveLix.Vcl
                     }
                     if (column >= grid.ColCount)
                     {
-                        BNextRow(ref state, grid, false, false);
+                        NextRow(ref state, grid, false, false);
                         column = grid.FIndicatorOffset;
                     }
                     else if (column < grid.FIndicatorOffset)
                     {
-                        BPrevRow(ref state, grid, false, false);
+                        PrevRow(ref state, grid, false, false);
                         column = grid.ColCount - 1;
                     }
                     if (column == startColumn)
@@ -5190,7 +5188,7 @@ namespace TorveLix.Vcl
                         return;
                     }
                     nextColumn = grid.FColumns[grid.RawToDataColumn(column)];
-                    if (nextColumn.TabStop && (byte)nextColumn.BindColumn < 2)
+                    if (nextColumn.TabStop && (byte)nextColumn.BindColumn < (byte)TBindType.btLeft)
                     {
                         break;
                     }
@@ -5275,7 +5273,7 @@ namespace TorveLix.Vcl
                         for (j = row - 1; j >= 0; j--)
                         {
                             index = j * grid.FColsPerRow + col;
-                            if (column.BindColumn != grid.FColumns[index].BindColumn && grid.FColumns[index].BindColumn == 0)
+                            if (column.BindColumn != grid.FColumns[index].BindColumn && grid.FColumns[index].BindColumn == TBindType.btNone)
                             {
                                 column.FDrawColumn = grid.FColumns[index];
                                 column.FDrawColumn.FDrawEndColumn = grid.FColumns[i];
@@ -5286,7 +5284,7 @@ namespace TorveLix.Vcl
                     case TBindType.btLeft:
                         for (index = column.Index - 1; index >= grid.FColsPerRow * row; index--)
                         {
-                            if (column.BindColumn != grid.FColumns[index].BindColumn && grid.FColumns[index].BindColumn == 0)
+                            if (column.BindColumn != grid.FColumns[index].BindColumn && grid.FColumns[index].BindColumn == TBindType.btNone)
                             {
                                 column.FDrawColumn = grid.FColumns[index];
                                 column.FDrawColumn.FDrawEndColumn = grid.FColumns[i];
@@ -5429,7 +5427,7 @@ namespace TorveLix.Vcl
 
         /// <summary>
         /// Moves to the next record and starts on its first line. The same insert and append rules
-        /// as BNextRow apply.
+        /// as NextRow apply.
         /// </summary>
         private static void NextRecord(ref ShiftStateBox state, TJCustomDBGrid grid)
         {

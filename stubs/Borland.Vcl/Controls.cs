@@ -1146,7 +1146,6 @@ namespace Borland.Vcl.Units
 		public const int CM_EXIT = CM_BASE + 27;
 		public const int CM_DESIGNHITTEST = CM_BASE + 28;
 		public const int CM_BIDIMODECHANGED = CM_BASE + 60;
-		// src dispatches CMParentFontChanged on this literal ($B108).
 		public const int CM_PARENTFONTCHANGED = 45320;
 		public const int mrNone = 0;
 		public const int mrOk = 1;
