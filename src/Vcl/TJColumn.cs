@@ -156,8 +156,7 @@ namespace TorveLix.Vcl
 			}
 			public virtual object CreateInstance(TCollection Collection)
 			{
-				object InstanceAsObject = new TJColumn(Collection);
-				return InstanceAsObject;
+				return new TJColumn(Collection);
 			}
 		}
 	}

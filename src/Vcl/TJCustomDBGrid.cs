@@ -278,8 +278,7 @@ namespace TorveLix.Vcl
 			}
 			public virtual object Create(Component AOwner)
 			{
-				object InstanceAsObject = new TJCustomDBGrid(AOwner);
-				return InstanceAsObject;
+				return new TJCustomDBGrid(AOwner);
 			}
 		}
 	}

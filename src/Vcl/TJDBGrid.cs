@@ -405,8 +405,7 @@ namespace TorveLix.Vcl
 			}
 			public override object Create(Component AOwner)
 			{
-				object InstanceAsObject = new TJDBGrid(AOwner);
-				return InstanceAsObject;
+				return new TJDBGrid(AOwner);
 			}
 		}
 	}

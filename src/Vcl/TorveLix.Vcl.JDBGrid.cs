@@ -327,8 +327,7 @@ namespace TorveLix.Vcl
 			}
 			public virtual object CreateInstance(TJColumn Column)
 			{
-				object InstanceAsObject = new TJColumnTitle(Column);
-				return InstanceAsObject;
+				return new TJColumnTitle(Column);
 			}
 		}
 
@@ -524,62 +523,62 @@ namespace TorveLix.Vcl
 
 		internal bool IsAlignmentStored()
 		{
-			bool __b__;
+			bool Result;
 			// A value is written to the stream only when it is assigned and differs from its
 			// default. An assigned value equal to the default is treated as unassigned on reload.
 			if (((FColumn.FAssignedValues & TJColumnValues.cvTitleAlignment) == 0) || (FAlignment == DefaultAlignment()))
 			{
-				__b__ = false;
+				Result = false;
 			}
 			else
 			{
-				__b__ = true;
+				Result = true;
 			}
-			return __b__;
+			return Result;
 		}
 
 		internal bool IsAlignmentVStored()
 		{
-			bool __b__;
+			bool Result;
 			if (((FColumn.FAssignedValues & TJColumnValues.cvTitleAlignmentV) == 0) || (FAlignmentV == TAlignmentV.tavCenter))
 			{
-				__b__ = false;
+				Result = false;
 			}
 			else
 			{
-				__b__ = true;
+				Result = true;
 			}
-			return __b__;
+			return Result;
 		}
 
 		internal bool IsCaptionStored()
 		{
-			bool __b__;
+			bool Result;
 			// Caption is stored only when it differs from the default caption, which is the
 			// field's DisplayName or else FieldName.
 			if (((FColumn.FAssignedValues & TJColumnValues.cvTitleCaption) == 0) || Borland.Delphi.Units.System.__n5c13c701d68c16d38d30a747(FCaption, DefaultCaption()) == 0)
 			{
-				__b__ = false;
+				Result = false;
 			}
 			else
 			{
-				__b__ = true;
+				Result = true;
 			}
-			return __b__;
+			return Result;
 		}
 
 		internal bool IsColorStored()
 		{
-			bool __b__;
+			bool Result;
 			if (((FColumn.FAssignedValues & TJColumnValues.cvTitleColor) == 0) || (FColor == DefaultColor()))
 			{
-				__b__ = false;
+				Result = false;
 			}
 			else
 			{
-				__b__ = true;
+				Result = true;
 			}
-			return __b__;
+			return Result;
 		}
 
 		internal bool IsFontStored()
@@ -674,17 +673,17 @@ namespace TorveLix.Vcl
 		{
 			// The caption prefers the bound field's DisplayName and uses the raw FieldName only
 			// when no field is bound.
-			TField _Field = FColumn.Field;
-			String _result;
-			if (_Field != null)
+			TField Field = FColumn.Field;
+			String Result;
+			if (Field != null)
 			{
-				_result = _Field.DisplayName;
+				Result = Field.DisplayName;
 			}
 			else
 			{
-				_result = FColumn.FieldName;
+				Result = FColumn.FieldName;
 			}
-			return _result;
+			return Result;
 		}
 
 		public TColor DefaultColor()
@@ -699,7 +698,7 @@ namespace TorveLix.Vcl
 			}
 			else
 			{
-				result = unchecked((TColor) (-16777201));
+				result = Graphics.clBtnFace;
 			}
 			return result;
 		}
@@ -739,8 +738,7 @@ namespace TorveLix.Vcl
 			}
 			public virtual object CreateInstance(TJCustomDBGrid Grid, global::TorveLix.Vcl.TJColumn.ColumnClass ColumnClass)
 			{
-				object InstanceAsObject = new global::TorveLix.Vcl.TJDBGridColumns(Grid, ColumnClass);
-				return InstanceAsObject;
+				return new global::TorveLix.Vcl.TJDBGridColumns(Grid, ColumnClass);
 			}
 		}
 
@@ -881,18 +879,18 @@ namespace TorveLix.Vcl
 		{
 			if ((FGrid != null) && (FGrid.DataSource != null) && (FGrid.DataSource.DataSet != null))
 			{
-				TModalResult _result;
+				TModalResult Answer;
 				// The prompt appears only when columns already exist. Yes replaces them, No
 				// appends the fields after the existing columns, and Cancel leaves them untouched.
 				if (FGrid.Columns.Count == 0)
 				{
-					_result = TModalResult.mrYes;
+					Answer = TModalResult.mrYes;
 				}
 				else
 				{
-					_result = (TModalResult) Dialogs.MessageDlg(Borland.Delphi.Units.System.__n1ed976cf218efd4876055e6d(typeof(global::TorveLix.Vcl.Units.JRTLConsts), "TorveLix.Vcl.JRTLConsts:SConfirmDeleteItem"), TMsgDlgType.mtInformation, TMsgDlgButtons.mbYes | TMsgDlgButtons.mbNo | TMsgDlgButtons.mbCancel, 0);
+					Answer = (TModalResult) Dialogs.MessageDlg(Borland.Delphi.Units.System.__n1ed976cf218efd4876055e6d(typeof(global::TorveLix.Vcl.Units.JRTLConsts), "TorveLix.Vcl.JRTLConsts:SConfirmDeleteItem"), TMsgDlgType.mtInformation, TMsgDlgButtons.mbYes | TMsgDlgButtons.mbNo | TMsgDlgButtons.mbCancel, 0);
 				}
-				if (_result != TModalResult.mrCancel)
+				if (Answer != TModalResult.mrCancel)
 				{
 					// BeginLayout/EndLayout batch the clear and the adds into one grid relayout.
 					// EndLayout is in finally so the grid is not left in layout mode if a field
@@ -900,7 +898,7 @@ namespace TorveLix.Vcl
 					FGrid.BeginLayout();
 					try
 					{
-						if (_result == TModalResult.mrYes)
+						if (Answer == TModalResult.mrYes)
 						{
 							Clear();
 						}
@@ -967,22 +965,22 @@ namespace TorveLix.Vcl
 			// The holder gives WriteComponent a component to stream, with this collection attached
 			// as its Columns property. Freeing the holder in finally leaves this collection itself
 			// in place.
-			ColumnsHolder TempObj = new ColumnsHolder(null);
+			ColumnsHolder Holder = new ColumnsHolder(null);
 			try
 			{
-				TempObj.Columns = this;
-				S.WriteComponent(TempObj);
+				Holder.Columns = this;
+				S.WriteComponent(Holder);
 			}
 			finally
 			{
-				TempObj.Free();
+				Holder.Free();
 			}
 		}
 
 		public void SaveToFile([In] string Filename)
 		{
-			// The file is opened with a create mode and read with mode 0; both streams are freed
-			// in finally even if streaming throws.
+			// The file is opened in create mode (65535), and the stream is freed in finally even
+			// if streaming throws.
 			TStream Stream = new TFileStream(Filename, 65535);
 			try
 			{
@@ -996,22 +994,22 @@ namespace TorveLix.Vcl
 
 		public void LoadFromStream(TStream S)
 		{
-			ColumnsHolder TempObj = new ColumnsHolder(null);
+			ColumnsHolder Holder = new ColumnsHolder(null);
 			try
 			{
 				// Reading goes into a fresh collection from the grid, which is then Assigned here,
 				// so a failed read leaves the current columns unchanged. That temporary collection
 				// is owned here and freed in finally.
-				TempObj.Columns = FGrid.CreateColumns();
-				S.ReadComponent(TempObj);
+				Holder.Columns = FGrid.CreateColumns();
+				S.ReadComponent(Holder);
 				// Assign copies the loaded columns into this collection, keeping this instance and
 				// its grid link.
-				Assign(TempObj.Columns);
+				Assign(Holder.Columns);
 			}
 			finally
 			{
-				TempObj.Columns.Free();
-				TempObj.Free();
+				Holder.Columns.Free();
+				Holder.Free();
 			}
 		}
 

@@ -275,17 +275,17 @@ namespace TorveLix.Vcl {
         internal TorveLix.Vcl.TJColumn GetParentColumn() {
             int CurrentIndex;
             TJColumn Column;
-            Borland.Vcl.TField ParentField;
+            Borland.Vcl.TField Fld;
             TJColumn Result = null;
-            ParentField = this.Field;
-            if (((ParentField != null) 
-                        && ((ParentField.ParentField != null) 
+            Fld = this.Field;
+            if (((Fld != null) 
+                        && ((Fld.ParentField != null) 
                         && (base.Collection != null)))) {
                 CurrentIndex = (this.Index - 1);
                 if ((CurrentIndex >= 0)) {
                     do {
                         Column = (base.Collection[CurrentIndex] as TJColumn);
-                        if (object.Equals(ParentField.ParentField, Column.Field)) {
+                        if (object.Equals(Fld.ParentField, Column.Field)) {
                             Result = Column;
                             break;
                         }
@@ -516,7 +516,7 @@ namespace TorveLix.Vcl {
         /// <summary>
         /// The tab stop default is true, matching GetTabStop when no value was assigned.
         /// </summary>
-        internal bool IsTabStop() {
+        internal bool IsTabStopStored() {
             bool DefaultTabStop = true;
             bool Result;
             if ((!(((this.FAssignedValues & TJColumnValues.cvTabStop) 
@@ -564,15 +564,15 @@ namespace TorveLix.Vcl {
         /// </summary>
         internal void SetExpanded(bool Value) {
             TJCustomDBGrid CustomDBGrid;
-            bool Showing;
+            bool WasShowing;
             if ((Value != this.FExpanded)) {
                 CustomDBGrid = this.GetGrid();
-                Showing = ((CustomDBGrid != null) 
+                WasShowing = ((CustomDBGrid != null) 
                             && CustomDBGrid.GetColumns(CustomDBGrid.SelectedIndex).Showing);
                 this.FExpanded = Value;
                 this.Changed(true);
                 if (((CustomDBGrid != null) 
-                            && (Showing 
+                            && (WasShowing 
                             && (CustomDBGrid.GetColumns(CustomDBGrid.SelectedIndex).Showing == false)))) {
                     CustomDBGrid.MoveCol(CustomDBGrid.Col, DirectionTable.Direction[Convert.ToInt32(this.FExpanded)]);
                 }
@@ -1137,8 +1137,8 @@ namespace TorveLix.Vcl {
         /// </summary>
         public int DefaultWidth() {
             TJCustomDBGrid grid;
-            bool nDC;
-            int pxOffset;
+            bool BorrowedDC;
+            int TitleWidth;
             uint DC;
             int Result;
             if ((this.GetGrid() == null)) {
@@ -1149,8 +1149,8 @@ namespace TorveLix.Vcl {
                 if ((this.Field != null)) {
                     // Text cannot be measured on a grid whose window handle does not exist yet, so
                     // a screen DC is borrowed for measuring and released in the finally block.
-                    nDC = (!grid.HandleAllocated());
-                    if (nDC) {
+                    BorrowedDC = (!grid.HandleAllocated());
+                    if (BorrowedDC) {
                         grid.Canvas.Handle = Borland.Vcl.Units.Windows.GetDC(0);
                     }
                     try {
@@ -1167,14 +1167,14 @@ namespace TorveLix.Vcl {
                         if (((grid.Options & TJDBGridOptions.jdgTitles) 
                                     != 0)) {
                             grid.Canvas.Font = this.Title.Font;
-                            pxOffset = (grid.Canvas.TextWidth(this.Title.Caption) + 4);
-                            if ((Result < pxOffset)) {
-                                Result = pxOffset;
+                            TitleWidth = (grid.Canvas.TextWidth(this.Title.Caption) + 4);
+                            if ((Result < TitleWidth)) {
+                                Result = TitleWidth;
                             }
                         }
                     }
                     finally {
-                        if (nDC) {
+                        if (BorrowedDC) {
                             DC = grid.Canvas.Handle;
                             // The canvas handle is cleared before release so the canvas never
                             // keeps a DC that no longer belongs to it.
@@ -1211,10 +1211,10 @@ namespace TorveLix.Vcl {
         /// dropped, since that may affect other items.
         /// </summary>
         public virtual void RestoreDefaults() {
-            bool Fnt;
+            bool HadFont;
             // The font flag is sampled before FAssignedValues is cleared below; afterwards it
             // would always read as unset.
-            Fnt = ((this.FAssignedValues & TJColumnValues.cvFont) 
+            HadFont = ((this.FAssignedValues & TJColumnValues.cvFont) 
                         != 0);
             this.FTitle.RestoreDefaults();
             this.FAssignedValues = 0;
@@ -1232,7 +1232,7 @@ namespace TorveLix.Vcl {
             this.FListField = "";
             this.FListSource = null;
             this.FOrderState = TOrderState.osDisable;
-            this.Changed(Fnt);
+            this.Changed(HadFont);
         }
 
         [System.ComponentModel.BrowsableAttribute(false)]
@@ -1300,8 +1300,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { Borland.Vcl.TAlignment Value = value;
-            this.SetAlignment(Value);
+        set {
+            this.SetAlignment(value);
         }}
 
         public bool stored_Alignment() {
@@ -1318,8 +1318,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { TAlignmentV Value = value;
-            this.SetAlignmentV(Value);
+        set {
+            this.SetAlignmentV(value);
         }}
 
         public bool stored_AlignmentV() {
@@ -1336,8 +1336,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { TBindType Value = value;
-            this.SetBindColumn(Value);
+        set {
+            this.SetBindColumn(value);
         }}
 
         public bool stored_BindColumn() {
@@ -1396,8 +1396,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { Borland.Vcl.TColor Value = value;
-            this.SetColor(Value);
+        set {
+            this.SetColor(value);
         }}
 
         public bool stored_Color() {
@@ -1478,8 +1478,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { Borland.Vcl.TFont Value = value;
-            this.SetFont(Value);
+        set {
+            this.SetFont(value);
         }}
 
         public bool stored_Font() {
@@ -1508,8 +1508,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { Borland.Vcl.TImeMode Value = value;
-            this.SetImeMode(Value);
+        set {
+            this.SetImeMode(value);
         }}
 
         public bool stored_ImeMode() {
@@ -1527,8 +1527,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { string Value = value;
-            this.SetImeName(Value);
+        set {
+            this.SetImeName(value);
         }}
 
         public bool stored_ImeName() {
@@ -1658,8 +1658,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { bool Value = value;
-            this.SetReadOnly(Value);
+        set {
+            this.SetReadOnly(value);
         }}
 
         public bool stored_ReadOnly() {
@@ -1717,13 +1717,13 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { bool AValue = value;
-            this.SetTabStop(AValue);
+        set {
+            this.SetTabStop(value);
         }}
 
         public bool stored_TabStop() {
             bool result;
-            result = this.IsTabStop();
+            result = this.IsTabStopStored();
             return result;
         }
         
@@ -1759,8 +1759,8 @@ namespace TorveLix.Vcl {
         }
 
         [System.Runtime.CompilerServices.SpecialNameAttribute()]
-        set { int Value = value;
-            this.SetWidth(Value);
+        set {
+            this.SetWidth(value);
         }}
 
         public bool stored_Width() {
