@@ -15,9 +15,9 @@ namespace TorveLix.Vcl
 	// Metaclasses that the class-method helpers of these classes take.
 	public partial class TButtonGlyph
 	{
-		public class InstanceRef : ClassRef
+		public class ButtonGlyphClass : ClassRef
 		{
-			public InstanceRef() : base()
+			public ButtonGlyphClass() : base()
 			{
 				FInstanceTypeHandle = typeof(TButtonGlyph).TypeHandle;
 			}
@@ -26,9 +26,9 @@ namespace TorveLix.Vcl
 
 	public partial class TGlyphCache
 	{
-		public class SelfHandle : ClassRef
+		public class GlyphCacheClass : ClassRef
 		{
-			public SelfHandle() : base()
+			public GlyphCacheClass() : base()
 			{
 				FInstanceTypeHandle = typeof(TGlyphCache).TypeHandle;
 			}
@@ -37,9 +37,9 @@ namespace TorveLix.Vcl
 
 	public partial class TJBookmarkList
 	{
-		public class InstanceHandle : ClassRef
+		public class BookmarkListClass : ClassRef
 		{
-			public InstanceHandle() : base()
+			public BookmarkListClass() : base()
 			{
 				FInstanceTypeHandle = typeof(TJBookmarkList).TypeHandle;
 			}

@@ -139,7 +139,7 @@ public partial class TButtonGlyph : System.IDisposable
                 Glyph.Width = w;
                 Glyph.Height = h;
                 TRect R = Borland.Vcl.Units.Types.Rect(0, 0, w, h);
-                Glyph.Canvas.Brush.Color = unchecked((Borland.Vcl.TColor)(-16777201 /* TColor.clBtnFace */));
+                Glyph.Canvas.Brush.Color = Borland.Vcl.Units.Graphics.clBtnFace;
                 Glyph.Palette = Borland.Vcl.Units.Graphics.CopyPalette(this.FOriginal.Palette);
                 Borland.Vcl.TButtonState RealState = State;
                 // A state whose image index is beyond the strip falls back to image 0. For
@@ -170,7 +170,7 @@ public partial class TButtonGlyph : System.IDisposable
                             }
                             else
                             {
-                                this.FIndexs[((int)(State))] = this.FGlyphList.AddMasked(Glyph, (Borland.Vcl.TColor)(536870912 /* TColor.clDefault */));
+                                this.FIndexs[((int)(State))] = this.FGlyphList.AddMasked(Glyph, Borland.Vcl.Units.Graphics.clDefault);
                             }
                         }
                     break;
@@ -218,7 +218,7 @@ public partial class TButtonGlyph : System.IDisposable
                                     // 8421504), and those are repainted in the button-shadow
                                     // colour.
                                     tmpMask.Canvas.CopyRect(R, tmpImage.Canvas, SrcRect);
-                                    C.Brush.Color = unchecked((Borland.Vcl.TColor)(-16777200 /* TColor.clBtnShadow */));
+                                    C.Brush.Color = Borland.Vcl.Units.Graphics.clBtnShadow;
                                     DC = C.Handle;
                                     Borland.Vcl.Units.Windows.SetTextColor(DC, 0u);
                                     Borland.Vcl.Units.Windows.SetBkColor(DC, 16777215u);
@@ -228,7 +228,7 @@ public partial class TButtonGlyph : System.IDisposable
                                     // clDefault can treat them as background.
                                     tmpImage.Canvas.Brush.Color = ((Borland.Vcl.TColor)(Borland.Vcl.Units.Graphics.ColorToRGB(this.FTransparentColor)));
                                     tmpMask.Canvas.CopyRect(R, tmpImage.Canvas, SrcRect);
-                                    C.Brush.Color = unchecked((Borland.Vcl.TColor)(-16777201 /* TColor.clBtnFace */));
+                                    C.Brush.Color = Borland.Vcl.Units.Graphics.clBtnFace;
                                     DC = C.Handle;
                                     Borland.Vcl.Units.Windows.SetTextColor(DC, 0u);
                                     Borland.Vcl.Units.Windows.SetBkColor(DC, 16777215u);
@@ -256,7 +256,7 @@ public partial class TButtonGlyph : System.IDisposable
                                     }
                                     tmpMask.Monochrome = true;
                                     TCanvas C = Glyph.Canvas;
-                                    C.Brush.Color = unchecked((Borland.Vcl.TColor)(-16777201 /* TColor.clBtnFace */));
+                                    C.Brush.Color = Borland.Vcl.Units.Graphics.clBtnFace;
                                     C.FillRect(R);
                                     C.Brush.Color = unchecked((Borland.Vcl.TColor)(-16777196 /* TColor.clBtnHighlight */));
                                     Borland.Vcl.Units.Windows.SetTextColor(C.Handle, 0u);
@@ -265,7 +265,7 @@ public partial class TButtonGlyph : System.IDisposable
                                     // shadow pass below is drawn at 0,0 over it, so its top-left
                                     // edge shows as a bevel.
                                     Borland.Vcl.Units.Windows.BitBlt(C.Handle, 1, 1, w, h, tmpMask.Canvas.Handle, 0, 0, 14812998u);
-                                    C.Brush.Color = unchecked((Borland.Vcl.TColor)(-16777200 /* TColor.clBtnShadow */));
+                                    C.Brush.Color = Borland.Vcl.Units.Graphics.clBtnShadow;
                                     Borland.Vcl.Units.Windows.SetTextColor(C.Handle, 0u);
                                     Borland.Vcl.Units.Windows.SetBkColor(C.Handle, 16777215u);
                                     Borland.Vcl.Units.Windows.BitBlt(C.Handle, 0, 0, w, h, tmpMask.Canvas.Handle, 0, 0, 14812998u);
@@ -276,7 +276,7 @@ public partial class TButtonGlyph : System.IDisposable
                                 tmpImage.Free();
                                 tmpMask.Free();
                             }
-                            this.FIndexs[((int)(State))] = this.FGlyphList.AddMasked(Glyph, (Borland.Vcl.TColor)(536870912 /* TColor.clDefault */));
+                            this.FIndexs[((int)(State))] = this.FGlyphList.AddMasked(Glyph, Borland.Vcl.Units.Graphics.clDefault);
                         }
                     break;
                 }
@@ -307,39 +307,39 @@ public partial class TButtonGlyph : System.IDisposable
                 R.Top = GlyphPos.Y;
                 R.Right = R.Left + (this.FOriginal.Width / ((int)(this.FNumGlyphs)));
                 R.Bottom = R.Top + this.FOriginal.Height;
-                Borland.Vcl.TThemedButton Details;
+                Borland.Vcl.TThemedButton ThemedButton;
                 switch (State)
                 {
                     case Borland.Vcl.TButtonState.bsDisabled:
                         {
-                            Details = Borland.Vcl.TThemedButton.tbPushButtonDisabled;
+                            ThemedButton = Borland.Vcl.TThemedButton.tbPushButtonDisabled;
                         }
                     break;
                     
                     case Borland.Vcl.TButtonState.bsDown:
                     case Borland.Vcl.TButtonState.bsExclusive:
                         {
-                            Details = Borland.Vcl.TThemedButton.tbPushButtonPressed;
+                            ThemedButton = Borland.Vcl.TThemedButton.tbPushButtonPressed;
                         }
                     break;
                     
                     default:
                         {
-                            Details = Borland.Vcl.TThemedButton.tbPushButtonNormal;
+                            ThemedButton = Borland.Vcl.TThemedButton.tbPushButtonNormal;
                         }
                     break;
                 }
-                TThemedElementDetails iDetails = Borland.Vcl.Units.Themes.ThemeServices().GetElementDetails(Details);
-                Borland.Vcl.Units.Themes.ThemeServices().DrawIcon(Canvas.Handle, iDetails, R, this.FGlyphList.Handle, Index);
+                TThemedElementDetails ElementDetails = Borland.Vcl.Units.Themes.ThemeServices().GetElementDetails(ThemedButton);
+                Borland.Vcl.Units.Themes.ThemeServices().DrawIcon(Canvas.Handle, ElementDetails, R, this.FGlyphList.Handle, Index);
             }
             else
             if (Transparent || (State == Borland.Vcl.TButtonState.bsExclusive))
             {
-                Borland.Vcl.Units.CommCtrl.ImageList_DrawEx(this.FGlyphList.Handle, Index, Canvas.Handle, GlyphPos.X, GlyphPos.Y, 0, 0, 536870911 /* TColor.clNone */, 536870911 /* TColor.clNone */, 1);
+                Borland.Vcl.Units.CommCtrl.ImageList_DrawEx(this.FGlyphList.Handle, Index, Canvas.Handle, GlyphPos.X, GlyphPos.Y, 0, 0, (uint)Borland.Vcl.Units.Graphics.clNone, (uint)Borland.Vcl.Units.Graphics.clNone, 1);
             }
             else
             {
-                Borland.Vcl.Units.CommCtrl.ImageList_DrawEx(this.FGlyphList.Handle, Index, Canvas.Handle, GlyphPos.X, GlyphPos.Y, 0, 0, ((uint)(Borland.Vcl.Units.Graphics.ColorToRGB(unchecked((Borland.Vcl.TColor)(-16777201 /* TColor.clBtnFace */))))), 536870911 /* TColor.clNone */, 0);
+                Borland.Vcl.Units.CommCtrl.ImageList_DrawEx(this.FGlyphList.Handle, Index, Canvas.Handle, GlyphPos.X, GlyphPos.Y, 0, 0, ((uint)(Borland.Vcl.Units.Graphics.ColorToRGB(Borland.Vcl.Units.Graphics.clBtnFace))), (uint)Borland.Vcl.Units.Graphics.clNone, 0);
             }
         }
     }
@@ -355,7 +355,7 @@ public partial class TButtonGlyph : System.IDisposable
             Canvas.Font.Color = unchecked((Borland.Vcl.TColor)(-16777196 /* TColor.clBtnHighlight */));
             Borland.Vcl.Units.Windows.DrawText(Canvas.Handle, Caption, (Caption != null) ? Caption.Length : 0, ref TextBounds, (uint)(5 | BiDiFlags));
             Borland.Vcl.Units.Types.OffsetRect(ref TextBounds, -1, -1);
-            Canvas.Font.Color = unchecked((Borland.Vcl.TColor)(-16777200 /* TColor.clBtnShadow */));
+            Canvas.Font.Color = Borland.Vcl.Units.Graphics.clBtnShadow;
             Borland.Vcl.Units.Windows.DrawText(Canvas.Handle, Caption, (Caption != null) ? Caption.Length : 0, ref TextBounds, (uint)(5 | BiDiFlags));
         }
         else
@@ -392,12 +392,12 @@ public partial class TButtonGlyph : System.IDisposable
             GlyphSize = Borland.Vcl.Units.Types.Point(0, 0);
         }
         TPoint TextSize;
-        if (((Caption != null) ? (Caption.Length > 0 ? (int?)Caption.Length : null) : null) != null)
+        if (!string.IsNullOrEmpty(Caption))
         {
             // Measures the text by calculating only, with no drawing, within the client width.
             // DrawText sets the right and bottom of TextBounds to the text extent.
             TextBounds = Borland.Vcl.Units.Types.Rect(0, 0, Client.Right - Client.Left, 0);
-            Borland.Vcl.Units.Windows.DrawText(Canvas.Handle, Caption, (Caption != null) ? Caption.Length : 0, ref TextBounds, (uint)(1024 | BiDiFlags));
+            Borland.Vcl.Units.Windows.DrawText(Canvas.Handle, Caption, (Caption != null) ? Caption.Length : 0, ref TextBounds, (uint)(Borland.Vcl.Units.Windows.DT_CALCRECT | BiDiFlags));
             TextSize = Borland.Vcl.Units.Types.Point(TextBounds.Right - TextBounds.Left, TextBounds.Bottom - TextBounds.Top);
         }
         else
@@ -648,44 +648,44 @@ public partial class TButtonGlyph : System.IDisposable
     }
     
     [TMethod(4u)]
-    public static string ClassName(TButtonGlyph.InstanceRef Self)
+    public static string ClassName(TButtonGlyph.ButtonGlyphClass Self)
     {
         return TObjectHelper.ClassName(Self);
     }
     
     [TMethod(4u)]
-    public static bool ClassNameIs(TButtonGlyph.InstanceRef Self, string Name)
+    public static bool ClassNameIs(TButtonGlyph.ButtonGlyphClass Self, string Name)
     {
         return TObjectHelper.ClassNameIs(Self, Name);
     }
     
     [TMethod(4u)]
     [return: TAliasType(typeof(ClassRef))]
-    public static ClassRef ClassParent(TButtonGlyph.InstanceRef Self)
+    public static ClassRef ClassParent(TButtonGlyph.ButtonGlyphClass Self)
     {
         return TObjectHelper.ClassParent(Self);
     }
     
     [TMethod(4u)]
-    public static System.Type ClassInfo(TButtonGlyph.InstanceRef Self)
+    public static System.Type ClassInfo(TButtonGlyph.ButtonGlyphClass Self)
     {
         return TObjectHelper.ClassInfo(Self);
     }
     
     [TMethod(4u)]
-    public static bool InheritsFrom(TButtonGlyph.InstanceRef Self, ClassRef AClass)
+    public static bool InheritsFrom(TButtonGlyph.ButtonGlyphClass Self, ClassRef AClass)
     {
         return TObjectHelper.InheritsFrom(Self, AClass);
     }
     
     [TMethod(4u)]
-    public static System.Reflection.MemberInfo MethodAddress(TButtonGlyph.InstanceRef Self, string AName)
+    public static System.Reflection.MemberInfo MethodAddress(TButtonGlyph.ButtonGlyphClass Self, string AName)
     {
         return TObjectHelper.MethodAddress(Self, AName);
     }
     
     [TMethod(4u)]
-    public static string MethodName(TButtonGlyph.InstanceRef Self, System.Reflection.MemberInfo ACode)
+    public static string MethodName(TButtonGlyph.ButtonGlyphClass Self, System.Reflection.MemberInfo ACode)
     {
         return TObjectHelper.MethodName(Self, ACode);
     }

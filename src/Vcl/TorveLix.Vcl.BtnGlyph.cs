@@ -89,54 +89,54 @@ namespace TorveLix.Vcl
 		}
 		
 		[TMethod(4u)]
-		public static string ClassName(TGlyphCache.SelfHandle Self)
+		public static string ClassName(TGlyphCache.GlyphCacheClass Self)
 		{
 			return TObjectHelper.ClassName(Self);
 		}
 		
 		[TMethod(4u)]
-		public static bool ClassNameIs(TGlyphCache.SelfHandle Self, [In] string @Name)
+		public static bool ClassNameIs(TGlyphCache.GlyphCacheClass Self, [In] string Name)
 		{
 			return TObjectHelper.ClassNameIs(Self, Name);
 		}
 		
 		[TMethod(4u)]
 		[return: TAliasType(typeof(ClassRef))]
-		public static ClassRef ClassParent(TGlyphCache.SelfHandle Self)
+		public static ClassRef ClassParent(TGlyphCache.GlyphCacheClass Self)
 		{
 			return TObjectHelper.ClassParent(Self);
 		}
 		
 		[TMethod(4u)]
-		public static Type ClassInfo(TGlyphCache.SelfHandle Self)
+		public static Type ClassInfo(TGlyphCache.GlyphCacheClass Self)
 		{
 			return TObjectHelper.ClassInfo(Self);
 		}
 		
 		[TMethod(4u)]
-		public static bool InheritsFrom(TGlyphCache.SelfHandle Self, ClassRef @AClass)
+		public static bool InheritsFrom(TGlyphCache.GlyphCacheClass Self, ClassRef AClass)
 		{
 			return TObjectHelper.InheritsFrom(Self, AClass);
 		}
 		
 		[TMethod(4u)]
-		public static MemberInfo MethodAddress(TGlyphCache.SelfHandle Self, [In] string @AName)
+		public static MemberInfo MethodAddress(TGlyphCache.GlyphCacheClass Self, [In] string AName)
 		{
 			return TObjectHelper.MethodAddress(Self, AName);
 		}
 		
 		[TMethod(4u)]
-		public static string MethodName(TGlyphCache.SelfHandle Self, MemberInfo @ACode)
+		public static string MethodName(TGlyphCache.GlyphCacheClass Self, MemberInfo ACode)
 		{
 			return TObjectHelper.MethodName(Self, ACode);
 		}
 		
-		public object FieldAddress([In] string @AName)
+		public object FieldAddress([In] string AName)
 		{
 			return TObjectHelper.FieldAddress(this, AName);
 		}
 		
-		public void Dispatch(ref object @Message)
+		public void Dispatch(ref object Message)
 		{
 			TObjectHelper.Dispatch(this, ref Message);
 		}
@@ -165,7 +165,7 @@ namespace TorveLix.Vcl
 		}
 		
 		[TIdentifier("CreateSize")]
-		public TGlyphList(int AWidth, int AHeight, [In] TGlyphList.CreateFlags @Flags = TGlyphList.CreateFlags.None) : base(AWidth, AHeight, default(TCustomImageList.__nd949bbf04837c28ed2eea5b7))
+		public TGlyphList(int AWidth, int AHeight, [In] TGlyphList.CreateFlags Flags = TGlyphList.CreateFlags.None) : base(AWidth, AHeight, default(TCustomImageList.__nd949bbf04837c28ed2eea5b7))
 		{
 			Used = new TBits();
 		}
@@ -180,7 +180,7 @@ namespace TorveLix.Vcl
 			}
 		}
 		
-		public new int AddMasked(TBitmap @Image, TColor @MaskColor)
+		public new int AddMasked(TBitmap Image, TColor MaskColor)
 		{
 			int result = default(int);
 			result = AllocateIndex();
@@ -195,7 +195,7 @@ namespace TorveLix.Vcl
 		/// out again. FCount drops only for a set bit, so deleting a free or already deleted index
 		/// changes nothing.
 		/// </summary>
-		public void Delete(int @Index)
+		public void Delete(int Index)
 		{
 			if (Used.get_Bits(Index))
 			{
@@ -215,7 +215,7 @@ namespace TorveLix.Vcl
 			}
 		}
 		
-		public TGlyphList(System.ComponentModel.Component @AOwner) : base(AOwner)
+		public TGlyphList(System.ComponentModel.Component AOwner) : base(AOwner)
 		{
 		}
 		

@@ -319,44 +319,44 @@ namespace TorveLix.Vcl
 		}
 		
 		[TMethod(4u)]
-		public static string ClassName(InstanceHandle Self)
+		public static string ClassName(BookmarkListClass Self)
 		{
 			return TObjectHelper.ClassName(Self);
 		}
 		
 		[TMethod(4u)]
-		public static bool ClassNameIs(InstanceHandle Self, [In] string Name)
+		public static bool ClassNameIs(BookmarkListClass Self, [In] string Name)
 		{
 			return TObjectHelper.ClassNameIs(Self, Name);
 		}
 		
 		[TMethod(4u)]
 		[return: TAliasType(typeof(ClassRef))]
-		public static ClassRef ClassParent(InstanceHandle Self)
+		public static ClassRef ClassParent(BookmarkListClass Self)
 		{
 			return TObjectHelper.ClassParent(Self);
 		}
 		
 		[TMethod(4u)]
-		public static System.Type ClassInfo(InstanceHandle Self)
+		public static System.Type ClassInfo(BookmarkListClass Self)
 		{
 			return TObjectHelper.ClassInfo(Self);
 		}
 		
 		[TMethod(4u)]
-		public static bool InheritsFrom(InstanceHandle Self, ClassRef AClass)
+		public static bool InheritsFrom(BookmarkListClass Self, ClassRef AClass)
 		{
 			return TObjectHelper.InheritsFrom(Self, AClass);
 		}
 		
 		[TMethod(4u)]
-		public static System.Reflection.MemberInfo MethodAddress(InstanceHandle Self, [In] string AName)
+		public static System.Reflection.MemberInfo MethodAddress(BookmarkListClass Self, [In] string AName)
 		{
 			return TObjectHelper.MethodAddress(Self, AName);
 		}
 		
 		[TMethod(4u)]
-		public static string MethodName(InstanceHandle Self, System.Reflection.MemberInfo ACode)
+		public static string MethodName(BookmarkListClass Self, System.Reflection.MemberInfo ACode)
 		{
 			return TObjectHelper.MethodName(Self, ACode);
 		}
@@ -529,7 +529,7 @@ namespace TorveLix.Vcl
 		{
 			// Marks the relayout as coming from the dataset while it runs. The finally block
 			// restores the old flag even if LayoutChanged throws.
-			bool B = FGrid.FLayoutFromDataset;
+			bool OldLayoutFromDataset = FGrid.FLayoutFromDataset;
 			FGrid.FLayoutFromDataset = true;
 			try
 			{
@@ -537,7 +537,7 @@ namespace TorveLix.Vcl
 			}
 			finally
 			{
-			FGrid.FLayoutFromDataset = B;
+			FGrid.FLayoutFromDataset = OldLayoutFromDataset;
 			}
 			base.LayoutChanged();
 		}
@@ -835,9 +835,9 @@ namespace TorveLix.Vcl
 			{
 				if (Windows.GetCapture() != 0)
 				{
-					// Message 31 is sent to the window holding mouse capture before the list
+					// WM_CANCELMODE is sent to the window holding mouse capture before the list
 					// hides, so it gives up the capture.
-					Windows.SendMessage(Windows.GetCapture(), 31, 0, 0);
+					Windows.SendMessage(Windows.GetCapture(), Messages.WM_CANCELMODE, 0, 0);
 				}
 				Value = "";
 				if (ActiveList == DataList)
@@ -979,9 +979,9 @@ namespace TorveLix.Vcl
 			if (FEditStyle == TJEditStyle.esCheck)
 			{
 				ushort C = Key;
-				// In check style, keys outside 33..40 toggle the box and the pending WM_CHAR is
+				// In check style, keys outside VK_PRIOR..VK_DOWN toggle the box and the pending WM_CHAR is
 				// removed. Keys inside that range go on to the grid.
-				if (33 > C || C >= 41)
+				if (Windows.VK_PRIOR > C || C > Windows.VK_DOWN)
 				{
 					((TJCustomDBGrid) base.Grid).ButtonCheckBoxClick(GetColumn());
 					JDBGrid.KillMessage(Handle, Messages.WM_CHAR);
