@@ -20,11 +20,11 @@ namespace TorveLix.Vcl.Design
 
 	internal partial class DBGridFieldNameProperty
 	{
-		public class DesignerStringPropertyFactory : ClassRef
+		public class FieldNamePropertyFactory : ClassRef
 		{
-			public static DesignerStringPropertyFactory Instance = new DesignerStringPropertyFactory();
+			public static FieldNamePropertyFactory Instance = new FieldNamePropertyFactory();
 
-			public DesignerStringPropertyFactory() : base()
+			public FieldNamePropertyFactory() : base()
 			{
 				FInstanceTypeHandle = typeof(DBGridFieldNameProperty).TypeHandle;
 			}
@@ -33,11 +33,11 @@ namespace TorveLix.Vcl.Design
 
 	internal partial class ColumnListSourceProperty
 	{
-		public class DesignerCountedStringPropertyFactory : ClassRef
+		public class ListSourcePropertyFactory : ClassRef
 		{
-			public static DesignerCountedStringPropertyFactory Instance = new DesignerCountedStringPropertyFactory();
+			public static ListSourcePropertyFactory Instance = new ListSourcePropertyFactory();
 
-			public DesignerCountedStringPropertyFactory() : base()
+			public ListSourcePropertyFactory() : base()
 			{
 				FInstanceTypeHandle = typeof(ColumnListSourceProperty).TypeHandle;
 			}

@@ -107,7 +107,7 @@ namespace TorveLix
 				Borland.Vcl.TDataSource DataSource = null;
 				// Column component editors show the fields of the grid's dataset; when there is no
 				// grid, data source or dataset, the list is left empty.
-				TorveLix.Vcl.TJCustomDBGrid Grid = ((TorveLix.Vcl.TJColumn)(object)this.GetComponent(0)).Grid;
+				TorveLix.Vcl.TJCustomDBGrid Grid = ((TorveLix.Vcl.TJColumn)this.GetComponent(0)).Grid;
 				if (!ReferenceEquals(Grid, null))
 				{
 					DataSource = Grid.DataSource;
@@ -132,7 +132,7 @@ namespace TorveLix
 			public override void GetValueList(Borland.Vcl.TStrings List)
 			{
 				Borland.Vcl.TDataSource DataSource = null;
-				TorveLix.Vcl.TJColumn c = (TorveLix.Vcl.TJColumn)(object)this.GetComponent(0);
+				TorveLix.Vcl.TJColumn c = (TorveLix.Vcl.TJColumn)this.GetComponent(0);
 				if (!ReferenceEquals(c, null))
 				{
 					// Lookup choices come from the column's own ListSource dataset rather than the
@@ -259,7 +259,7 @@ namespace TorveLix
 				{
 					this.lstCols.ItemIndex = this.lstCols.Items.Count - 1;
 				}
-				Grid = (object)this.FComponent as TorveLix.Vcl.TJDBGrid;
+				Grid = this.FComponent as TorveLix.Vcl.TJDBGrid;
 				// RowsPerRecord may not exceed the remaining column count, so it is clamped after
 				// each removal. Example: 3 rows per record with 2 columns left becomes 2.
 				if (Grid.RowsPerRecord > Grid.Columns.Count)
@@ -345,7 +345,7 @@ namespace TorveLix
 				{
 					base.Close();
 				}
-				else if (AComponent is Borland.Vcl.TField && ((object)this.FComponent as TorveLix.Vcl.TJDBGrid).DataLinkEnabled)
+				else if (AComponent is Borland.Vcl.TField && (this.FComponent as TorveLix.Vcl.TJDBGrid).DataLinkEnabled)
 				{
 					this.RefreshList();
 				}
@@ -381,7 +381,7 @@ namespace TorveLix
 					this.lstCols.Items.Clear();
 					if (this.FComponent is TorveLix.Vcl.TJDBGrid && !ReferenceEquals(this.FColumns, null))
 					{
-						this.AddAllFieldsCmd.Enabled = ((object)this.FComponent as TorveLix.Vcl.TJDBGrid).DataLinkEnabled;
+						this.AddAllFieldsCmd.Enabled = (this.FComponent as TorveLix.Vcl.TJDBGrid).DataLinkEnabled;
 						// Restoring defaults is offered only once columns have been customized.
 						this.RestoreDefaultsCmd.Enabled = this.FColumns.State == TorveLix.Vcl.TJDBGridColumnsState.csCustomized;
 						// In the default state the columns are generated from the dataset, so the
@@ -450,7 +450,7 @@ namespace TorveLix
 				// Walks up owners until a Component is reached, since the edited object may be a
 				// nested persistent that is not a component. A null owner ends the walk and
 				// triggers the first exception below.
-				for (; !(Temp is System.ComponentModel.Component) && !ReferenceEquals(Temp, null); Temp = ((object)Temp as Borland.Vcl.__n55dcf512b8b3d981086a5e3e).GetOwner())
+				for (; !(Temp is System.ComponentModel.Component) && !ReferenceEquals(Temp, null); Temp = (Temp as Borland.Vcl.__n55dcf512b8b3d981086a5e3e).GetOwner())
 					;
 				if (!(Temp is System.ComponentModel.Component))
 				{
@@ -460,7 +460,7 @@ namespace TorveLix
 				{
 					throw new System.Exception("Owner jdbgrid not found.");
 				}
-				TorveLix.Vcl.Units.JDBColnEd.JDBGridColumnsEditor.Edit((object)Temp as TorveLix.Vcl.TJDBGrid);
+				TorveLix.Vcl.Units.JDBColnEd.JDBGridColumnsEditor.Edit(Temp as TorveLix.Vcl.TJDBGrid);
 			}
 			
 			static TJDBGridColumnsProperty()

@@ -21,7 +21,8 @@ public enum TAlignmentV : byte
    tavBottom 
 } ;
 /// <summary>
-/// Values are as declared. This file does not show how they are used.
+/// How a column joins a neighbouring cell: not at all (btNone), the cell above (btUp) or the
+/// cell to its left (btLeft).
 /// </summary>
 public enum TBindType : byte
 { 
@@ -155,19 +156,19 @@ namespace TorveLix.Vcl.Units
         
         
          /// <summary>
-         /// Removes one pending message of type Msg from Wnd's queue (PM_REMOVE = 1). If the
-         /// removed message is WM_QUIT (18), it is posted again so the application's quit request
+         /// Removes one pending message of type Msg from Wnd's queue. If the removed message is
+         /// WM_QUIT, it is posted again so the application's quit request
          /// is not lost.
          /// </summary>
          internal static void KillMessage([HWND] uint Wnd, int Msg)
         {
-             tagMSG msg = default(tagMSG);
-            msg.message = 0;
-            if (((Windows.PeekMessage(out msg, Wnd, (uint)(Msg), 
-            (uint)(Msg), 1) != (LongBool)0) && 
-            (msg.message == 18)))
+             tagMSG RemovedMsg = default(tagMSG);
+            RemovedMsg.message = 0;
+            if (((Windows.PeekMessage(out RemovedMsg, Wnd, (uint)(Msg), 
+            (uint)(Msg), Windows.PM_REMOVE) != (LongBool)0) && 
+            (RemovedMsg.message == Messages.WM_QUIT)))
             {
-                Windows.PostQuitMessage(msg.wParam);
+                Windows.PostQuitMessage(RemovedMsg.wParam);
             }
             
         }
@@ -233,7 +234,7 @@ namespace TorveLix.Vcl.Units
                 ACanvas.FillRect(ARect);
                 Windows.InflateRect(ref ARect, -DX, 
                     -DY);
-                uint Flags = uint.MinValue;
+                uint Flags = 0;
                  // DT_NOPREFIX | DT_EXPANDTABS: an ampersand is drawn literally and tabs are
                  // expanded.
                  uint TextStyle = 2112;
@@ -242,11 +243,11 @@ namespace TorveLix.Vcl.Units
                     // DT_WORDBREAK. The alternative, DT_SINGLELINE, is the only mode in which
                     // DT_VCENTER and DT_BOTTOM take effect. Wrapped text is positioned by hand
                     // below for that reason.
-                    TextStyle = TextStyle | 16;
+                    TextStyle = TextStyle | Windows.DT_WORDBREAK;
                 }
                 else
                 {
-                    TextStyle = TextStyle | 32;
+                    TextStyle = TextStyle | Windows.DT_SINGLELINE;
                 }
                 switch (Alignment)
                 {
@@ -288,7 +289,7 @@ namespace TorveLix.Vcl.Units
                 {
                     // DT_CALCRECT only measures the text into CalcRect and draws nothing. ARect
                     // stays the drawing target.
-                    Flags = TextStyle | 1024;
+                    Flags = TextStyle | Windows.DT_CALCRECT;
                     CalcRect = ARect;
                     Windows.DrawText(ACanvas.Handle, 
                         Text, ((Text == null) ? 0 : Text.Length), 
@@ -471,9 +472,9 @@ namespace TorveLix.Vcl.Design.Units
         /// </summary>
         public static void Register()
         {
-            DesignIntf.RegisterPropertyEditor(typeof(string), TJColumn.ColumnClass.Instance, "FieldName", DBGridFieldNameProperty.DesignerStringPropertyFactory.Instance);
-            DesignIntf.RegisterPropertyEditor(typeof(string), TJColumn.ColumnClass.Instance, "KeyField", DBGridFieldNameProperty.DesignerStringPropertyFactory.Instance);
-            DesignIntf.RegisterPropertyEditor(typeof(string), TJColumn.ColumnClass.Instance, "ListField", ColumnListSourceProperty.DesignerCountedStringPropertyFactory.Instance);
+            DesignIntf.RegisterPropertyEditor(typeof(string), TJColumn.ColumnClass.Instance, "FieldName", DBGridFieldNameProperty.FieldNamePropertyFactory.Instance);
+            DesignIntf.RegisterPropertyEditor(typeof(string), TJColumn.ColumnClass.Instance, "KeyField", DBGridFieldNameProperty.FieldNamePropertyFactory.Instance);
+            DesignIntf.RegisterPropertyEditor(typeof(string), TJColumn.ColumnClass.Instance, "ListField", ColumnListSourceProperty.ListSourcePropertyFactory.Instance);
             DesignIntf.RegisterPropertyEditor(typeof(string), TJColumn.ColumnClass.Instance, "EditMask", 
                                 Borland.Vcl.Design.TMaskProperty.__nd61b2cc429f35048cdd39bb4.__nb235c1e93c71e7796b98d39c);
             DesignIntf.RegisterComponentEditor(TJDBGrid.TJDBGridFactory.Instance, TJDBGridCompEditor.TJDBGridCompEditorFactory.Instance);
@@ -544,27 +545,27 @@ namespace TorveLix.Vcl
     /// These records have one field each or group a rect with related data, so several values can
     /// travel as one argument.
     /// </summary>
-    internal struct ShiftStateBox // record // 
+    internal struct ShiftStateBox
    {
     public TShiftState Shift;
     }
 
     
-    internal struct FrameRectOffset // record // 
+    internal struct FrameRectOffset
    {
     public TRect ARect;
     public byte FrameOffs;
     }
 
     
-    internal struct ColumnRectInfo // record // 
+    internal struct ColumnRectInfo
    {
     public TRect ARect;
     public TJColumn Column;
     }
 
     
-    internal struct ShiftStateHolder // record // 
+    internal struct ShiftStateHolder
    {
     public TShiftState Shift;
     }
