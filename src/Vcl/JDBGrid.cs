@@ -32,27 +32,6 @@ public enum TBindType : byte
 } ;
 
 [System.FlagsAttribute]
-public enum ColumnValueFlags : ushort
-{
-    cvColor = 1,
-    cvWidth = 2,
-    cvFont = 4,
-    cvAlignment = 8,
-    cvReadOnly = 0x10,
-    cvTitleColor = 0x20,
-    cvTitleCaption = 0x40,
-    cvTitleAlignment = 0x80,
-    cvTitleFont = 0x100,
-    cvImeMode = 0x200,
-    cvImeName = 0x400,
-    cvButtonState = 0x800,
-    cvButtonCaption = 0x1000,
-    cvAlignmentV = 0x2000,
-    cvTitleAlignmentV = 0x4000,
-    cvEditMask = 0x8000,
-}
-
-[System.FlagsAttribute]
 internal enum FieldTypeFlags : ulong
 {
     ftUnknown = 1,
@@ -107,12 +86,12 @@ namespace TorveLix.Vcl.Units
     public sealed class JDBGrid 
     {
       /// <summary>
-      /// The subset of ColumnValueFlags that belongs to the column title, so title values can be
+      /// The subset of TJColumnValues that belongs to the column title, so title values can be
       /// tested or cleared as one mask.
       /// </summary>
-      public const ColumnValueFlags ColumnTitleValues = 
-    (((ColumnValueFlags.cvTitleColor | ColumnValueFlags.cvTitleCaption) | ColumnValueFlags.cvTitleAlignment) 
-    | ColumnValueFlags.cvTitleFont);
+      public const TJColumnValues ColumnTitleValues = 
+    (((TJColumnValues.cvTitleColor | TJColumnValues.cvTitleCaption) | TJColumnValues.cvTitleAlignment) 
+    | TJColumnValues.cvTitleFont);
     public const ushort CM_DEFERLAYOUT = 1124;
     public const byte IndicatorWidth = 11;
     
