@@ -67,18 +67,18 @@ namespace TorveLix.Vcl
         protected internal bool FUpdateFields;
         protected internal bool FAcquireFocus;
 
-        private const int StateLoading = 1;
-        private const int StateReading = 2;
-        private const int StateDestroying = 8;
-        private const int StateDesigning = 16;
-        private const int DrawSelected = 1;
-        private const int DrawFixed = 4;
-        private const int ShiftKey = 1;
-        private const int AltKey = 2;
-        private const int CtrlKey = 4;
-        private const int DoubleClick = 64;
-        private const int ScrollUp = 4;
-        private const int ScrollDown = 8;
+        private const int StateLoading = (int)TComponentState.csLoading;
+        private const int StateReading = (int)TComponentState.csReading;
+        private const int StateDestroying = (int)TComponentState.csDestroying;
+        private const int StateDesigning = (int)TComponentState.csDesigning;
+        private const int DrawSelected = (int)TGridDrawState.gdSelected;
+        private const int DrawFixed = (int)TGridDrawState.gdFixed;
+        private const int ShiftKey = (int)TShiftState.ssShift;
+        private const int AltKey = (int)TShiftState.ssAlt;
+        private const int CtrlKey = (int)TShiftState.ssCtrl;
+        private const int DoubleClick = (int)TShiftState.ssDouble;
+        private const int ScrollUp = (int)TGridScrollDirection.sdUp;
+        private const int ScrollDown = (int)TGridScrollDirection.sdDown;
         private const int DeferLayoutMessage = JDBGrid.CM_DEFERLAYOUT;
 
 
