@@ -446,7 +446,7 @@ namespace Borland.Vcl
 		public void ManualFloat(TRect ScreenPos)
 		{
 			Type siteType = FloatingDockSiteClass != null ? Type.GetTypeFromHandle(FloatingDockSiteClass.FInstanceTypeHandle) : typeof(TCustomDockForm);
-			TWinControl site = (TWinControl)Activator.CreateInstance(siteType, new object[] { (Component)Forms.Application });
+			TWinControl site = (TWinControl)Activator.CreateInstance(siteType, new object[] { Forms.Application });
 			site.SetBounds(ScreenPos.Left, ScreenPos.Top, ScreenPos.Right - ScreenPos.Left, ScreenPos.Bottom - ScreenPos.Top);
 			Parent = site;
 		}

@@ -95,7 +95,7 @@ namespace Borland.Vcl
 		TColor FColor = (TColor)0xFFFFFF;
 		TBrushStyle FStyle;
 		public TBrush() { }
-		public TColor Color { get => FColor; set { FColor = value; if (value != (TColor)Graphics.clNone) FStyle = TBrushStyle.bsSolid; Changed(); } }
+		public TColor Color { get => FColor; set { FColor = value; if (value != Graphics.clNone) FStyle = TBrushStyle.bsSolid; Changed(); } }
 		public TBrushStyle Style { get => FStyle; set { FStyle = value; Changed(); } }
 		public override void Assign(MarshalByRefObject Source)
 		{
@@ -106,7 +106,7 @@ namespace Borland.Vcl
 
 	public partial class TPen : TGraphicsObject
 	{
-		TColor FColor = (TColor)0;
+		TColor FColor = 0;
 		public TPen() { }
 		public TColor Color { get => FColor; set { FColor = value; Changed(); } }
 		public int Width { get; set; } = 1;

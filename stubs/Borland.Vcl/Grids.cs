@@ -1544,7 +1544,7 @@ namespace Borland.Vcl
 				if (FPickList == null)
 				{
 					FPickList = new TCustomListBox(this);
-					((TControl)FPickList).Visible = false;
+					FPickList.Visible = false;
 					FPickList.Parent = this;
 					FPickList.OnMouseUp = ListMouseUp;
 				}
@@ -1576,7 +1576,7 @@ namespace Borland.Vcl
 					if (FPickList.Items[i] == Text) { FPickList.ItemIndex = i; break; }
 			}
 			ActiveList.SetBounds(Left, Top + Height, ActiveList.Width, ActiveList.Height);
-			((TControl)ActiveList).Visible = true;
+			ActiveList.Visible = true;
 			ListVisible = true;
 			Invalidate();
 		}
@@ -1587,7 +1587,7 @@ namespace Borland.Vcl
 			string ListValue = null;
 			if (ActiveList == FPickList && FPickList.ItemIndex != -1)
 				ListValue = FPickList.Items[FPickList.ItemIndex];
-			((TControl)ActiveList).Visible = false;
+			ActiveList.Visible = false;
 			ListVisible = false;
 			Invalidate();
 			if (Accept && ListValue != null && ListValue != Text && EditCanModify())
