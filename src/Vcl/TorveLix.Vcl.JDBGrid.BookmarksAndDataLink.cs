@@ -979,8 +979,8 @@ namespace TorveLix.Vcl
 			if (FEditStyle == TJEditStyle.esCheck)
 			{
 				ushort C = Key;
-				// In check style, keys outside VK_PRIOR..VK_DOWN toggle the box and the pending WM_CHAR is
-				// removed. Keys inside that range go on to the grid.
+				// In check style, keys outside VK_PRIOR..VK_DOWN toggle the box and the pending
+				// WM_CHAR is removed. Keys inside that range go on to the grid.
 				if (Windows.VK_PRIOR > C || C > Windows.VK_DOWN)
 				{
 					((TJCustomDBGrid) base.Grid).ButtonCheckBoxClick(GetColumn());
